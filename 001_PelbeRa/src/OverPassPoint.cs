@@ -1,0 +1,137 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using System;
+
+/// <summary>
+/// Timeline marker for one pass that slides across its parent window as time runs and hides outside
+/// it.
+/// </summary>
+public class OverPassPoint : MonoBehaviour
+{
+    // Start and End times
+    public DateTime AOS;
+    public DateTime LOS;
+
+    // Julian time class
+    JulianDate _JD;
+
+    // UI
+    RectTransform RangeWindow;
+    RectTransform canvas;
+
+    // PointIcon
+    Image Icon;
+
+    // Local Variables
+    Vector2 Size = Vector2.zero;
+    Vector3 Pos = Vector3.zero;
+
+    // Refresh rate control
+    DateTime futureJD;
+    DateTime pastJD;
+
+    // JD AOS or LOS Time
+    double ATime;
+    double LTime;
+
+    /// <summary>
+    /// Offset in days added to the elapsed time, so the marker enters the window half a day before
+    /// AOS.
+    /// </summary>
+    const float tickerrorHour = 0.5f;
+
+    // Colours
+    Color col;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Setting up refrences
+        _JD = JulianDate.Instance;
+        RangeWindow = transform.parent.GetComponent<RectTransform>();
+        canvas = GetComponent<RectTransform>();
+        Icon = GetComponent<Image>();
+        col = Icon.color;
+
+        // Local variables
+        ATime = (_JD.TimeNow() - AOS).TotalDays + tickerrorHour;
+        LTime = (_JD.TimeNow() - LOS).TotalDays + tickerrorHour;
+        Size.y = 27f;
+        // Only the minutes part of the span is used, so a 1 h 5 min pass sizes as 5 min: (5 +
+        // 0.00069) * 1.09375 ≈ 5.47 px.
+        Size.x = ((LOS - AOS).Minutes + 0.00069444446f) * 1.09375f;
+
+        // Lower resolution end - Arbitrary
+        if(Size.x < 2)
+        {
+            Size.x = 2;
+        }
+
+        canvas.sizeDelta = Size;
+
+        // Calculating Time here
+        futureJD = _JD.TimeNow();
+        pastJD = _JD.TimeNow();
+    }
+
+    void Update()
+    {
+        // Calculating Time here
+        ATime = (_JD.TimeNow() - AOS).TotalDays + tickerrorHour;
+
+        // Moves the marker only when time leaves a ±30 s band around the last move, in either
+        // direction, so scrubbing backwards also refreshes.
+        if (_JD.TimeNow() > futureJD)
+        {
+            MovePoint();
+        }
+        else if (_JD.TimeNow() < pastJD)
+        {
+            MovePoint();
+        }
+    }
+
+    // Moves the Pass AOS & LOS Point left to right
+    void MovePoint()
+    {
+        // Recalculation Time
+        futureJD = _JD.TimeNow().AddSeconds(30);
+        pastJD = _JD.TimeNow().AddSeconds(-30);
+
+        // Is Expired?
+        if(ATime > 1)
+        {
+            // [hide]
+            col.a = 0;
+            Icon.color = col;
+
+            if (ATime > 1.5)
+            {
+                Destroy(gameObject);
+            }
+        }
+        else if (ATime < 0)
+        {
+            // [hide]
+            col.a = 0;
+            Icon.color = col;
+
+            // Destroyed once more than half a day before the window start.
+            if (ATime < -tickerrorHour)
+            {
+                Destroy(gameObject);
+            }
+        }
+        else
+        {
+            // [show]
+            col.a = 1;
+            Icon.color = col;
+        }
+
+        // Set position
+        Pos.x = Mathf.Lerp(RangeWindow.rect.xMax, RangeWindow.rect.xMin, (float)ATime);
+        canvas.localPosition = Pos;
+    }
+}
