@@ -1,0 +1,132 @@
+// Stand-in for the Unity player (the host program): it loads scene 0 and runs frames in real time,
+// reading typed commands from its input that stand for the user's mouse and keyboard.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Player
+{
+    public static int Main(string[] args)
+    {
+        Run(Console.In);
+        return 0;
+    }
+
+    /// <summary>Runs the program until the input ends, `quit` is typed or the program quits.</summary>
+    public static void Run(TextReader input, string persistentDataPath = null)
+    {
+        EngineLoop.Reset();
+        if (persistentDataPath != null)
+            Application.SetPaths(Application.dataPath, persistentDataPath);
+        var lines = new BlockingCollection<string>();
+        var reader = new Thread(() =>
+        {
+            string line;
+            while ((line = input.ReadLine()) != null) lines.Add(line);
+            lines.CompleteAdding();
+        }) { IsBackground = true };
+        reader.Start();
+
+        EngineLoop.Boot(typeof(SplashLoader).Assembly);
+        var clock = Stopwatch.StartNew();
+        double last = 0, waitUntil = 0;
+        while (!EngineLoop.QuitRequested)
+        {
+            double now = clock.Elapsed.TotalSeconds;
+            EngineLoop.Frame((float)Math.Min(now - last, 0.1));
+            last = now;
+            if (EngineLoop.QuitRequested || now < waitUntil) { Thread.Sleep(5); continue; }
+            if (lines.TryTake(out string command, 5))
+            {
+                string[] words = command.Trim().Split(' ', 2);
+                string rest = words.Length > 1 ? words[1] : "";
+                try
+                {
+                    if (words[0] == "quit") break;
+                    if (words[0] == "wait") waitUntil = clock.Elapsed.TotalSeconds + double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
+                    else Execute(words[0], rest);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("player: " + command + ": " + e.Message);
+                }
+            }
+            else if (lines.IsCompleted) break;
+        }
+        EngineLoop.Quit();
+    }
+
+    static void Execute(string verb, string rest)
+    {
+        switch (verb)
+        {
+            case "click": Click(Find(rest)); break;
+            case "type":
+                string[] pathText = rest.Split(' ', 2);
+                InputField field = Find(pathText[0]).GetComponent<InputField>();
+                field.text = pathText.Length > 1 ? pathText[1] : "";
+                field.onEndEdit.Invoke(field.text);
+                break;
+            case "set":
+                string[] pathValue = rest.Split(' ');
+                GameObject target = Find(pathValue[0]);
+                float value = float.Parse(pathValue[1], System.Globalization.CultureInfo.InvariantCulture);
+                if (target.GetComponent<Slider>() != null) target.GetComponent<Slider>().value = value;
+                else target.GetComponent<Scrollbar>().value = value;
+                break;
+            case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest)); break;
+            case "show": Show(Find(rest).transform, rest); break;
+            case "tree":
+                foreach (GameObject root in rest.Length > 0 ? new[] { Find(rest) } : EngineLoop.RootObjects.ToArray())
+                    if (root != null && root.activeInHierarchy) Tree(root.transform, "");
+                break;
+            default: Console.WriteLine("player: unknown command " + verb); break;
+        }
+    }
+
+    static GameObject Find(string path)
+    {
+        GameObject found = GameObject.Find(path);
+        if (found == null) throw new ArgumentException("no active object " + path);
+        return found;
+    }
+
+    static void Click(GameObject target)
+    {
+        if (target.GetComponent<Button>() != null) { target.GetComponent<Button>().Press(); return; }
+        if (target.GetComponent<Toggle>() != null) { target.GetComponent<Toggle>().Press(); return; }
+        EngineLoop.PointerTarget = target;
+        Camera camera = Camera.main;
+        Input.SetMousePosition(target.GetComponent<RectTransform>() != null || camera == null
+            ? target.transform.position : camera.WorldToScreenPoint(target.transform.position));
+        Input.PressMouse(0);
+        var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+        foreach (var handler in target.GetComponents<IPointerDownHandler>()) handler.OnPointerDown(data);
+        foreach (var handler in target.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(data);
+    }
+
+    static void Show(Transform node, string path)
+    {
+        if (!node.gameObject.activeInHierarchy) return;
+        InputField field = node.GetComponent<InputField>();
+        Text text = node.GetComponent<Text>();
+        if (field != null) Console.WriteLine(path + " [InputField] = " + field.text);
+        else if (text != null) Console.WriteLine(path + " = " + text.text);
+        for (int i = 0; i < node.childCount; i++)
+            Show(node.GetChild(i), path + "/" + node.GetChild(i).name);
+    }
+
+    static void Tree(Transform node, string indent)
+    {
+        if (!node.gameObject.activeSelf) return;
+        var names = node.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name);
+        Console.WriteLine(indent + node.name + " [" + string.Join(", ", names) + "]");
+        for (int i = 0; i < node.childCount; i++) Tree(node.GetChild(i), indent + "  ");
+    }
+}

@@ -1,0 +1,66 @@
+// Stand-in for the Unity engine: Random (static xorshift128 generator).
+using System;
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static uint s0, s1, s2, s3;
+
+        static Random() { InitState(Environment.TickCount ^ Guid.NewGuid().GetHashCode()); }
+
+        public static void InitState(int seed)
+        {
+            s0 = (uint)seed;
+            s1 = s0 * 1812433253u + 1u;
+            s2 = s1 * 1812433253u + 1u;
+            s3 = s2 * 1812433253u + 1u;
+            if ((s0 | s1 | s2 | s3) == 0) s3 = 1;
+        }
+
+        static uint Next()
+        {
+            uint t = s0 ^ (s0 << 11);
+            s0 = s1; s1 = s2; s2 = s3;
+            s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
+            return s3;
+        }
+
+        // Both ends included.
+        public static float value => (Next() & 0x7FFFFFu) / 8388607f;
+
+        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
+
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            long span = (long)maxExclusive - minInclusive;
+            if (span == 0) return minInclusive;
+            long offset = (long)(Next() % (ulong)Math.Abs(span));
+            return (int)(span > 0 ? minInclusive + offset : minInclusive - offset);
+        }
+
+        public static Vector3 onUnitSphere
+        {
+            get
+            {
+                float z = value * 2f - 1f, phi = value * 2f * Mathf.PI, r = MathF.Sqrt(Math.Max(0f, 1f - z * z));
+                return new Vector3(r * MathF.Cos(phi), r * MathF.Sin(phi), z);
+            }
+        }
+        public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(value);
+        public static Vector2 insideUnitCircle
+        {
+            get { float phi = value * 2f * Mathf.PI, r = MathF.Sqrt(value); return new Vector2(r * MathF.Cos(phi), r * MathF.Sin(phi)); }
+        }
+        public static Quaternion rotation
+        {
+            get
+            {
+                float u1 = value, u2 = value * 2f * Mathf.PI, u3 = value * 2f * Mathf.PI;
+                float a = MathF.Sqrt(1f - u1), b = MathF.Sqrt(u1);
+                return new Quaternion(a * MathF.Sin(u2), a * MathF.Cos(u2), b * MathF.Sin(u3), b * MathF.Cos(u3));
+            }
+        }
+        public static Quaternion rotationUniform => rotation;
+    }
+}
