@@ -80,9 +80,9 @@ namespace UnityEngine
             return g;
         }
 
-        static void CopyFields(Component from, Component to, Dictionary<object, object> map)
+        static FieldInfo[] SerializedFields(Component component)
         {
-            Type type = from.GetType();
+            Type type = component.GetType();
             if (!s_Serialized.TryGetValue(type, out FieldInfo[] fields))
             {
                 var list = new List<FieldInfo>();
@@ -90,10 +90,28 @@ namespace UnityEngine
                     foreach (FieldInfo f in t.GetFields(Declared))
                         if (IsEngine(t.Assembly) || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly && Serializable(f.FieldType))
                             list.Add(f);
-                if (from is Behaviour) list.Add(s_Enabled);
+                if (component is Behaviour) list.Add(s_Enabled);
                 s_Serialized[type] = fields = list.ToArray();
             }
-            foreach (FieldInfo f in fields) f.SetValue(to, Copy(f.GetValue(from), map));
+            return fields;
+        }
+
+        static void CopyFields(Component from, Component to, Dictionary<object, object> map)
+        {
+            foreach (FieldInfo f in SerializedFields(from)) f.SetValue(to, Copy(f.GetValue(from), map));
+        }
+
+        /// <summary>Unity's serialiser leaves a script's serialised strings, arrays and lists empty, never null.</summary>
+        internal static void SerializerDefaults(Component component)
+        {
+            if (IsEngine(component.GetType().Assembly)) return;
+            foreach (FieldInfo f in SerializedFields(component))
+            {
+                if (f.GetValue(component) != null) continue;
+                if (f.FieldType == typeof(string)) f.SetValue(component, "");
+                else if (f.FieldType.IsArray) f.SetValue(component, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(component, Activator.CreateInstance(f.FieldType));
+            }
         }
 
         static bool Serializable(Type t)

@@ -64,6 +64,7 @@ namespace UnityEngine
                 foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             Component c = Attach((Component)Activator.CreateInstance(componentType, true));
+            Cloner.SerializerDefaults(c);
             if (c is MonoBehaviour mb) EngineLoop.Sync(mb);
             return c;
         }
