@@ -156,8 +156,4 @@ public static partial class SceneSetup
         quitPanel.gameObject.SetActive(false);
     }
 
-    static void BuildMain()
-    {
-        NewCamera("Main Camera", null, "MainCamera");
-    }
 }
