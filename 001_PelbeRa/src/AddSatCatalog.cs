@@ -126,14 +126,14 @@ public class AddSatCatalog : ApiHandler {
 
         int     epochyear   = int.Parse(tledata.tle_line_1.Substring(18, 2));
         double  epochDay    = double.Parse(tledata.tle_line_1.Substring(20, 11));
-        double  drag        = double.Parse(tledata.tle_line_2.Substring(8, 5));
-        double  Inclination = double.Parse(tledata.tle_line_2.Substring(17, 7));
+        double  drag        = double.Parse(tledata.tle_line_1.Substring(53, 1) + "0." + tledata.tle_line_1.Substring(54, 5) + "e" + tledata.tle_line_1.Substring(59, 2));
+        double  Inclination = double.Parse(tledata.tle_line_2.Substring(8, 8));
         // The eccentricity field carries an implied leading decimal point, so seven digits are
         // divided by 10^7, e.g. "0004967" gives 0.0004967.
-        double  Eccentric   = double.Parse(tledata.tle_line_2.Substring(26, 6)) / 10000000f;
-        double  Right       = double.Parse(tledata.tle_line_2.Substring(34, 7));
-        double  ArgPer      = double.Parse(tledata.tle_line_2.Substring(43, 7));
-        double  MeanMotion  = double.Parse(tledata.tle_line_2.Substring(52, 10));
+        double  Eccentric   = double.Parse(tledata.tle_line_2.Substring(26, 7)) / 10000000f;
+        double  Right       = double.Parse(tledata.tle_line_2.Substring(17, 8));
+        double  ArgPer      = double.Parse(tledata.tle_line_2.Substring(34, 8));
+        double  MeanMotion  = double.Parse(tledata.tle_line_2.Substring(52, 11));
 
         // The two-digit year is always taken as 20xx. Subtracting 2415018.5 turns the Julian date
         // into an OLE Automation date, whose day zero is 30 Dec 1899.

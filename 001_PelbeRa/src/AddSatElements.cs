@@ -121,7 +121,7 @@ public class AddSatElements : MonoBehaviour
         { Inclination = 179.9999; }
 
         data.name = Name.text;
-        data.line1 = "1 00000U 98067A   " + T.ToString("yy") + (T.DayOfYear + T.TimeOfDay.TotalDays).ToString("f8") + " -.00002182  000000-0 -11606-4 0  00000";
+        data.line1 = "1 00000U 98067A   " + T.ToString("yy") + (T.DayOfYear + T.TimeOfDay.TotalDays).ToString("000.00000000") + " -.00002182  000000-0 -11606-4 0  00000";
         // Angles use a fixed width of 8 characters, and eccentricity is written as seven digits
         // with no decimal point, e.g. 0.001 becomes "0010000".
         data.line2 = "2 00000 " + String.Format("{0:000.0000}", Inclination) + " " + String.Format("{0:000.0000}", RightAsc) + " " + String.Format("{0:0000000}", Eccentricity * 10000000) + " " + String.Format("{0:000.0000}", ArgPerigee) + " " + String.Format("{0:000.0000}", MeanA) + " " + SmaToMeanMotion(SemiMajor.text) + "563537";

@@ -83,7 +83,7 @@ public class AlertLevels : MonoBehaviour
     public float[] radioTimeValues = new float[numLines];
 
     // Start is called before the first frame update
-    void Start()
+    IEnumerator Start()
     {
         xCoordsTextGeo = xCoordsParent[0].GetComponentsInChildren<Text>();
         xCoordsTextSolar = xCoordsParent[1].GetComponentsInChildren<Text>();
@@ -110,8 +110,9 @@ public class AlertLevels : MonoBehaviour
         solarGridline = solarGridLineObject.GetComponent<VectorObject2D>().vectorLine;
         radioGridline = radioGridLineObject.GetComponent<VectorObject2D>().vectorLine;
 
-        // Order matters: UpdateBadges reads the data and sets graphDates, so it must run before
-        // the bars and the date axis are drawn.
+        // Order matters: the file is read first, and UpdateBadges sets graphDates, so both must run
+        // before the bars and the date axis are drawn.
+        yield return DP.ReadFileAL();
         UpdateBadges();
         SetYPixelValue();
         SetGridLines();
@@ -187,10 +188,8 @@ public class AlertLevels : MonoBehaviour
 
     public void GetValue()
     {
-        // This must run first, because it fills the three value arrays read below. The badges show
+        // The three value arrays are filled by DP.ReadFileAL, which Start runs first. The badges show
         // the last of the entries.
-        DP.ReadFileAL();
-
         badgeValues[0] = geoTimeValues[numLines-1];
         badgeValues[1] = solarTimeValues[numLines - 1];
         badgeValues[2] = radioTimeValues[numLines - 1];

@@ -362,7 +362,7 @@ public class AlphaGraph : MonoBehaviour
                     if (index > alphaPlotLists[i].Count() - 1)
                     { index = alphaPlotLists[i].Count() - 1; }
 
-                    value = (alphaPlotLists[i][index]);
+                    value = (alphaFullLists[i][index]);
 
                     yPixelValue = FindYPixelNumber(value);
 
@@ -466,7 +466,7 @@ public class AlphaGraph : MonoBehaviour
     {
         loadingCanvas.SetActive(true);
 
-        yield return waitForDownload;
+        yield return DP.ReadFileAlpha();
 
         loadingCanvas.SetActive(false);
 
@@ -625,7 +625,7 @@ public class AlphaGraph : MonoBehaviour
 
         for (int i = 0; i < xCoordsText.Length; i++)
         {
-            long xData = (long)((((xMaxValue - xMinValue) / LAw2) * (xCoordsTransform[i * 2 + 2].position.x - LAstartx2)) + xMinValue);
+            long xData = (long)((((xMaxValue - xMinValue) / (double)LAw2) * (xCoordsTransform[i * 2 + 2].position.x - LAstartx2)) + xMinValue);
             xCoordsText[i].text = (new DateTime(xData)).ToString("HH:mm");
         }
 
@@ -937,7 +937,8 @@ public class AlphaGraph : MonoBehaviour
         //If the date is valid, then update the graph element.
         if (valid)
         {
-            DP.ReadFileAlpha();
+            StopCoroutine("DrawGraphLine");
+            StartCoroutine("DrawGraphLine");
             rangeOptionsWindow.SetActive(false);
         }
     }
@@ -1027,11 +1028,14 @@ public class AlphaGraph : MonoBehaviour
 
         if (toggleIsOn)
         {
-            DP.ReadFileAlpha();
+            StopCoroutine("DrawGraphLine");
+            StartCoroutine("DrawGraphLine");
         }
-
-        ExtractData(0, 0);
-        DrawDataLine();
+        else
+        {
+            ExtractData(0, 0);
+            DrawDataLine();
+        }
     }
 
     /*

@@ -34,6 +34,7 @@ public class ApiSat : ApiHandler
         Dictionary<string, string> headers = new Dictionary<string, string>();
         var auth_string = "Bearer " + AccessToken;
         headers.Add("Authorization", auth_string);
+        Directory.CreateDirectory(Application.persistentDataPath + "/SaveData/Catalog");
 
         // Pages 1 to 8 at 500 each give room for up to 4000 payloads; the page counts are fixed,
         // not read from total_pages.

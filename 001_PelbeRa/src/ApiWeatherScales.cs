@@ -42,9 +42,7 @@ public class ApiWeatherScales : ApiHandler
             }
             else
             {
-                StartCoroutine(ApiRetrieveSpwxStatus());
-                // The colours read CurrentWeather straight after the request starts, so they show
-                // the previous result rather than this one.
+                yield return StartCoroutine(ApiRetrieveSpwxStatus());
                 RCurrent.color = HazardScaleColors[ProcessRadioHazard(CurrentWeather.r_hazard)];
                 SCurrent.color = HazardScaleColors[ProcessSolarHazard(CurrentWeather.s_hazard)];
                 GCurrent.color = HazardScaleColors[ProcessGeomagHazard(CurrentWeather.g_hazard)];

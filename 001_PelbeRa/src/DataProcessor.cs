@@ -91,26 +91,20 @@ public class DataProcessor : MonoBehaviour
 					var timeDifference = lastTime.Subtract(secondLastTime);
 					if (timeDifference > twoMinutes)
 					{
-						// The late sample is taken out and never re-added, so the gap is filled
-						// only up to the step before it.
-						peg.PE_UTCFull.Remove(lastTime);
-						for (int j = 0; j < 10; j++)
-						{
-							peg.peFullLists[j].RemoveAt(peg.peFullLists[j].Count - 1);
-						}
 						// Whole 2-minute steps between the two samples; a 7-minute gap gives 3, so
 						// 2 fillers at +2 and +4 minutes are added.
 						int numToAdd = (int)(timeDifference.Ticks / twoMinutes.Ticks);
-						// Starts at 1 so the earlier sample is not duplicated.
+						// Starts at 1 so the earlier sample is not duplicated; fillers go in before
+						// the late sample.
 						for (int j = 1; j < numToAdd; j++ )
 						{
-							peg.PE_UTCFull.Add(secondLastTime.AddSeconds(twoMinutes.TotalSeconds * j));
+							peg.PE_UTCFull.Insert(peg.PE_UTCFull.Count - 1, secondLastTime.AddSeconds(twoMinutes.TotalSeconds * j));
 							totalBlankPoints += 1;
 							for (int k = 0; k < 10; k++)
 							{
 								// Each filler repeats the previous value per channel, so flux
 								// lines stay flat across the gap.
-								peg.peFullLists[k].Add(peg.peFullLists[k][peg.peFullLists[k].Count - 1]);
+								peg.peFullLists[k].Insert(peg.peFullLists[k].Count - 1, peg.peFullLists[k][peg.peFullLists[k].Count - 2]);
 							}
 
 						}

@@ -73,7 +73,7 @@ public class EditSatElements : MonoBehaviour {
         Inc.text = orbit.Tle.Inclination;
         RAAN.text = orbit.Tle.RAAscendingNode;
         ArgP.text = orbit.Tle.ArgPerigee;
-        TrueAnom.text = TrueAnomalyFromMeanAnomaly(orbit.MeanAnomaly, orbit.Eccentricity).ToString();
+        TrueAnom.text = (TrueAnomalyFromMeanAnomaly(orbit.MeanAnomaly, orbit.Eccentricity) * 180 / Math.PI).ToString();
         FovInput.text = satProp.FOV.ToString();
     }
 
@@ -104,8 +104,10 @@ public class EditSatElements : MonoBehaviour {
         double sinEa = ee1 / den_cos;
         double EA = Math.Atan2(ee1, e + cos_nu);
         double meanAnomaly = EA - e * sinEa;
-        // The C# remainder keeps the sign, so negative anomalies stay negative here.
         meanAnomaly %= (2 * Math.PI);
+        if (meanAnomaly < 0) {
+            meanAnomaly += 2 * Math.PI;
+        }
 
         return meanAnomaly * 180 / Math.PI;
     }
@@ -172,7 +174,7 @@ public class EditSatElements : MonoBehaviour {
             + string.Format("{0:000.0000}", RightAsc) + " "
             + string.Format("{0:0000000}", Eccentricity * 10000000) + " "
             + string.Format("{0:000.0000}", ArgPerigee) + " "
-            + string.Format("{0:000.0000}", MeanAnomalyFromTrueAnomaly(TrueA, Eccentricity)) + " "
+            + string.Format("{0:000.0000}", MeanAnomalyFromTrueAnomaly(TrueA * Math.PI / 180, Eccentricity)) + " "
             + GetMeanMotion(SemiMajor.text) + "563537"
         ;
         data.fov = this.FOV;

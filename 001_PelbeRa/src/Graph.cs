@@ -215,8 +215,8 @@ public class Graph : MonoBehaviour {
 			FindGraphLimits();
 			double mousePosX = Input.mousePosition.x;
 			// check if mouse is outside line area
-			if (mousePosX < (LAstartX - LAwidth / 2)) mousePosX = xMinPixel;
-			if (mousePosX > (LAstartX + LAwidth / 2)) mousePosX = xMaxPixel;
+			if (mousePosX < LAstartX) mousePosX = xMinPixel;
+			if (mousePosX > (LAstartX + LAwidth)) mousePosX = xMaxPixel;
 			DateTime mousePosTime = FindXCoordinate(mousePosX);
 
 			int i = FindIndex(mousePosTime);
@@ -401,12 +401,12 @@ public class Graph : MonoBehaviour {
 		LAstartx2 = linesArea2.transform.position.x;
 		xMinValue = UTC_xray.Min().Ticks;
 		xMaxValue = UTC_xray.Max().Ticks;
-		long time1 = (long)(((xMaxValue-xMinValue)/LAw2)*(xCoordsTransform[2].position.x-LAstartx2)+xMinValue);
-		long time2 = (long)(((xMaxValue-xMinValue)/LAw2)*(xCoordsTransform.Last().position.x-LAstartx2)+xMinValue);
+		long time1 = (long)(((xMaxValue-xMinValue)/(double)LAw2)*(xCoordsTransform[2].position.x-LAstartx2)+xMinValue);
+		long time2 = (long)(((xMaxValue-xMinValue)/(double)LAw2)*(xCoordsTransform.Last().position.x-LAstartx2)+xMinValue);
 		xCoordsText[0].text = new DateTime(time1).ToString("HH:mm");
 		xCoordsText[xCoordsText.Count() - 1].text = new DateTime(time2).ToString("HH:mm");
 		for (int i = 1; i < xCoordsText.Length-1; i++) {
-			long time3 = (long)(((xMaxValue-xMinValue)/LAw2)*(xCoordsTransform[i*2+1].position.x-LAstartx2)+xMinValue);
+			long time3 = (long)(((xMaxValue-xMinValue)/(double)LAw2)*(xCoordsTransform[i*2+1].position.x-LAstartx2)+xMinValue);
 			xCoordsText[i].text = new DateTime(time3).ToString("HH:mm");
 		}
 		yCoordsText[0].text = LimitValues[0].ToString("###0.00");

@@ -204,6 +204,7 @@ public class PEGraph : MonoBehaviour
     {
         // used to scale the data to within the pixel range
         double utcTotalMinutes = peUTCPlot.Last().Subtract(peUTCPlot.First()).TotalMinutes;
+        utcScale = LAw2 / utcTotalMinutes;
 
         // converts UTC data into an integer that represents minutes after initial time
         utcScaled = new int[peUTCPlot.Count()];
@@ -268,9 +269,9 @@ public class PEGraph : MonoBehaviour
     {
         // wait for any data that is being read to finish before drawing graphs
         loadingCanvas.SetActive(true);
-        // The loading overlay blocks cursor updates, saving and the cursor button until the data
-        // download completes.
-        yield return waitForDownload;
+        // The loading overlay blocks cursor updates, saving and the cursor button until the file
+        // has been read.
+        yield return DP.ReadFilePE();
         loadingCanvas.SetActive(false);
 
         // fills the display ready list with the appropriate points and draws it, drawing doesn't appear
@@ -453,7 +454,7 @@ public class PEGraph : MonoBehaviour
         {
             // Label times are measured from linesArea2's current left edge, so they follow the
             // zoom and scroll. Ticks per pixel = (max - min) / LAw2.
-            xText = (long)((((maxUTC - minUTC) / LAw2) * (xCoordsTransform[(i * 2) + 2].position.x - LAstartx2)) + minUTC);
+            xText = (long)((((maxUTC - minUTC) / (double)LAw2) * (xCoordsTransform[(i * 2) + 2].position.x - LAstartx2)) + minUTC);
             xCoordsText[i].text = new DateTime(xText).ToString("HH:mm");
         }
 
@@ -726,7 +727,8 @@ public class PEGraph : MonoBehaviour
         // The file is only re-read when every check has passed.
         if (validDate)
         {
-            DP.ReadFilePE();
+            StopCoroutine("DrawGraphLine");
+            StartCoroutine("DrawGraphLine");
             rangeOptionsWindow.SetActive(false);
         }
     }
@@ -762,7 +764,7 @@ public class PEGraph : MonoBehaviour
         Vector3 currentPos = linesArea2.transform.position;
         // Scroll offset. A value of 0 keeps the left edge at its initial position. A value of 1
         // with LAw2 1000 and LAwidth 400 shifts the area 600 px to the left.
-        currentPos.x = LAstartX2Initial + LAwidth / 2 - (zoomHorizontalScrollBar.value * (LAw2 - LAwidth));
+        currentPos.x = LAstartX2Initial - (zoomHorizontalScrollBar.value * (LAw2 - LAwidth));
         linesArea2.transform.position = currentPos;
 
         // The edge and width are re-read after moving, so SetCoordinateValues labels the new
@@ -827,11 +829,14 @@ public class PEGraph : MonoBehaviour
         // redraw data, or read in PE data if toggle turned on
         if (peActive)
         {
-            DP.ReadFilePE();
+            StopCoroutine("DrawGraphLine");
+            StartCoroutine("DrawGraphLine");
         }
-        // The graph is redrawn whether the line was switched on or off.
-        ExtractData(0, 0);
-        DrawDataLine();
+        else
+        {
+            ExtractData(0, 0);
+            DrawDataLine();
+        }
     }
 
     // used for toggle clicks, sends the relevant toggle number to PEToggleFunction

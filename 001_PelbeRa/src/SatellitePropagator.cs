@@ -120,7 +120,6 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
                 CrashTime = tempTime;
                 Crashed = true;
                 Satellite = sat.PositionEci(tempTime);
-                SubPoint();
                 var mainModule = Icon.main;
                 mainModule.startColor = Color.red;
                 OverPassObj.interactable = false;
@@ -134,6 +133,7 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
         // conversion.
         Position.y = (float)EciPosition.z;
         Position.z = (float)EciPosition.y;
+        if (Crashed) { SubPoint(); }
 
         // Create point coordinates of orbit and ground trace, plus time recorded
         int[] indecies = new int[SatPeriodMin * 2];

@@ -21,7 +21,13 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => s_Mouse.Contains(button);
         public static bool GetMouseButtonDown(int button) => s_Mouse.Contains(button);
         public static bool GetMouseButtonUp(int button) => s_MouseUp.Contains(button);
-        public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out float v) ? v : 0f;
+        public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out float v) ? v : KeyAxis(axisName);
+
+        // Unity's default Input Manager keys for the two movement axes (a pressed key gives the full
+        // value, without the manager's smoothing).
+        static float KeyAxis(string axisName) => axisName == "Horizontal" ? Held(KeyCode.RightArrow, KeyCode.D) - Held(KeyCode.LeftArrow, KeyCode.A)
+            : axisName == "Vertical" ? Held(KeyCode.UpArrow, KeyCode.W) - Held(KeyCode.DownArrow, KeyCode.S) : 0f;
+        static float Held(KeyCode a, KeyCode b) => s_Keys.Contains(a) || s_Keys.Contains(b) ? 1f : 0f;
 
         static void Move<T>(HashSet<T> from, HashSet<T> to) { to.Clear(); to.UnionWith(from); from.Clear(); }
         internal static void BeginFrame()
