@@ -198,7 +198,9 @@ public class ExplodedView : MonoBehaviour {
         for (int i = 0; i < target.childCount; i++) {
             if (target.GetChild(i).tag != "Highlight") {
                 Transform child = target.GetChild(i);
-                Vector3 originalPosition = originalLocalPositions[child];
+                // Children without a MeshRenderer (groups) are recorded when first reached.
+                Vector3 originalPosition;
+                if (!originalLocalPositions.TryGetValue(child, out originalPosition)) originalLocalPositions[child] = originalPosition = child.localPosition;
 
                 // Each depth level takes its own 1/maxDepth slice of the slider; with maxDepth 2,
                 // depth 0 moves over 0..0.5 and depth 1 over 0.5..1.

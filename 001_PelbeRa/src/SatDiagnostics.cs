@@ -76,7 +76,7 @@ public class SatDiagnostics : MonoBehaviour
 
             graphWindow.GetComponent<GraphDrawing>().ClearGraph();
             secondCamera.GetComponent<secCamera>().BackToMainView();
-            StopCoroutine(MainCameraControll.ZoomToExplodedView());
+            StopAllCoroutines();
             MainCameraControll.ExplodedView = false;
             // Targets the stored satellite again, in case the camera target changed during the
             // exploded view.

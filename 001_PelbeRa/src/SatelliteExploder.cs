@@ -84,9 +84,10 @@ public class SatelliteExploder : MonoBehaviour
         for (int i = 0; i < target.childCount; i++)
         {
             Transform child = target.GetChild(i);
-            // Every child reached here must have a recorded start position. Children without an
-            // active MeshRenderer were never added, so the lookup throws for them.
-            Vector3 originalPosition = originalLocalPositions[child];
+            // Children without an active MeshRenderer at Start (groups, highlight copies added
+            // later) are recorded when first reached.
+            Vector3 originalPosition;
+            if (!originalLocalPositions.TryGetValue(child, out originalPosition)) originalLocalPositions[child] = originalPosition = child.localPosition;
             float min = (depth * 1.0f) / (maxDepth * 1.0f);
             float max = min + 1.0f / (float)maxDepth;
 

@@ -150,7 +150,7 @@ public class secCamera : MonoBehaviour {
                 allMyColors.Add(subjectRender.materials[i].color);
                 allMyShaders.Add(subjectRender.materials[i].shader);
             }
-            originalStyles.Add(subject, new PartStyle(subjectRender.materials, allMyShaders, allMyColors));
+            originalStyles.Add(subject, new PartStyle(subjectRender.materials, new List<Shader>(allMyShaders), new List<Color>(allMyColors)));
         }
 
         // Change the shader on our selected part to give it a highlight effect

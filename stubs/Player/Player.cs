@@ -92,9 +92,26 @@ public static class Player
 
     static GameObject Find(string path)
     {
-        GameObject found = GameObject.Find(path);
+        GameObject found = path.Contains('#') ? FindNumbered(path) : GameObject.Find(path);
         if (found == null) throw new ArgumentException("no active object " + path);
         return found;
+    }
+
+    /// <summary>A path segment "name#n" picks the n-th active sibling of that name (1 is the first).</summary>
+    static GameObject FindNumbered(string path)
+    {
+        var level = EngineLoop.RootObjects.Select(root => root.transform);
+        Transform found = null;
+        foreach (string segment in path.Split('/'))
+        {
+            string[] nameNumber = segment.Split('#');
+            int number = nameNumber.Length > 1 ? int.Parse(nameNumber[1]) : 1;
+            found = level.Where(node => node.name == nameNumber[0] && node.gameObject.activeInHierarchy).Skip(number - 1).FirstOrDefault();
+            if (found == null) return null;
+            Transform parent = found;
+            level = Enumerable.Range(0, parent.childCount).Select(parent.GetChild);
+        }
+        return found.gameObject;
     }
 
     static void Click(GameObject target)
