@@ -80,7 +80,14 @@ public static class Player
                 if (target.GetComponent<Slider>() != null) target.GetComponent<Slider>().value = value;
                 else target.GetComponent<Scrollbar>().value = value;
                 break;
-            case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest)); break;
+            case "key":
+                foreach (string key in rest.Split(' ')) Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key));
+                break;
+            case "scroll":
+                string[] amountKeys = rest.Split(' ', 2);
+                Input.SetAxis("Mouse ScrollWheel", float.Parse(amountKeys[0], System.Globalization.CultureInfo.InvariantCulture));
+                if (amountKeys.Length > 1) Execute("key", amountKeys[1]);
+                break;
             case "show": Show(Find(rest).transform, rest); break;
             case "tree":
                 foreach (GameObject root in rest.Length > 0 ? new[] { Find(rest) } : EngineLoop.RootObjects.ToArray())
