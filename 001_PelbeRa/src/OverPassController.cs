@@ -160,6 +160,7 @@ public class OverPassController : MonoBehaviour
             // Starts 1440 minutes before now and runs 2880 minutes, covering the window from -24h
             // to +24h.
             PassCheck(PropergatedTime, 2880, -1440);
+            TestGraph.UpdateFull(Col);
             Refresh = false;
 
         }
@@ -168,10 +169,12 @@ public class OverPassController : MonoBehaviour
         if (PastTime > PropergatedTime)
         {
             PassCheck(PastTime.AddHours(-12), 720, -720);
+            TestGraph.BackUpdateSegment(Col);
         }
         if (FutureTime < PropergatedTime)
         {
             PassCheck(FutureTime.AddHours(12), 720, 0);
+            TestGraph.ForwardUpdateSegment(Col);
         }
 
 
@@ -252,6 +255,7 @@ public class OverPassController : MonoBehaviour
                 RefinePass(time.AddMinutes(-1), time);
                 CurrentSat.IsInPass = true;
                 CurrentSat.AOS = Duration;
+                CurrentSat.LOS = DateTime.MinValue;
 
                 Col[index] = CurrentSat.ColLegend;
 
@@ -498,6 +502,7 @@ public class OverPassController : MonoBehaviour
                 }
             }
         }
+        TestGraph.UpdateFull(Col);
         return TempSatButtonObj.GetComponent<Toggle>();
     }
 
@@ -533,6 +538,7 @@ public class OverPassController : MonoBehaviour
                 }
             }
         }
+        TestGraph.UpdateFull(Col);
         return TempGsButtonObj;
     }
 

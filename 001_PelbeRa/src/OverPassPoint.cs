@@ -58,9 +58,7 @@ public class OverPassPoint : MonoBehaviour
         ATime = (_JD.TimeNow() - AOS).TotalDays + tickerrorHour;
         LTime = (_JD.TimeNow() - LOS).TotalDays + tickerrorHour;
         Size.y = 27f;
-        // Only the minutes part of the span is used, so a 1 h 5 min pass sizes as 5 min: (5 +
-        // 0.00069) * 1.09375 ≈ 5.47 px.
-        Size.x = ((LOS - AOS).Minutes + 0.00069444446f) * 1.09375f;
+        Size.x = ((float)(LOS - AOS).TotalMinutes + 0.00069444446f) * 1.09375f;
 
         // Lower resolution end - Arbitrary
         if(Size.x < 2)
