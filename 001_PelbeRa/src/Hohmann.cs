@@ -75,8 +75,10 @@ public class Hohmann : MonoBehaviour
         // Working stays true until the last window has been listed, so CalcTransfer ignores clicks
         // during that time.
         Working = true;
+        try
+        {
         // Old option buttons are removed one every 0.04 s before the new list is built.
-        foreach (Transform child in ContentHolder.transform)
+        foreach (NewTransferButton child in ContentHolder.GetComponentsInChildren<NewTransferButton>())
         {
             Destroy(child.gameObject);
             yield return new WaitForSeconds(0.04f);
@@ -124,8 +126,12 @@ public class Hohmann : MonoBehaviour
             transferButton.Pos = currentPlanetStart.P;
             transferButton.Vel = SetVelocity;
         }
-        Working = false;
+        }
+        finally { Working = false; }
     }
+
+    // Closing the window stops the search, so a later click may start a new one.
+    void OnDisable() { Working = false; }
 
     /// <summary>
     /// Builds the transfer line by interpolating between the positions of the origin and destination planets from departure to arrival.

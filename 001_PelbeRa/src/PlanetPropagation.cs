@@ -202,22 +202,21 @@ public class PlanetPropagation : MonoBehaviour
 
             r = (a_now * 1.495978707e+8) * (1 - e_now * cos_deg(M));
 
-            // Uses nu from the previous call, as nu is set only a few lines below.
-            he_on_rp = (Math.Sqrt(1.32712440018e+11 * p) * e_now) / (r * p) * sin_deg(nu);
             h_on_r = Math.Sqrt(1.32712440018e+11 * p) / r;
 
             nu = 2 * atan_deg(Math.Sqrt((1 + e_now) / (1 - e_now)) * tan_deg(M / 2));
+            he_on_rp = (Math.Sqrt(1.32712440018e+11 * p) * e_now) / (r * p) * sin_deg(nu);
 
             x = r * (cos_deg(long_node_now) * cos_deg(omega + nu) - sin_deg(long_node_now) * sin_deg(omega + nu) * cos_deg(I_now));
             y = r * (sin_deg(long_node_now) * cos_deg(omega + nu) + cos_deg(long_node_now) * sin_deg(omega + nu) * cos_deg(I_now));
             z = r * (sin_deg(omega + nu) * sin_deg(I_now));
 
             V.x = x * he_on_rp - h_on_r * (cos_deg(long_node_now) * sin_deg(omega + nu) + sin_deg(long_node_now) * cos_deg(omega + nu) * cos_deg(I_now));
-            V.y = y * he_on_rp - h_on_r * (sin_deg(long_node_now) * sin_deg(omega + nu) - cos_deg(long_node_now) * cos_deg(omega + nu) * cos_deg(I_now));
-            V.z = z * he_on_rp + h_on_r * (sin_deg(I_now) * cos_deg(omega + nu));
+            V.z = y * he_on_rp - h_on_r * (sin_deg(long_node_now) * sin_deg(omega + nu) - cos_deg(long_node_now) * cos_deg(omega + nu) * cos_deg(I_now));
+            V.y = z * he_on_rp + h_on_r * (sin_deg(I_now) * cos_deg(omega + nu));
 
 
-            // Y and Z are swapped so the ecliptic plane lies on Unity's horizontal x-z plane.
+            // Y and Z are swapped, in V above and in P here, so the ecliptic plane lies on Unity's horizontal x-z plane.
             P.x = x_ecl;
             P.y = z_ecl;
             P.z = y_ecl;

@@ -66,6 +66,7 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
     private Vector3d DeparturePos;
     private Vector3d DepartureVel;
     private bool HasTransfer;
+    private GameObject transferLine;                               // The transfer path about the Sun
 
     private double MU;                                             // Gravity partem
 
@@ -82,6 +83,7 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
     public void Initialize()
     {
         Jsondata = new SatData();           // Initialise class for formatting future export data    
+        Jsondata.planet = Planet.GetComponent<PlanetPropagation>().PlanetNumber;
         _JD = JulianDate.Instance;          // Get ref to time
         _transform = GetComponent<Transform>();
         tle = new Tle(Name, Line1, Line2);      // Format TLE as Tle class
@@ -174,7 +176,6 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
         Jsondata.name = Name;
         Jsondata.line1 = Line1;
         Jsondata.line2 = Line2;
-        Jsondata.planet = Planet.GetComponent<PlanetPropagation>().PlanetNumber;
         Jsondata.fov = FOV;
         Jsondata.favourite = Favourite;
     }
@@ -243,6 +244,8 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
         PreviousPlanet = oldPlanet;
         FuturePlanet = NewPlanet;
         HasTransfer = true;
+        Destroy(transferLine);
+        transferLine = LineManager.Instance.CreatePoints(points.ToArray(), Enumerable.Range(0, points.Count).ToArray(), Enumerable.Repeat(Color.yellow, points.Count).ToArray());
     }
 
     // Update all position variables or stop updates based on satellites reentry state
@@ -319,13 +322,16 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
             // During the transfer the state is propagated about the Sun, and kilometres are
             // divided by one astronomical unit, then scaled by 100.
             MU = 1.327124400180E+11;
-            // DeparturePos and DepartureVel are overwritten each frame with the propagated state.
-            OrbitUpdate.UVPropagate(ref DeparturePos, ref DepartureVel, SatDeparture, SatTime);
+            // Each frame propagates the departure state, which is in the planets' Unity axis order
+            // (y up); the elements shown are taken in ecliptic order (z up).
             EciPosition = DeparturePos;
             Velocity = DepartureVel;
-            Position.x = (float)(DeparturePos.x/1.495978707E+8);
-            Position.y = (float)(DeparturePos.z/1.495978707E+8);
-            Position.z = (float)(DeparturePos.y/1.495978707E+8);
+            OrbitUpdate.UVPropagate(ref EciPosition, ref Velocity, SatDeparture, SatTime);
+            EciPosition = new Vector3d(EciPosition.x, EciPosition.z, EciPosition.y);
+            Velocity = new Vector3d(Velocity.x, Velocity.z, Velocity.y);
+            Position.x = (float)(EciPosition.x/1.495978707E+8);
+            Position.y = (float)(EciPosition.z/1.495978707E+8);
+            Position.z = (float)(EciPosition.y/1.495978707E+8);
             _transform.position = Position * 100f;
 
         }
@@ -451,6 +457,7 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
     private void OnDestroy()
     {
         Destroy(orbitLine);
+        Destroy(transferLine);
         if (Label != null) { LabelManager.Instance.Delete(Label); }
         if (OverPassObj != null) { Destroy(OverPassObj.gameObject);}
         OverPassController.Instance.SatelliteRemove(this);
