@@ -149,6 +149,7 @@ public class GroundStationManager : MonoBehaviour {
             cam.SetTarget(cam.target.GetComponent<GroundstationPropagator>().Planet.transform);
         }
         for(int i = 0; i < GSProp.Count; i++) { 
+            if (cam.favourites.IsAFavourite(GSProp[i].transform)) { cam.favourites.RemoveFavourite(GSProp[i].transform); }
             Destroy(GSProp[i].gameObject);
         }
         GSProp.Clear();

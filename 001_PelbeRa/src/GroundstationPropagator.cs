@@ -86,12 +86,14 @@ public class GroundstationPropagator : MonoBehaviour {
     }
 
     /// <summary>
-    /// Removes the label, overpass entry and bars so nothing outlives the station.
+    /// Removes the label, overpass entry and bars and leaves the manager's list, so nothing outlives
+    /// the station.
     /// </summary>
     void OnDestroy() {
         if (Label != null) { LabelManager.Instance.Delete(Label); }
         OverPassController.Instance.GroundStationRemove(this);
         Destroy(OverPassObj);
         Destroy(OverPassBar);
+        FindObjectOfType<GroundStationManager>().Delete(gameObject);
     }
 }

@@ -66,6 +66,7 @@ public class SatelliteManager : MonoBehaviour
         // Here the satellite is listed before Initialize, while Populate lists it after.
         SatProp.Add(p);
         p.Initialize();                                 // Start
+        if (data.favourite) { cam.favourites.AddFavourite(p.transform); }
 
         
     }
@@ -118,6 +119,9 @@ public class SatelliteManager : MonoBehaviour
         JsonSat.Clear();
         for (int i = 0; i < SatProp.Count; i++)
         {
+            // Load reads the model (its index in SatelliteModels) and the favourite back.
+            SatProp[i].Jsondata.model = System.Array.IndexOf(SatelliteModels, SatProp[i].explodedViewObject);
+            SatProp[i].Jsondata.favourite = cam.favourites.IsAFavourite(SatProp[i].transform);
             JsonSat.Add(SatProp[i].Jsondata);
         }
         return JsonSat;
@@ -134,6 +138,8 @@ public class SatelliteManager : MonoBehaviour
         for (int i = 0; i < SatProp.Count; i++)
         {
             // Destroyed satellites leave the list through their OnDestroy calling Delete.
+            // Its favourite goes too, as with the trash, so no entry is left to a destroyed target.
+            if (cam.favourites.IsAFavourite(SatProp[i].transform)) { cam.favourites.RemoveFavourite(SatProp[i].transform); }
             Destroy(SatProp[i].gameObject);
         }
     }

@@ -106,7 +106,7 @@ public class SaveSceneFile : MonoBehaviour {
         SavedFile = JsonConvert.DeserializeObject<SavedScene>(File.ReadAllText(SavePath + LoadedFile + ".json"));
 
         for (int i = 0; i < SavedFile.Satellite.Count; i++) {
-            Sat.Load(SavedFile.Satellite[i], null);
+            Sat.Load(SavedFile.Satellite[i], Sat.SatelliteModels[SavedFile.Satellite[i].model]);
         }
 
         for (int j = 0; j < SavedFile.Groundstation.Count; j++) {
@@ -125,7 +125,7 @@ public class SaveSceneFile : MonoBehaviour {
             SavedFile = JsonConvert.DeserializeObject<SavedScene>(File.ReadAllText(SavePath + "Default.json"));
 
             for (int i = 0; i < SavedFile.Satellite.Count; i++) {
-                Sat.Load(SavedFile.Satellite[i], null);
+                Sat.Load(SavedFile.Satellite[i], Sat.SatelliteModels[SavedFile.Satellite[i].model]);
             }
 
             for (int j = 0; j < SavedFile.Groundstation.Count; j++) {

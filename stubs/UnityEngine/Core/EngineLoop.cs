@@ -100,20 +100,22 @@ namespace UnityEngine
         static void DestroyTree(GameObject go)
         {
             foreach (Transform t in go.transform.m_Children.ToArray()) DestroyTree(t.m_GameObject);
-            foreach (Component c in go.m_Components.ToArray()) DestroyComponent(c);
+            // As in Unity, the object and its components are still alive in their OnDestroy.
+            Component[] all = go.m_Components.ToArray();
+            foreach (Component c in all) DestroyComponent(c, false);
+            foreach (Component c in all) c.m_Destroyed = true;
             go.m_Destroyed = true;
         }
-        static void DestroyComponent(Component c)
+        static void DestroyComponent(Component c, bool mark = true)
         {
             if (c.m_Destroyed) return;
             if (c is MonoBehaviour mb)
             {
                 if (mb.m_OnEnabled) { mb.m_OnEnabled = false; Send(mb, Msg(mb).OnDisable); }
                 mb.StopAllCoroutines();
-                c.m_Destroyed = true;
                 if (mb.m_Awoken) Send(mb, Msg(mb).OnDestroy);
             }
-            c.m_Destroyed = true;
+            if (mark) c.m_Destroyed = true;
         }
 
         public static void Boot(params Assembly[] game)
