@@ -59,9 +59,9 @@ public static partial class SceneSetup
         data.sky = new GameObject("Sky").AddComponent<AzureSkyController>();
         ChecklistItem check = Ui<Image>("FuelCheck", launch).gameObject.AddComponent<ChecklistItem>();
         NewText("Text", check.transform);
-        check.untestedSprite = Blank("Untested");
-        check.passedTestSprite = Blank("Passed");
-        check.failedTestSprite = Blank("Failed");
+        check.untestedSprite = BlankSprite("Untested");
+        check.passedTestSprite = BlankSprite("Passed");
+        check.failedTestSprite = BlankSprite("Failed");
         check.gameObject.AddComponent<Toggle>().onValueChanged.AddListener(check.Resolve);
 
         // Video / simulation cross-fade (Space, P, O): a camera-plane video and two overlays.
@@ -94,13 +94,6 @@ public static partial class SceneSetup
             window.SetActive(false);
             NewToggle(menu, mainCanvas, false).onValueChanged.AddListener(window.SetActive);
             return window.transform;
-        }
-
-        static Sprite Blank(string name)
-        {
-            Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
-            sprite.name = name;
-            return sprite;
         }
     }
 }

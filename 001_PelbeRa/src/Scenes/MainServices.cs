@@ -70,10 +70,4 @@ public static partial class SceneSetup
         new GameObject("Patcher").AddComponent<LaunchPatcher>();
     }
 
-    static Sprite BlankSprite(string name)
-    {
-        Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
-        sprite.name = name;
-        return sprite;
-    }
 }

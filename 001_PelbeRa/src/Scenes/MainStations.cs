@@ -23,8 +23,6 @@ public static partial class SceneSetup
         new GameObject("DisplaySettings").AddComponent<Settings>();
     }
 
-    static Sprite Blank1() => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-
     static void BuildGroundStations()
     {
         GameObject station = Part("Station", mainPrefabs, 0, 0, 0);
@@ -50,9 +48,9 @@ public static partial class SceneSetup
     static void BuildFavourites()
     {
         Image star = Tip(Ui<Image>("Favourite", mainCanvas), "Add or remove the target from the favourites", 40, 480);
-        star.sprite = Blank1();
+        star.sprite = BlankSprite("Star");
         favourites = star.gameObject.AddComponent<Favourites>();
-        favourites.minusImage = Blank1();
+        favourites.minusImage = BlankSprite("Minus");
         favourites.Container = UiNode("FavouriteList", mainCanvas).transform;
         Button entry = Ui<Button>("FavButton", mainPrefabs);
         NewText("Name", entry.transform);

@@ -68,6 +68,14 @@ public static partial class SceneSetup
         return toggle;
     }
 
+    /// <summary>A blank placeholder for a sprite the scene would hold.</summary>
+    static Sprite BlankSprite(string name)
+    {
+        Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+        sprite.name = name;
+        return sprite;
+    }
+
     /// <summary>Prefabs sit under an inactive holder, so they get no messages until copied.</summary>
     static Transform PrefabHolder()
     {
