@@ -290,7 +290,7 @@ public class DataProcessor : MonoBehaviour
 		utc = DateTime.MinValue;
 		shortX = -100000;
 		longX = -100000;
-		string[] values = (line ?? "").Split(new char[] { ' ', '\t', '\r' },
+		string[] values = line.Split(new char[] { ' ', '\t', '\r' },
 				StringSplitOptions.RemoveEmptyEntries);
 		if (values.Length < 8 || values[0].StartsWith(":") || values[0].StartsWith("#"))
 		{
