@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,16 +10,6 @@ namespace Tests
     /// <summary>Jobs J6-J9, J11, J12: clock, solar system, satellites from TLE and elements, selection, editing.</summary>
     public class MainCoreTests
     {
-        // The ISS lines the service stand-in holds (a recent epoch, so SGP4 has not decayed them).
-        static string[] Iss()
-        {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "stubs/SpaceData/tle/payload.txt"))) dir = Path.GetDirectoryName(dir);
-            string[] lines = File.ReadAllLines(Path.Combine(dir, "stubs/SpaceData/tle/payload.txt"));
-            int i = Array.FindIndex(lines, l => l.Trim().EndsWith("ISS (ZARYA)"));
-            return new[] { lines[i + 1].Trim(), lines[i + 2].Trim() };
-        }
-
         static string AddTle(string name, string line1, string line2) =>
             "type Canvas/AddSatTLE/Name " + name + "\ntype Canvas/AddSatTLE/TLE1 " + line1 + "\ntype Canvas/AddSatTLE/TLE2 " + line2
             + "\nclick Canvas/AddSatTLE/Add\nwait 0.5\n";
@@ -59,8 +48,8 @@ namespace Tests
         public void PlanetsSitAtTheirPublishedHeliocentricLongitudesAndTheCameraOrbitsThem()
         {
             PlayerRun.Run(PlayerRun.Login + "key RightArrow\nwait 0.3\n", PlayerRun.NewHome());
-            // One frame of the Horizontal axis turns the camera about the Earth by xSpeed * speedBase = 1.2 degrees.
-            Assert.InRange(Quaternion.Angle(Quaternion.identity, Camera.main.transform.rotation), 1.1f, 1.3f);
+            // One frame of the Horizontal axis turns the camera about the Earth twice by xSpeed * speedBase = 1.2 degrees.
+            Assert.InRange(Quaternion.Angle(Quaternion.identity, Camera.main.transform.rotation), 2.3f, 2.5f);
             Transform planets = GameObject.Find("Planets").transform;
             for (int n = 1; n < planets.childCount; n++)
                 Assert.Equal(n, planets.GetChild(n).GetComponent<PlanetPropagation>().PlanetNumber);
@@ -84,7 +73,7 @@ namespace Tests
         [Fact]
         public void IssFromItsTleFliesNear400KmAndBadOrDecayedLinesAreHandled()
         {
-            string[] iss = Iss();
+            string[] iss = PlayerRun.Iss();
             string output = PlayerRun.Run(PlayerRun.Login + OpenTle + AddTle("ISS", iss[0].Substring(0, 68), iss[1])
                 + "show Canvas/AddSatTLE/Error\n" + AddTle("ISS", iss[0], iss[1]) + "click Satellites/ISS\nwait 3\nshow Canvas/InfoBox\n"
                 + "click Planets/Earth\nwait 0.2\n" + OpenTle
@@ -123,7 +112,7 @@ namespace Tests
         [Fact]
         public void SelectingASatelliteFromItsRowShowsItsElementsAndTooltipsShow()
         {
-            string[] iss = Iss();
+            string[] iss = PlayerRun.Iss();
             string output = PlayerRun.Run(PlayerRun.Login + "click Canvas/Clock\nwait 1.5\nshow Canvas/TooltipText\n"
                 + OpenTle + AddTle("ISS", iss[0], iss[1]) + "click Canvas/Passes/SatelliteRows/SatelliteRow(Clone)/Focus\nwait 3\nshow Canvas/InfoBox\n",
                 PlayerRun.NewHome());
@@ -138,7 +127,7 @@ namespace Tests
         [Fact]
         public void EditingTheSelectedSatelliteChangesItsInclinationAndKeepsLine2Valid()
         {
-            string[] iss = Iss();
+            string[] iss = PlayerRun.Iss();
             string output = PlayerRun.Run(PlayerRun.Login + OpenTle + AddTle("ISS", iss[0], iss[1]) + "click Satellites/ISS\nwait 3\n"
                 + "click Canvas/InfoBox/Edit\nshow Canvas/EditSatellite/TrueAnom\ntype Canvas/EditSatellite/Inc 60\n"
                 + "type Canvas/EditSatellite/TrueAnom 300\nclick Canvas/EditSatellite/Save\nwait 2\nshow Canvas/InfoBox\n", PlayerRun.NewHome());

@@ -61,9 +61,7 @@ namespace Tests
         [Fact]
         public void StationBarAndTableListTheIssPassesTheCsvKeepsThemAndAQuietHourListsNone()
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "stubs/SpaceData/tle/payload.txt"))) dir = Path.GetDirectoryName(dir);
-            string[] tle = File.ReadAllLines(Path.Combine(dir, "stubs/SpaceData/tle/payload.txt")).Skip(1).Take(2).ToArray();
+            string[] tle = PlayerRun.Iss();
             Orbit orbit = new Orbit(new Tle("ISS", tle[0], tle[1]));
             DateTime start = DateTime.UtcNow;
             var passes = Passes(orbit, start.AddHours(-25), start.AddHours(26));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 
 namespace Tests
 {
@@ -23,6 +24,21 @@ namespace Tests
             try { Player.Run(new StringReader(commands), home); }
             finally { Console.SetOut(oldOut); Console.SetError(oldError); }
             return text.ToString();
+        }
+
+        /// <summary>
+        /// The service stand-in's ISS lines with the run's date as their epoch and line 1's checksum
+        /// made again, as a user types a fresh TLE: SGP4 decays elements months past their epoch.
+        /// </summary>
+        public static string[] Iss()
+        {
+            string dir = AppContext.BaseDirectory, file = "stubs/SpaceData/tle/payload.txt";
+            while (!File.Exists(Path.Combine(dir, file))) dir = Path.GetDirectoryName(dir);
+            string[] lines = File.ReadAllLines(Path.Combine(dir, file)).Select(l => l.Trim()).ToArray();
+            int i = Array.IndexOf(lines, "0 ISS (ZARYA)");
+            DateTime today = DateTime.UtcNow;
+            string line1 = lines[i + 1].Substring(0, 18) + today.ToString("yy") + today.DayOfYear.ToString("000") + ".00000000" + lines[i + 1].Substring(32, 36);
+            return new[] { line1 + line1.Sum(c => char.IsDigit(c) ? c - '0' : c == '-' ? 1 : 0) % 10, lines[i + 2] };
         }
 
         public const string Login = "wait 11\ntype Canvas/Menus/Login/UserField demo\ntype Canvas/Menus/Login/PassField spacedata\nclick Canvas/Menus/Login/LoginButton\nwait 9\n";

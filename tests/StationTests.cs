@@ -12,19 +12,11 @@ namespace Tests
     /// <summary>Jobs J13, J14, J16, J17, J26, J27.</summary>
     public class StationTests
     {
-        static string[] Iss()
-        {
-            string dir = AppContext.BaseDirectory, file = "stubs/SpaceData/tle/payload.txt";
-            while (!File.Exists(Path.Combine(dir, file))) dir = Path.GetDirectoryName(dir);
-            string[] lines = File.ReadAllLines(Path.Combine(dir, file)).Select(l => l.Trim()).ToArray();
-            return lines.Skip(Array.IndexOf(lines, "0 ISS (ZARYA)") + 1).Take(2).ToArray();
-        }
-
         // Its Default.json, loaded at start, holds the ISS and the station Kiruna.
         static string HomeWithDefault()
         {
             string home = PlayerRun.NewHome();
-            string[] iss = Iss();
+            string[] iss = PlayerRun.Iss();
             Directory.CreateDirectory(Path.Combine(home, "SaveData"));
             File.WriteAllText(Path.Combine(home, "SaveData/Default.json"), "{\"Satellite\":[{\"name\":\"ISS\",\"line1\":\"" + iss[0] + "\",\"line2\":\"" + iss[1]
                 + "\",\"planet\":3}],\"Groundstation\":[{\"name\":\"Kiruna\",\"latitude\":67.86,\"longitude\":20.96,\"planet\":3}]}");
@@ -70,7 +62,7 @@ namespace Tests
         public void SavedSceneComesBackAfterClearAndDeleteRemovesItsFile()
         {
             string home = PlayerRun.NewHome();
-            string[] iss = Iss();
+            string[] iss = PlayerRun.Iss();
             string panel = "click Canvas/Scenes\ntype Canvas/ScenePanel/SceneName one\nclick Canvas/ScenePanel/";
             string output = PlayerRun.Run(PlayerRun.Login + "click Canvas/AddSatellite\nclick Canvas/AddSatelliteMenu/FromTLE\ntype Canvas/AddSatTLE/Name ISS\n"
                 + "type Canvas/AddSatTLE/TLE1 " + iss[0] + "\ntype Canvas/AddSatTLE/TLE2 " + iss[1] + "\nclick Canvas/AddSatTLE/Add\nwait 0.5\nclick Canvas/AddStation\n"

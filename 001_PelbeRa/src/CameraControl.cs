@@ -267,6 +267,13 @@ public class CameraControl : MonoBehaviour
                 y = Input.GetAxis("Vertical") * ySpeed * speedBase;
                 z = Input.GetAxis("Roll") * ySpeed * speedBase;
 
+                negDistance.z = -distance;
+                
+                transform.RotateAround(target.position, transform.up, -x);
+                transform.RotateAround(target.position, transform.right, y);
+                transform.RotateAround(target.position, transform.forward, z);
+                position = transform.rotation * negDistance + target.position;
+
 				
 				
 				if (Input.GetMouseButton(1) ) { 

@@ -282,25 +282,16 @@ public class DataProcessor : MonoBehaviour
 
 	/// <summary>
 	/// One line of the GOES X-ray 1-minute list: year month day hhmm MJD seconds short long.
-	/// Header and comment lines (':' or '#') and blank lines return false with both values
-	/// missing; a missing reading stays -1.00e+05, the value Graph skips.
+	/// A missing reading stays -1.00e+05, the value Graph skips.
 	/// </summary>
-	public bool ProcessXrayData(string line, out DateTime utc, out double shortX, out double longX)
+	public void ProcessXrayData(string line, out DateTime utc, out double shortX, out double longX)
 	{
-		utc = DateTime.MinValue;
-		shortX = -100000;
-		longX = -100000;
 		string[] values = line.Split(new char[] { ' ', '\t', '\r' },
 				StringSplitOptions.RemoveEmptyEntries);
-		if (values.Length < 8 || values[0].StartsWith(":") || values[0].StartsWith("#"))
-		{
-			return false;
-		}
 		int hhmm = int.Parse(values[3]);
 		utc = new DateTime(int.Parse(values[0]), int.Parse(values[1]), int.Parse(values[2]),
 				hhmm / 100, hhmm % 100, 0, DateTimeKind.Utc);
 		shortX = double.Parse(values[6], System.Globalization.CultureInfo.InvariantCulture);
 		longX = double.Parse(values[7], System.Globalization.CultureInfo.InvariantCulture);
-		return true;
 	}
 }

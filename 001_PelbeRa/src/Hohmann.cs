@@ -75,8 +75,6 @@ public class Hohmann : MonoBehaviour
         // Working stays true until the last window has been listed, so CalcTransfer ignores clicks
         // during that time.
         Working = true;
-        try
-        {
         // Old option buttons are removed one every 0.04 s before the new list is built.
         foreach (NewTransferButton child in ContentHolder.GetComponentsInChildren<NewTransferButton>())
         {
@@ -126,8 +124,7 @@ public class Hohmann : MonoBehaviour
             transferButton.Pos = currentPlanetStart.P;
             transferButton.Vel = SetVelocity;
         }
-        }
-        finally { Working = false; }
+        Working = false;
     }
 
     // Closing the window stops the search, so a later click may start a new one.
