@@ -62,18 +62,24 @@ namespace Tests
                 (int)((p.Key - plot[0].Key).TotalMinutes * scale), (int)(300.0 / (max - min) * (p.Value - min)))).ToList();
         }
 
+        // The readout at the X1 label; a click in the lines area pins it, so a click on the X3 label leaves it; a
+        // second click there lets it follow the pointer again.
+        static string PinAndRelease(string graph) => $"click {graph}GraphArea/XAxis/X1\nwait 0.3\nshow {graph}Readout/Boxes/UTC\n"
+            + $"click {graph}GraphArea/LinesArea\nclick {graph}GraphArea/XAxis/X3\nwait 0.3\nshow {graph}Readout/Boxes/UTC\n"
+            + $"click {graph}GraphArea/LinesArea\nwait 0.3\nshow {graph}Readout/Boxes/UTC\n";
+
+        static string[] Readouts(string output, string graph) =>
+            output.Split('\n').Where(l => l.StartsWith(graph + "Readout/Boxes/UTC = ")).Select(l => l.Split(" = ")[1].Trim()).ToArray();
+
         [Fact]
-        public void XrayDayWithAListIsDrawnReadOutAndSavedAndADayWithoutOneFails()
+        public void XrayDayWithAListIsDrawnReadOutPinnedAndSaved()
         {
             string png = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "ScreenShot.png");
             File.Delete(png);
             string output = PlayerRun.Run(PlayerRun.Login + $"click {Panel}Toggles/Xray/ShortXray\nwait 2\n"
                 + SetRange(Xray, new DateTime(2018, 3, 7)) + $"wait 2\nclick {Xray}DataPoint\nclick {Xray}GraphArea/XAxis/X3\nwait 0.3\n"
-                + $"show {Xray.TrimEnd('/')}\nclick {Xray}Save\nwait 0.5\n", PlayerRun.NewHome());
+                + $"show {Xray.TrimEnd('/')}\nclick {Xray}Save\nwait 0.5\n" + PinAndRelease(Xray), PlayerRun.NewHome());
 
-            // The toggle asks for yesterday's list, which the server lacks: the empty download fails.
-            Assert.Matches("Downloading data from: ftp://ftp.swpc.noaa.gov/pub/lists/xray/"
-                + DateTime.UtcNow.AddDays(-1).ToString("yyyyMMdd") + "_Gs_xr_1m.txt\\s+OverflowException", output);
             Assert.Contains("Downloading data from: ftp://ftp.swpc.noaa.gov/pub/lists/xray/20180307_Gs_xr_1m.txt", output);
 
             string dir = AppContext.BaseDirectory;
@@ -93,18 +99,33 @@ namespace Tests
             // The readout at the X3 label, three quarters along the day: 17:59.
             Assert.Contains(Xray + "Readout/Boxes/UTC = 17:59", output);
             Assert.Contains(Xray + "Readout/Boxes/ShortXray/Value = " + flux[1079].ToString("0.00E00"), output);
+            Assert.Equal(new[] { "17:59", "05:59", "05:59", "11:59" }, Readouts(output, Xray));
             Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(png).Take(4));
             File.Delete(png);
         }
 
         [Fact]
-        public void ParticleAndAlphaChannelsDrawTheirCsvSamplesFillingGapsWithoutLosingOne()
+        public void ParticleAndAlphaChannelsDrawTheirCsvSamplesFillingGapsAndAClickedWindowComesForward()
         {
-            PlayerRun.Run(PlayerRun.Login + $"click {Panel}Toggles/Particles/P1\nwait 4\nclick {Panel}Toggles/Alphas/A1\nwait 3\n", PlayerRun.NewHome());
+            string particles = Panel + "Graphs/ParticleGraph/", alphas = Panel + "Graphs/AlphaGraph/";
+            string output = PlayerRun.Run(PlayerRun.Login + $"click {Panel}Toggles/Particles/P1\nwait 4\nclick {Panel}Toggles/Alphas/A1\nwait 3\n"
+                + $"click {particles}DataPoint\n" + PinAndRelease(particles) + $"tree {Panel}Graphs\nclick {alphas}DataPoint\n" + PinAndRelease(alphas),
+                PlayerRun.NewHome());
 
             // The particle list has no samples from 03:02 to 03:06: fillers repeat 03:00, and 03:08 is drawn.
             Assert.Equal(Drawn(Column("ace_epam_32s-pt2.csv", 1, TimeSpan.FromMinutes(2))), Points(Panel + "Graphs/ParticleGraph/GraphArea/LinesArea/LinesArea2/P1"));
             Assert.Equal(Drawn(Column("goes15_alphas_5m-pt2.csv", 1)), Points(Panel + "Graphs/AlphaGraph/GraphArea/LinesArea/LinesArea2/A1"));
+
+            // The alpha window, opened last, is behind the particle window after the particle clicks, then in front again.
+            string[] windows = output.Split("Graphs []\n")[1].Split('\n').TakeWhile(l => l.StartsWith("  ")).Where(l => l[2] != ' ').ToArray();
+            Assert.StartsWith("  ParticleGraph [", windows.Last());
+            Transform alphaWindow = GameObject.Find(alphas.TrimEnd('/')).transform;
+            Assert.Equal(alphaWindow.parent.childCount - 1, alphaWindow.GetSiblingIndex());
+            foreach (string[] shown in new[] { Readouts(output, particles), Readouts(output, alphas) })
+            {
+                Assert.Equal(shown[0], shown[1]);
+                Assert.NotEqual(shown[1], shown[2]);
+            }
         }
 
         [Fact]

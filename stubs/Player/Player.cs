@@ -2,6 +2,7 @@
 // reading typed commands from its input that stand for the user's mouse and keyboard.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -12,6 +13,9 @@ using UnityEngine.UI;
 
 public static class Player
 {
+    // The object under the pointer and its parents.
+    static List<GameObject> s_Hovered = new List<GameObject>();
+
     public static int Main(string[] args)
     {
         Run(Console.In);
@@ -22,6 +26,7 @@ public static class Player
     public static void Run(TextReader input, string persistentDataPath = null)
     {
         EngineLoop.Reset();
+        s_Hovered = new List<GameObject>();
         if (persistentDataPath != null)
             Application.SetPaths(Application.dataPath, persistentDataPath);
         var lines = new BlockingCollection<string>();
@@ -80,6 +85,11 @@ public static class Player
                 if (target.GetComponent<Slider>() != null) target.GetComponent<Slider>().value = value;
                 else target.GetComponent<Scrollbar>().value = value;
                 break;
+            case "drag":
+                string[] pathMove = rest.Split(' ');
+                Drag(Find(pathMove[0]), float.Parse(pathMove[1], System.Globalization.CultureInfo.InvariantCulture),
+                    float.Parse(pathMove[2], System.Globalization.CultureInfo.InvariantCulture));
+                break;
             case "key":
                 foreach (string key in rest.Split(' ')) Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key));
                 break;
@@ -123,8 +133,27 @@ public static class Player
 
     static void Click(GameObject target)
     {
+        Hover(target);
         if (target.GetComponent<Button>() != null) { target.GetComponent<Button>().Press(); return; }
         if (target.GetComponent<Toggle>() != null) { target.GetComponent<Toggle>().Press(); return; }
+        PointerEventData data = Press(target);
+        foreach (var handler in target.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(data);
+    }
+
+    /// <summary>Press on the object, begin a drag, move the pointer by (dx, dy) and drag; the button is released the frame after.</summary>
+    static void Drag(GameObject target, float dx, float dy)
+    {
+        Hover(target);
+        PointerEventData data = Press(target);
+        foreach (var handler in target.GetComponents<IBeginDragHandler>()) handler.OnBeginDrag(data);
+        Input.SetMousePosition(Input.mousePosition + new Vector3(dx, dy, 0f));
+        data.position = Input.mousePosition;
+        foreach (var handler in target.GetComponents<IDragHandler>()) handler.OnDrag(data);
+    }
+
+    /// <summary>The object becomes the one under the pointer and gets a left press.</summary>
+    static PointerEventData Press(GameObject target)
+    {
         EngineLoop.PointerTarget = target;
         Camera camera = Camera.main;
         Input.SetMousePosition(target.GetComponent<RectTransform>() != null || camera == null
@@ -132,7 +161,20 @@ public static class Player
         Input.PressMouse(0);
         var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
         foreach (var handler in target.GetComponents<IPointerDownHandler>()) handler.OnPointerDown(data);
-        foreach (var handler in target.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(data);
+        return data;
+    }
+
+    /// <summary>The objects newly under the pointer (the object and its parents) get pointer-enter, those no longer under it pointer-exit.</summary>
+    static void Hover(GameObject target)
+    {
+        var under = new List<GameObject>();
+        for (Transform node = target.transform; node != null; node = node.parent) under.Add(node.gameObject);
+        var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+        foreach (GameObject left in s_Hovered.Except(under).Where(g => g != null))
+            foreach (var handler in left.GetComponents<IPointerExitHandler>()) handler.OnPointerExit(data);
+        foreach (GameObject entered in under.Except(s_Hovered))
+            foreach (var handler in entered.GetComponents<IPointerEnterHandler>()) handler.OnPointerEnter(data);
+        s_Hovered = under;
     }
 
     static void Show(Transform node, string path)

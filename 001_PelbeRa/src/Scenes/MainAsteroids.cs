@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
 
@@ -45,7 +46,11 @@ public static partial class SceneSetup
         // Launch demo window: countdown, ascent gauges and a go/no-go check (Data, AzureSky).
         Transform launch = Window("Launch", "LaunchMenu");
         launch.gameObject.AddComponent<Image>().gameObject.AddComponent<UIAlphaMask>();
-        launch.gameObject.AddComponent<DragWindow>();
+        // The title bar drags the window (EventTrigger begin drag and drag).
+        DragWindow drag = launch.gameObject.AddComponent<DragWindow>();
+        GameObject titleBar = Ui<Image>("TitleBar", launch).gameObject;
+        OnPointer(titleBar, EventTriggerType.BeginDrag, drag.BeginDrag);
+        OnPointer(titleBar, EventTriggerType.Drag, drag.DragTheWindow);
         Data data = launch.gameObject.AddComponent<Data>();
         data.Tminus = NewText("Tminus", launch);
         data.TVelocity = NewText("Velocity", launch);
@@ -87,10 +92,11 @@ public static partial class SceneSetup
 
         new GameObject("RangeFan").AddComponent<LineRenderer>().gameObject.AddComponent<RangeFan>();
 
-        // A window under the canvas, shown and hidden by a menu toggle beside it.
+        // A window under the canvas at the middle of the screen, shown and hidden by a menu toggle beside it.
         static Transform Window(string name, string menu)
         {
             GameObject window = UiNode(name, mainCanvas);
+            window.transform.localPosition = new Vector3(960f, 540f, 0f);
             window.SetActive(false);
             NewToggle(menu, mainCanvas, false).onValueChanged.AddListener(window.SetActive);
             return window.transform;

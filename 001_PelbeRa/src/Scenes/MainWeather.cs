@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Vectrosity;
 
@@ -131,6 +132,11 @@ public static partial class SceneSetup
         Place(lines, 30f, 10f, 700f, 300f);
         GameObject zoomed = UiNode("LinesArea2", lines.transform);
         Place(zoomed, -350f, -150f, 700f, 300f).pivot = Vector2.zero;
+        // The pointer over the window or over its lines area (EventTrigger enter and exit).
+        OnPointer(window, EventTriggerType.PointerEnter, Call(graph, "SetMouseOverGraphTrue"));
+        OnPointer(window, EventTriggerType.PointerExit, Call(graph, "SetMouseOverGraphFalse"));
+        OnPointer(lines, EventTriggerType.PointerEnter, Call(graph, "SetGraphCursor"));
+        OnPointer(lines, EventTriggerType.PointerExit, Call(graph, "SetPIGICursor"));
         f["graphArea"] = area;
         f["linesArea"] = lines;
         f["linesArea2"] = zoomed;
@@ -234,6 +240,8 @@ public static partial class SceneSetup
         GameObject area = UiNode("GraphArea", alerts.transform);
         Place(area, 0f, -40f, 320f, 300f);
         alerts.graphArea = area;
+        OnPointer(area, EventTriggerType.PointerEnter, alerts.SetGraphCursor);
+        OnPointer(area, EventTriggerType.PointerExit, alerts.SetPIGICursor);
         alerts.dataPointCursorTexture = new Texture2D(16, 16);
         string[] kinds = { "Geo", "Solar", "Radio" };
         GameObject[][] bars = new GameObject[3][];

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -66,6 +67,16 @@ public static partial class SceneSetup
         Toggle toggle = Ui<Toggle>(name, parent);
         toggle.isOn = isOn;
         return toggle;
+    }
+
+    /// <summary>An EventTrigger entry on the object that calls the method on that pointer event.</summary>
+    static void OnPointer(GameObject node, EventTriggerType eventID, UnityAction call)
+    {
+        EventTrigger trigger = node.GetComponent<EventTrigger>();
+        if (trigger == null) trigger = node.AddComponent<EventTrigger>();
+        var entry = new EventTrigger.Entry { eventID = eventID };
+        entry.callback.AddListener(data => call());
+        trigger.triggers.Add(entry);
     }
 
     /// <summary>A blank placeholder for a sprite the scene would hold.</summary>
