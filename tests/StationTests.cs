@@ -93,10 +93,10 @@ namespace Tests
             double Shown(string what) => double.Parse(output.Split(what + ": ").Last().Split('\n')[0], CultureInfo.InvariantCulture);
             Assert.InRange(Shown("Latitude") - sat.Latitude, -0.3, 0.3);
             Assert.InRange(Shown("Longitude") - sat.Longitude, -0.3, 0.3);
-            // Day at the sub-solar point on the equator, night opposite.
+            // Day at the sub-solar point on the equator, night opposite; the map runs from 180 W on its left.
             Texture2D shade = (Texture2D)F("Canvas/MiniMap/Map/Shade").GetComponent<RawImage>().texture;
             double sun = (12 - JulianDate.Instance.TimeNow().TimeOfDay.TotalHours) * 15;
-            int X(double lon) => (int)(((180 - lon) % 360 + 360) % 360);
+            int X(double lon) => (int)(((lon + 180) % 360 + 360) % 360);
             Assert.Equal(0f, shade.GetPixel(X(sun), 90).a, 3);
             Assert.Equal(120 / 255f, shade.GetPixel(X(sun + 180), 90).a, 3);
         }
