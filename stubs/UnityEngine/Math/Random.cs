@@ -30,23 +30,5 @@ namespace UnityEngine
         public static float value => (Next() & 0x7FFFFFu) / 8388607f;
 
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
-
-        public static int Range(int minInclusive, int maxExclusive)
-        {
-            long span = (long)maxExclusive - minInclusive;
-            if (span == 0) return minInclusive;
-            long offset = (long)(Next() % (ulong)Math.Abs(span));
-            return (int)(span > 0 ? minInclusive + offset : minInclusive - offset);
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = value * 2f - 1f, phi = value * 2f * Mathf.PI, r = MathF.Sqrt(Math.Max(0f, 1f - z * z));
-                return new Vector3(r * MathF.Cos(phi), r * MathF.Sin(phi), z);
-            }
-        }
-        public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(value);
     }
 }
