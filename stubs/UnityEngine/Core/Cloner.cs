@@ -28,33 +28,18 @@ namespace UnityEngine
         }
         static bool IsEngineBase(Type t) => t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Transform) || t == typeof(Object) || t == typeof(object);
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                var o = (Object)RuntimeHelpers.GetUninitializedObject(original.GetType());
-                map[original] = o;
-                CopyAll(original, o, original.GetType(), map);
-                o.m_Destroyed = false;
-                o.m_InstanceID = Object.NewID();
-                o.m_Name = original.name + "(Clone)";
-                return o;
-            }
             var pairs = new List<(Component from, Component to)>();
             GameObject copy = CloneTree(src, map, pairs);
             copy.name = src.name + "(Clone)";
             foreach (var (from, to) in pairs) CopyFields(from, to, map);
             Transform t = copy.transform, st = src.transform;
-            if (position.HasValue) { t.SetParentRaw(parent); t.position = position.Value; t.rotation = rotation.Value; }
-            else if (parent != null && !worldStays) t.SetParentRaw(parent);
-            else
-            {
-                t.m_LocalPosition = st.position; t.m_LocalRotation = st.rotation;
-                if (parent != null) t.SetParent(parent, true);
-            }
+            if (parent != null) t.SetParentRaw(parent);
+            else { t.m_LocalPosition = st.position; t.m_LocalRotation = st.rotation; }
             EngineLoop.SyncTree(copy);
             return map[original] as Object;
         }

@@ -37,13 +37,11 @@ namespace UnityEngine
         public virtual bool isDone => m_IsDone;
         public virtual float progress => m_Progress;
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
         protected internal void SetProgress(float value) => m_Progress = value;
         protected internal void Complete()
         {
             if (m_IsDone) return;
             m_IsDone = true; m_Progress = 1f;
-            completed?.Invoke(this);
         }
     }
 

@@ -193,11 +193,7 @@ namespace UnityEngine
             gameObjects.Clear(); behaviours.Clear(); s_StartQueue.Clear(); s_DestroyQueue.Clear(); Coroutine.s_All.Clear();
             s_Defer = 0; s_EndOfFrame = s_InFrame = s_QuitSent = false;
             QuitRequested = false; PointerTarget = null;
-            SceneManager.Reset(); Time.Reset(); Input.Reset();
-            // Other parts of the stand-in keep their static state in classes named *State with a static Reset().
-            foreach (Type t in typeof(EngineLoop).Assembly.GetTypes())
-                if (t.IsAbstract && t.IsSealed && t.Name.EndsWith("State"))
-                    t.GetMethod("Reset", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(null, null);
+            SceneManager.Reset(); Time.Reset(); Input.Reset(); RenderState.Reset();
         }
     }
 }

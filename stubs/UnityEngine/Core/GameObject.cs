@@ -29,13 +29,11 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string tag) => this.tag == tag;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy
         {
             get { for (Transform t = transform; t != null; t = t.m_Parent) if (!t.m_GameObject.m_Active) return false; return true; }
         }
-        public Scene scene => new Scene(transform.root.m_GameObject.m_Scene);
 
         public void SetActive(bool value)
         {
@@ -61,8 +59,7 @@ namespace UnityEngine
                 return componentType.IsInstanceOfType(transform) ? transform : null;
             }
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             Component c = Attach((Component)Activator.CreateInstance(componentType, true));
             Cloner.SerializerDefaults(c);
             if (c is MonoBehaviour mb) EngineLoop.Sync(mb);
@@ -75,31 +72,17 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components) if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-            return null;
-        }
-        public Component[] GetComponents(Type type) => Collect(type, false, false, false, false).ToArray();
-        public T[] GetComponents<T>() => Cast<T>(Collect(typeof(T), false, false, false, false));
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => First(Collect(type, true, false, includeInactive, true));
+        public T[] GetComponents<T>() => Cast<T>(Collect(typeof(T), false, false, false));
+        public Component GetComponentInChildren(Type type, bool includeInactive = false) => First(Collect(type, true, includeInactive, true));
         public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Collect(type, true, false, includeInactive, false).ToArray();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Cast<T>(Collect(typeof(T), true, false, includeInactive, false));
-        public Component GetComponentInParent(Type type) => First(Collect(type, false, true, true, true));
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Cast<T>(Collect(typeof(T), true, includeInactive, false));
 
         static Component First(List<Component> l) => l.Count > 0 ? l[0] : null;
         static T[] Cast<T>(List<Component> l) { var a = new T[l.Count]; for (int i = 0; i < a.Length; i++) a[i] = (T)(object)l[i]; return a; }
-        List<Component> Collect(Type type, bool children, bool parents, bool includeInactive, bool first)
+        List<Component> Collect(Type type, bool children, bool includeInactive, bool first)
         {
             var list = new List<Component>();
-            if (parents)
-            {
-                for (Transform t = transform; t != null && !(first && list.Count > 0); t = t.m_Parent)
-                    if (includeInactive || t.m_GameObject.activeInHierarchy) Add(t.m_GameObject, type, list, first);
-            }
-            else if (!children) Add(this, type, list, first);
+            if (!children) Add(this, type, list, first);
             else if (includeInactive || activeInHierarchy) Walk(transform, type, list, includeInactive, first);
             return list;
         }
@@ -142,14 +125,6 @@ namespace UnityEngine
             foreach (Transform c in t.m_Children)
                 if (c.m_GameObject.m_Active && !c.m_Destroyed) { GameObject g = Search(c, name); if (g != null) return g; }
             return null;
-        }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject g in EngineLoop.gameObjects) if (!g.m_Destroyed && g.tag == tag && g.activeInHierarchy) list.Add(g);
-            return list.ToArray();
         }
     }
 }

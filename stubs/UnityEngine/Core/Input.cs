@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Input
     {
-        static readonly HashSet<KeyCode> s_PendKeys = new HashSet<KeyCode>(), s_Keys = new HashSet<KeyCode>(), s_KeysUp = new HashSet<KeyCode>(), s_Released = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_PendKeys = new HashSet<KeyCode>(), s_Keys = new HashSet<KeyCode>();
         static readonly HashSet<int> s_PendMouse = new HashSet<int>(), s_Mouse = new HashSet<int>(), s_MouseUp = new HashSet<int>(), s_MouseReleased = new HashSet<int>();
         static readonly Dictionary<string, float> s_PendAxes = new Dictionary<string, float>(), s_Axes = new Dictionary<string, float>();
 
@@ -17,7 +17,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_KeysUp.Contains(key);
         public static bool GetMouseButton(int button) => s_Mouse.Contains(button);
         public static bool GetMouseButtonDown(int button) => s_Mouse.Contains(button);
         public static bool GetMouseButtonUp(int button) => s_MouseUp.Contains(button);
@@ -32,7 +31,7 @@ namespace UnityEngine
         static void Move<T>(HashSet<T> from, HashSet<T> to) { to.Clear(); to.UnionWith(from); from.Clear(); }
         internal static void BeginFrame()
         {
-            Move(s_Released, s_KeysUp); Move(s_PendKeys, s_Keys);
+            Move(s_PendKeys, s_Keys);
             Move(s_MouseReleased, s_MouseUp); Move(s_PendMouse, s_Mouse);
             s_Axes.Clear();
             foreach (var kv in s_PendAxes) s_Axes[kv.Key] = kv.Value;
@@ -40,13 +39,13 @@ namespace UnityEngine
         }
         public static void EndFrame()
         {
-            Move(s_Keys, s_Released); s_KeysUp.Clear();
+            s_Keys.Clear();
             Move(s_Mouse, s_MouseReleased); s_MouseUp.Clear();
             s_Axes.Clear();
         }
         internal static void Reset()
         {
-            foreach (var s in new[] { s_PendKeys, s_Keys, s_KeysUp, s_Released }) s.Clear();
+            foreach (var s in new[] { s_PendKeys, s_Keys }) s.Clear();
             foreach (var s in new[] { s_PendMouse, s_Mouse, s_MouseUp, s_MouseReleased }) s.Clear();
             s_PendAxes.Clear(); s_Axes.Clear();
             mousePosition = Vector3.zero;

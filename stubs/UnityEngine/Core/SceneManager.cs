@@ -6,7 +6,6 @@ namespace UnityEngine.SceneManagement
 {
     internal sealed class SceneData
     {
-        public string name;
         public int buildIndex;
     }
 
@@ -14,34 +13,23 @@ namespace UnityEngine.SceneManagement
     {
         readonly SceneData m_Data;
         internal Scene(SceneData data) { m_Data = data; }
-        public string name => m_Data?.name;
         public int buildIndex => m_Data?.buildIndex ?? -1;
-        public bool isLoaded => m_Data != null;
-        public bool IsValid() => m_Data != null;
     }
 
     public static class SceneManager
     {
-        static readonly SortedDictionary<int, (string name, Action build)> s_Build = new SortedDictionary<int, (string, Action)>();
+        static readonly SortedDictionary<int, Action> s_Build = new SortedDictionary<int, Action>();
         static readonly List<(AsyncOperation op, int index, int frame)> s_Pending = new List<(AsyncOperation, int, int)>();
         static SceneData s_Active, s_Dont;
-        internal static SceneData DontDestroyScene => s_Dont ??= new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 };
-        internal static SceneData CurrentScene => s_Active ??= new SceneData { name = "", buildIndex = -1 };
+        internal static SceneData DontDestroyScene => s_Dont ??= new SceneData { buildIndex = -1 };
+        internal static SceneData CurrentScene => s_Active ??= new SceneData { buildIndex = -1 };
 
-        public static void RegisterScene(int buildIndex, string name, Action build) => s_Build[buildIndex] = (name, build);
+        public static void RegisterScene(int buildIndex, string name, Action build) => s_Build[buildIndex] = build;
         public static Scene GetActiveScene() => new Scene(CurrentScene);
 
-        static int IndexOf(string name)
-        {
-            foreach (var kv in s_Build) if (kv.Value.name == name) return kv.Key;
-            return -1;
-        }
-        public static void LoadScene(int sceneBuildIndex) => Request(sceneBuildIndex, true);
-        public static void LoadScene(string sceneName) => Request(IndexOf(sceneName), true);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(sceneBuildIndex, false);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Request(IndexOf(sceneName), false);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(sceneBuildIndex);
 
-        static AsyncOperation Request(int index, bool sync)
+        static AsyncOperation Request(int index)
         {
             if (!s_Build.ContainsKey(index))
             {
@@ -49,7 +37,7 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             var op = new AsyncOperation();
-            s_Pending.Add((op, index, sync ? -1 : Time.frameCount));
+            s_Pending.Add((op, index, Time.frameCount));
             return op;
         }
 
@@ -67,9 +55,9 @@ namespace UnityEngine.SceneManagement
 
         internal static void LoadNow(int index)
         {
-            if (!s_Build.TryGetValue(index, out var entry)) { Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings"); return; }
+            if (!s_Build.TryGetValue(index, out Action build)) { Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings"); return; }
             SceneData old = s_Active;
-            s_Active = new SceneData { name = entry.name, buildIndex = index };
+            s_Active = new SceneData { buildIndex = index };
             foreach (GameObject g in EngineLoop.RootObjects)
                 if (g.m_Scene == old && old != null)
                 {
@@ -77,7 +65,7 @@ namespace UnityEngine.SceneManagement
                 }
             Time.LevelLoaded();
             EngineLoop.s_Defer++;
-            try { entry.build(); }
+            try { build(); }
             catch (Exception e) { Debug.LogException(e); }
             finally { EngineLoop.s_Defer--; }
             EngineLoop.SyncAll();
