@@ -12,7 +12,6 @@ namespace Vectrosity
     {
         public string name;
         public List<Vector2> points2;
-        public float lineWidth;
         public LineType lineType;
         public bool active = true;
         Color lineColor = Color.white;
@@ -24,7 +23,6 @@ namespace Vectrosity
         {
             this.name = name;
             points2 = points;
-            lineWidth = width;
             this.lineType = lineType;
         }
 
@@ -47,11 +45,6 @@ namespace Vectrosity
         {
             while (colors.Count <= index) colors.Add(lineColor);
             colors[index] = c;
-        }
-
-        public Color GetColor(int index)
-        {
-            return index < colors.Count ? colors[index] : lineColor;
         }
 
         // Rebuilding the mesh in Vectrosity: here the segment colours follow the point count.

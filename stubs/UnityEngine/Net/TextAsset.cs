@@ -9,7 +9,6 @@ namespace UnityEngine
 
         internal TextAsset(byte[] content) { this.content = content; }
 
-        public byte[] bytes => content;
         public string text => new StreamReader(new MemoryStream(content)).ReadToEnd();
     }
 }

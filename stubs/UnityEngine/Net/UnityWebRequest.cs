@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: UnityWebRequest, its async operation and download handler (UnityEngine.Networking).
-using System;
 using System.Text;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         NetTransfer transfer;
 
@@ -27,9 +26,6 @@ namespace UnityEngine.Networking
         public bool isDone => transfer != null && transfer.done;
         public string error => isDone ? transfer.error : null;
         public bool isNetworkError => isDone && transfer.networkError;
-        public bool isHttpError => isDone && transfer.code >= 400;
-        public long responseCode => isDone ? transfer.code : 0;
-        public void Dispose() { }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -40,12 +36,11 @@ namespace UnityEngine.Networking
         public override float progress => webRequest.isDone ? 1f : 0f;
     }
 
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         internal NetTransfer transfer;
         public byte[] data => transfer != null && transfer.done ? transfer.body : null;
         public string text => data == null ? null : Encoding.UTF8.GetString(data);
-        public void Dispose() { }
     }
 
     public sealed class DownloadHandlerBuffer : DownloadHandler { }

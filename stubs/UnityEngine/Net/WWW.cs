@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine: WWW (legacy web request, a yield instruction until done).
-using System;
 using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         readonly NetTransfer transfer;
 
@@ -22,6 +21,5 @@ namespace UnityEngine
         public byte[] bytes => isDone ? transfer.body : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
         public Dictionary<string, string> responseHeaders => isDone ? transfer.headers : new Dictionary<string, string>();
-        public void Dispose() { }
     }
 }

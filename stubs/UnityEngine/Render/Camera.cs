@@ -6,11 +6,7 @@ namespace UnityEngine
         static Camera cachedMain;
 
         public float fieldOfView { get; set; } = 60f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
@@ -44,19 +40,19 @@ namespace UnityEngine
 
         internal static void ResetMain() => cachedMain = null;
 
-        float HalfHeight => orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+        float HalfHeight => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         // x, y in 0..1 across the camera's rect; z is the depth along the view direction.
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float d = orthographic ? 1f : l.z, h = HalfHeight;
+            float d = l.z, h = HalfHeight;
             return new Vector3(0.5f + 0.5f * l.x / (d * h * aspect), 0.5f + 0.5f * l.y / (d * h), l.z);
         }
 
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
-            float d = orthographic ? 1f : position.z, h = HalfHeight;
+            float d = position.z, h = HalfHeight;
             Vector3 l = new Vector3((position.x * 2f - 1f) * d * h * aspect, (position.y * 2f - 1f) * d * h, position.z);
             return transform.position + transform.rotation * l;
         }
@@ -74,15 +70,13 @@ namespace UnityEngine
             return new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewport(position));
-
         // The ray starts on the near plane and runs away from the camera through the screen point.
         public Ray ScreenPointToRay(Vector3 pos)
         {
             Vector3 v = ScreenToViewport(pos);
             v.z = nearClipPlane;
             Vector3 origin = ViewportToWorldPoint(v);
-            Vector3 dir = orthographic ? transform.rotation * Vector3.forward : (origin - transform.position).normalized;
+            Vector3 dir = (origin - transform.position).normalized;
             return new Ray(origin, dir);
         }
     }

@@ -5,8 +5,7 @@ namespace UnityEngine
     {
         MinMaxGradient startColor = new MinMaxGradient(Color.white);
 
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
         public MainModule main => new MainModule(this);
 
         public struct MainModule

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Font, CharacterInfo, FontStyle (glyph advances from an Arial-like width table).
 namespace UnityEngine
 {
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { Normal }
 
     public struct CharacterInfo
     {
@@ -13,7 +13,6 @@ namespace UnityEngine
 
     public sealed class Font : Object
     {
-        public Font() : this("Arial") { }
         public Font(string name) { this.name = name; }
 
         public int fontSize { get; } = 16;

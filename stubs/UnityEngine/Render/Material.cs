@@ -24,9 +24,7 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => props[name] = value;
         public Color GetColor(string name) => props.TryGetValue(name, out object v) && v is Color c ? c : Color.white;
         public void SetFloat(string name, float value) => props[name] = value;
-        public float GetFloat(string name) => props.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public void SetTextureOffset(string name, Vector2 value) => props[name + "_ST.offset"] = value;
-        public Vector2 GetTextureOffset(string name) => props.TryGetValue(name + "_ST.offset", out object v) && v is Vector2 o ? o : Vector2.zero;
     }
 
     public sealed class Shader : Object

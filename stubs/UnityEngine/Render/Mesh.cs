@@ -3,12 +3,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
+    public enum MeshTopology { LineStrip = 4 }
 
     public struct CombineInstance
     {
         public Mesh mesh { get; set; }
-        public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
     }
 
@@ -17,34 +16,23 @@ namespace UnityEngine
         Vector3[] verts = new Vector3[0];
         Color[] cols = new Color[0];
         int[] indices = new int[0];
-        MeshTopology topology = MeshTopology.Triangles;
         internal Object owner; // the MeshFilter whose own instance this is
 
         public Mesh() { }
 
         internal Mesh CopyFor(Object newOwner) => new Mesh
         {
-            name = name + " Instance", verts = verts, cols = cols, indices = indices, topology = topology, owner = newOwner
+            name = name + " Instance", verts = verts, cols = cols, indices = indices, owner = newOwner
         };
 
         // Arrays are copied in and out, as Unity does, so the stored ones are never changed in place.
         public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = (Vector3[])value.Clone(); }
-        public int vertexCount => verts.Length;
         public Color[] colors { get => (Color[])cols.Clone(); set => cols = (Color[])value.Clone(); }
-
-        public int[] triangles
-        {
-            get => topology == MeshTopology.Triangles ? (int[])indices.Clone() : new int[0];
-            set { indices = (int[])value.Clone(); topology = MeshTopology.Triangles; }
-        }
 
         public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds = true)
         {
             this.indices = (int[])indices.Clone();
-            this.topology = topology;
         }
-
-        public int[] GetIndices(int submesh) => (int[])indices.Clone();
 
         public void Clear()
         {
@@ -71,7 +59,6 @@ namespace UnityEngine
                 anyColours |= m.cols.Length > 0;
                 for (int i = 0; i < m.verts.Length; i++) c.Add(i < m.cols.Length ? m.cols[i] : Color.white);
                 foreach (int i in m.indices) ix.Add(first + i);
-                topology = m.topology;
             }
             verts = v.ToArray();
             cols = anyColours ? c.ToArray() : new Color[0];

@@ -86,12 +86,6 @@ namespace UnityEngine
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
 
-        public int positionCount
-        {
-            get => points.Length;
-            set { Vector3[] p = new Vector3[value]; System.Array.Copy(points, p, System.Math.Min(value, points.Length)); points = p; }
-        }
-
         public void SetPosition(int index, Vector3 position)
         {
             Vector3[] p = (Vector3[])points.Clone();
@@ -158,7 +152,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-    public enum LightProbeUsage { Off, BlendProbes, UseProxyVolume = 4, CustomProvided = 8 }
-    public enum ReflectionProbeUsage { Off, BlendProbes, BlendProbesAndSkybox, Simple }
+    public enum ShadowCastingMode { Off, On }
+    public enum LightProbeUsage { Off, BlendProbes }
+    public enum ReflectionProbeUsage { Off, BlendProbes }
 }

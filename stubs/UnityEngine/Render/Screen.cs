@@ -8,7 +8,6 @@ namespace UnityEngine
         public static bool fullScreen { get; set; } = true;
 
         public static Resolution[] resolutions => new[] { Res(1280, 720), Res(1600, 900), Res(1920, 1080) };
-        public static Resolution currentResolution => Res(width, height);
 
         static Resolution Res(int w, int h) => new Resolution { width = w, height = h, refreshRate = 60 };
 
@@ -33,8 +32,8 @@ namespace UnityEngine
         public static int masterTextureLimit { get; set; }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorLockMode { None, Locked }
+    public enum CursorMode { Auto }
 
     public static class Cursor
     {

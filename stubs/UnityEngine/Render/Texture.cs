@@ -5,15 +5,13 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
         protected Texture() { }
         public virtual int width => 0;
         public virtual int height => 0;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public sealed class Texture2D : Texture
@@ -36,11 +34,10 @@ namespace UnityEngine
         public override int width => w;
         public override int height => h;
 
-        // Coordinates outside the texture repeat or clamp by wrapMode, as Unity's SetPixel/GetPixel do.
+        // Coordinates outside the texture repeat, as Unity's SetPixel/GetPixel do with the default wrap mode.
         int Index(int x, int y)
         {
-            if (wrapMode == TextureWrapMode.Clamp) { x = Math.Clamp(x, 0, w - 1); y = Math.Clamp(y, 0, h - 1); }
-            else { x = ((x % w) + w) % w; y = ((y % h) + h) % h; }
+            x = ((x % w) + w) % w; y = ((y % h) + h) % h;
             return y * w + x;
         }
 
