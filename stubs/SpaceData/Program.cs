@@ -10,7 +10,6 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -90,7 +89,6 @@ List<JsonObject> Tles(string type)
 
 app.MapPost("/login", async (HttpContext c) =>
 {
-    if (!c.Request.HasFormContentType) return Deny(c, "Bad username or password");
     var form = await c.Request.ReadFormAsync();
     string user = form["username"], password = form["password"];
     JsonNode u = FindUser(user);
@@ -122,8 +120,8 @@ app.MapGet("/spwx/status", (HttpContext c) => Authorized(c, () =>
 app.MapGet("/tle", (HttpContext c, string type, string time, int? page, int? page_size) => Authorized(c, () =>
 {
     int p = page ?? 1, size = page_size ?? 100;
-    if (!Regex.IsMatch(type, "^[a-z ]+$") || !File.Exists(TleFile(type)) || p < 1 || size < 1)
-        return Results.Json(new { msg = "Unknown type or bad page" }, statusCode: 400);
+    if (!File.Exists(TleFile(type)))
+        return Results.Json(new { msg = "Unknown type" }, statusCode: 400);
     List<JsonObject> all = Tles(type);
     bool timed = DateTime.TryParseExact(time, "yyyyMMddHHmm", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime t);
     return Results.Json(new JsonObject
@@ -131,7 +129,7 @@ app.MapGet("/tle", (HttpContext c, string type, string time, int? page, int? pag
         ["page"] = p,
         ["request_time"] = timed ? t.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : Now(),
         ["retrieval_time"] = Now(),
-        ["tle_results"] = new JsonArray(all.Skip((int)Math.Min((long)(p - 1) * size, int.MaxValue)).Take(size).ToArray<JsonNode>()),
+        ["tle_results"] = new JsonArray(all.Skip((p - 1) * size).Take(size).ToArray<JsonNode>()),
         ["total_pages"] = (all.Count + size - 1) / size,
     });
 }));
