@@ -15,9 +15,9 @@ public static partial class SceneSetup
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
     static void FillBuildSettings()
     {
-        SceneManager.RegisterScene(0, "Splash", BuildSplash);
-        SceneManager.RegisterScene(1, "Login", BuildLogin);
-        SceneManager.RegisterScene(2, "Main", BuildMain);
+        SceneManager.RegisterScene(0, BuildSplash);
+        SceneManager.RegisterScene(1, BuildLogin);
+        SceneManager.RegisterScene(2, BuildMain);
     }
 
     static GameObject Node(string name, Transform parent)

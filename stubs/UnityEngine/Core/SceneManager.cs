@@ -24,7 +24,7 @@ namespace UnityEngine.SceneManagement
         internal static SceneData DontDestroyScene => s_Dont ??= new SceneData { buildIndex = -1 };
         internal static SceneData CurrentScene => s_Active ??= new SceneData { buildIndex = -1 };
 
-        public static void RegisterScene(int buildIndex, string name, Action build) => s_Build[buildIndex] = build;
+        public static void RegisterScene(int buildIndex, Action build) => s_Build[buildIndex] = build;
         public static Scene GetActiveScene() => new Scene(CurrentScene);
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Request(sceneBuildIndex);
