@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -77,6 +78,41 @@ namespace Tests
             for (int i = 0; i < 40; i++) EngineLoop.Frame(0.1f);
             Assert.InRange(closedAt, 1f, 2.9f);
             Assert.Equal(closedAt, (float)distance.GetValue(camera));
+        }
+
+        [Fact]
+        public void APartPickedMidMoveKeepsTheViewDistanceLimitsRedTheirOwnBreachesAndTelemetryReadsAnyLocale()
+        {
+            Open(Body + "click CubeSat(Clone)/SolarPanelLeft\nclick CubeSat(Clone)/Antenna\nwait 0.5\n");
+            Transform antenna = GameObject.Find("/CubeSat(Clone)/Antenna").transform;
+            // The camera stands 10 units in front of the model; the part picked during the move to the
+            // panel is viewed from there too.
+            Assert.InRange(Vector3.Distance(GameObject.Find("DiagnosticsCamera").transform.position, antenna.position), 9.5f, 10.5f);
+
+            // Only an upper limit: the samples above it are red, and the crossing point lies on the line
+            // between the samples either side of it.
+            GraphDrawing graph = GameObject.Find(V + "Graph").GetComponent<GraphDrawing>();
+            VectorLine line = graph.GraphDrScr.vectorLine;
+            var colours = (System.Collections.Generic.List<Color>)typeof(VectorLine).GetField("colors", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(line);
+            graph.Drawing("Upper", new[] { 0.2f, 0.8f, 1.4f, 1.5f, 0.6f }, "u", 0, false, 1f, true);
+            Vector2[] p = line.points2.ToArray();
+            Assert.Equal(7, p.Length);
+            Assert.Equal(graph.graphRed, colours[3]);
+            Assert.Equal(0, (p[2].x - p[1].x) * (p[3].y - p[1].y) - (p[2].y - p[1].y) * (p[3].x - p[1].x), 1);
+            // Only a lower limit, with every sample above it: nothing is red.
+            graph.Drawing("Lower", new[] { 0.8f, 0.9f, 1.4f }, "u", 0.5f, true, 0, false);
+            Assert.DoesNotContain(graph.graphRed, colours);
+
+            // Where the locale's decimal separator is a comma, the values and limits read the same.
+            TelemData telemetry = UnityEngine.Object.FindObjectOfType<TelemData>();
+            telemetry.CreateAlert(out string[] expected);
+            Assert.Contains("SolarPanelLeft", expected);
+            string[] alerts;
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { telemetry.GetData(); telemetry.CreateAlert(out alerts); }
+            finally { CultureInfo.CurrentCulture = culture; }
+            Assert.Equal(expected, alerts);
         }
     }
 }

@@ -48,8 +48,8 @@ namespace Tests
         public void PlanetsSitAtTheirPublishedHeliocentricLongitudesAndTheCameraOrbitsThem()
         {
             PlayerRun.Run(PlayerRun.Login + "key RightArrow\nwait 0.3\n", PlayerRun.NewHome());
-            // One frame of the Horizontal axis turns the camera about the Earth twice by xSpeed * speedBase = 1.2 degrees.
-            Assert.InRange(Quaternion.Angle(Quaternion.identity, Camera.main.transform.rotation), 2.3f, 2.5f);
+            // One frame of the Horizontal axis turns the camera about the Earth by xSpeed * speedBase = 1.2 degrees.
+            Assert.InRange(Quaternion.Angle(Quaternion.identity, Camera.main.transform.rotation), 1.1f, 1.3f);
             Transform planets = GameObject.Find("Planets").transform;
             for (int n = 1; n < planets.childCount; n++)
                 Assert.Equal(n, planets.GetChild(n).GetComponent<PlanetPropagation>().PlanetNumber);
@@ -139,6 +139,29 @@ namespace Tests
             Assert.Equal(69, line2.Length);
             Assert.Equal("060.0000", line2.Substring(8, 8));
             Assert.InRange(double.Parse(line2.Substring(43, 8), CultureInfo.InvariantCulture), 299.9, 300.1);
+        }
+
+        [Fact]
+        public void EditingRefusesALowSemiMajorAxisRevivesACrashedSatelliteAndTakesAClearedStationField()
+        {
+            string[] iss = PlayerRun.Iss();
+            string s = "type Canvas/EditSatellite/", g = "type Canvas/AddStationMenu/";
+            string output = PlayerRun.Run(PlayerRun.Login + OpenTle + AddTle("Old", iss[0].Substring(0, 18) + "20" + iss[0].Substring(20), iss[1])
+                + "click Satellites/Old\nwait 3\nclick Canvas/InfoBox/Edit\n" + s + "SemiMajor 6000\nclick Canvas/EditSatellite/Save\nwait 0.2\n"
+                + "show Canvas/EditSatellite/SemiMajor\n" + s + "SemiMajor 42164\nclick Canvas/EditSatellite/Save\nwait 1\n"
+                + "click Planets/Earth\nwait 3\nclick Canvas/AddStation\n" + g + "Name Kiruna\n" + g + "Latitude 67.86\n" + g + "Longitude 20.96\n"
+                + "click Canvas/AddStationMenu/Add\nwait 0.3\nclick Planets/Earth/Kiruna\nwait 3\nclick Canvas/InfoBox/Edit\n"
+                + "type Canvas/EditStation/latitudeField\nclick Canvas/EditStation/Save\nwait 0.3\n", PlayerRun.NewHome());
+            // Below the 6578 km limit Save is off, so the form stays open.
+            Assert.Contains("Canvas/EditSatellite/SemiMajor [InputField] = 6000", output);
+            // The decayed satellite, raised to a geostationary orbit, flies again.
+            SatellitePropagator old = Sat("Old");
+            Assert.False(old.Crashed);
+            Assert.InRange(old.Altitude, 35000, 36600);
+            // An emptied latitude is taken as 0, as the form's check takes it.
+            GroundstationPropagator station = GameObject.Find("Planets/Earth/Kiruna").GetComponent<GroundstationPropagator>();
+            Assert.Equal(0, station.Lat);
+            Assert.Null(GameObject.Find("Canvas/EditStation"));
         }
     }
 }

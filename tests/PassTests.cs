@@ -48,6 +48,17 @@ namespace Tests
 
         static bool Near(DateTime a, DateTime b) => Math.Abs((a - b).TotalSeconds) < 3;
 
+        // Commands that add a station with a field of view of 160 degrees under the satellite at that time.
+        static string StationBelow(string name, Orbit o, DateTime t)
+        {
+            Vector3d p = o.PositionEci(t).Position;
+            double lat = Math.Atan2(p.z, Math.Sqrt(p.x * p.x + p.y * p.y)) * 180 / Math.PI;
+            double lon = ((Math.Atan2(p.y, p.x) - new Julian(t).ToGmst()) * 180 / Math.PI % 360 + 540) % 360 - 180;
+            string s = "type Canvas/AddStationMenu/";
+            return s + "Name " + name + "\n" + s + "Latitude " + lat.ToString(CultureInfo.InvariantCulture) + "\n" + s + "Longitude "
+                + lon.ToString(CultureInfo.InvariantCulture) + "\n" + s + "FOV 160\nclick Canvas/AddStationMenu/Add\n";
+        }
+
         // A Text of the pass table as the nth `show` printed it, by lines.
         static string[] Shown(string output, string name, int nth)
         {
@@ -117,6 +128,51 @@ namespace Tests
             double minutes = points.Sum(q => (q.LOS - q.AOS).TotalMinutes);
             int coloured = ((Texture2D)GameObject.Find("Canvas/Passes/Strip/Graph").GetComponent<RawImage>().texture).GetPixels32().Count(c => c.a > 0);
             Assert.InRange(coloured, minutes - points.Length, minutes + 2 * points.Length + 30);
+        }
+
+        [Fact]
+        public void EachStationsPassesAreItsOwnOneTableIsFilledAtATimeAndThePeriodShowsWhatItSends()
+        {
+            string[] tle = PlayerRun.Iss();
+            Orbit orbit = new Orbit(new Tle("ISS", tle[0], tle[1]));
+            // The sweep a toggle starts runs from 24 h before the simulated now (about 22 s on) to 24 h after:
+            // the ISS is overhead station A as it ends and overhead station B as it starts.
+            DateTime now = DateTime.UtcNow.AddSeconds(22);
+            string t = "\nclick Canvas/PassTable/", show = "\nshow Canvas/PassTable/AOStext", row = "click Canvas/Passes/SatelliteRows/SatelliteRow(Clone)\n";
+            string output = PlayerRun.Run(PlayerRun.Login + "click Canvas/AddStation\n" + StationBelow("A", orbit, now.AddHours(24).AddMinutes(-2)) + StationBelow("B", orbit, now.AddHours(-24).AddMinutes(1.5))
+                + "click Canvas/AddSatellite\nclick Canvas/AddSatelliteMenu/FromTLE\ntype Canvas/AddSatTLE/Name ISS\ntype Canvas/AddSatTLE/FovInput 160\n"
+                + "type Canvas/AddSatTLE/TLE1 " + tle[0] + "\ntype Canvas/AddSatTLE/TLE2 " + tle[1] + "\nclick Canvas/AddSatTLE/Add\nwait 0.5\n"
+                + row + "wait 0.5\n" + row + "wait 1" + t + "Calculate" + t + "Calculate\nwait 3" + show + t + "Calculate\nwait 3" + show
+                + string.Concat(Enumerable.Repeat(t + "Period/FromHour/Up", 24)) + t + "Period/ToDay/Up" + t + "Period/Confirm\nshow Canvas/PassTable/Period\nshow Canvas/PassTable/FromTimeText\n",
+                PlayerRun.NewHome());
+            // B's bar has no pass that began over A.
+            OverPassPoint[] points = GameObject.Find("Canvas/Passes/Bars").GetComponentsInChildren<OverPassPoint>();
+            Assert.NotEmpty(points);
+            Assert.All(points, q => Assert.True(q.LOS > q.AOS));
+            // A second Calculate while the first runs lists each pass once, as a lone Calculate does.
+            string[][] tables = output.Split("Canvas/PassTable/AOStext = ").Skip(1).Select(v => v.Split('\n')
+                .TakeWhile(l => DateTime.TryParseExact(l.Trim(), "dd-MMM-yyyy HH:mm:ss", CultureInfo.CurrentCulture, DateTimeStyles.None, out _)).ToArray()).ToArray();
+            Assert.NotEmpty(tables[1]);
+            Assert.Equal(tables[1], tables[0]);
+            // A day of hour steps changes the day too: the spinners show the start that Confirm sent.
+            string Shown1(string name) => output.Split("Canvas/PassTable/" + name + " = ")[1].Split('\n')[0].Trim();
+            string Spinner(string name) => Shown1("Period/" + name + "/Value");
+            DateTime from = DateTime.ParseExact(Shown1("FromTimeText"), "dd-MMM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+            Assert.Equal(from.ToString("yyyy M d H m"), string.Join(" ", new[] { "FromYear", "FromMonth", "FromDay", "FromHour", "FromMinute" }.Select(Spinner)));
+            Assert.Equal(DateTime.UtcNow.AddDays(1).Date, from.Date);
+
+            // Julian dates keep a dot as their decimal separator where the locale writes a comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                GameObject.Find("Canvas/PassTable/JulianDates").GetComponent<Toggle>().Press();
+                for (int i = 0; i < 40; i++) EngineLoop.Frame(0.05f);
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
+            string[] julian = GameObject.Find("Canvas/PassTable/AOStext").GetComponent<Text>().text.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+            Assert.NotEmpty(julian);
+            Assert.All(julian, j => Assert.InRange(double.Parse(j, CultureInfo.InvariantCulture), 2.46e6, 2.47e6));
         }
     }
 }

@@ -14,6 +14,22 @@ namespace Tests
             return home;
         }
 
+        /// <summary>
+        /// A copy of the build's data files in the home folder, to edit before a run that uses it
+        /// (Application.SetPaths); returns its path.
+        /// </summary>
+        public static string DataCopy(string home)
+        {
+            string data = Path.Combine(home, "Data");
+            foreach (string file in Directory.GetFiles(Path.Combine(UnityEngine.Application.dataPath, "Resources"), "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(data, Path.GetRelativePath(UnityEngine.Application.dataPath, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            return data;
+        }
+
         public static string Run(string commands, string home)
         {
             StringWriter text = new StringWriter();

@@ -6,14 +6,14 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job J30: the launch demo's countdown and ascent, CamSwap's key cross-fades, dragged windows.</summary>
+    /// <summary>Job J30: the launch demo's countdown and ascent, CamSwap's key cross-fades, dragged windows, Tab.</summary>
     public class SceneBehaviourTests
     {
         [Fact]
         public void LaunchCountsDownThenClimbsSpaceFadesTheVideoOutAndWindowsDrag()
         {
             string output = PlayerRun.Run(PlayerRun.Login + "click Canvas/LaunchMenu\nwait 1\nshow Canvas/Launch\nkey Space\nwait 0.2\nkey P\nwait 6\nshow Canvas/Launch\n"
-                + "drag Canvas/Launch/TitleBar 120 -40\ndrag Canvas/Launch/TitleBar 0 600\nclick Canvas/AsteroidsMenu\ndrag Canvas/AsteroidSearch/TitleBar 120 -40\n",
+                + "drag Canvas/Launch/TitleBar 120 -40\ndrag Canvas/Launch/TitleBar 0 600\nclick Canvas/AsteroidsMenu\ndrag Canvas/AsteroidSearch/TitleBar 120 -40\nkey Tab\nwait 0.1\n",
                 PlayerRun.NewHome());
 
             MatchCollection shown = Regex.Matches(output, @"Tminus = T ([-+])0:00:(\d\d\.\d\d)\nCanvas/Launch/Velocity = ([\d,]+)\n.*\nCanvas/Launch/Altitude = ([\d.]+)\n");
@@ -35,6 +35,8 @@ namespace Tests
             // Dragged by their title bars from the middle of the screen; a drag ending past the margin leaves the window.
             Assert.Equal(new Vector3(1080f, 500f, 0f), GameObject.Find("Canvas/Launch").transform.localPosition);
             Assert.Equal(new Vector3(1080f, 500f, 0f), GameObject.Find("Canvas/AsteroidSearch").transform.localPosition);
+            // Tab with no field selected leaves the focus alone.
+            Assert.DoesNotContain("InputNavigator", output);
         }
     }
 }

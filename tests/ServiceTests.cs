@@ -92,10 +92,13 @@ namespace Tests
             string foreign = "access." + Convert.ToBase64String(Encoding.UTF8.GetBytes("demo")) + ".4102444800.000000000000000000000000." + new string('0', 64);
             Task swap = Task.Run(() => { if (SpinWait.SpinUntil(() => token.GetValue(null) != null, 60000)) token.SetValue(null, foreign); });
             string home = PlayerRun.NewHome();
-            string output = PlayerRun.Run(PlayerRun.Login + Open + "click " + Panel + "UpdateAllButton\nwait 2\nshow " + Panel + "AllMessage\n", home);
+            string output = PlayerRun.Run(PlayerRun.Login + Open + "click " + Panel + "UpdateAllButton\nwait 2\nshow " + Panel + "AllMessage\nkey B\nwait 3\n", home);
             Assert.Contains("Canvas/Catalog/AllMessage = Failed!", output);
             Assert.Contains("failed 401 UNAUTHORIZED", output);
+            // Key B: every page refused, so the download ends with no catalogue written.
+            Assert.Contains("\ndone\n", output);
             Assert.False(File.Exists(Path.Combine(home, "SaveData/Catalog/Payload.json")));
+            Assert.False(File.Exists(Path.Combine(home, "SaveData/Catalog/Debris.json")));
             ApiWeatherScales scales = UnityEngine.Object.FindObjectOfType<ApiWeatherScales>();
             Assert.Equal(scales.HazardScaleColors[0], scales.GCurrent.color);
             Assert.True((bool)typeof(ApiHandler).GetProperty("RefreshNeeded", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));

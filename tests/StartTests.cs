@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -11,13 +13,19 @@ namespace Tests
         [Fact]
         public void SplashThenLoginLoadsAsteroidsAndStarsAndOpensMainScene()
         {
-            string output = PlayerRun.Run(PlayerRun.Login, PlayerRun.NewHome());
+            // In a locale whose decimal separator is a comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            string output;
+            try { output = PlayerRun.Run(PlayerRun.Login, PlayerRun.NewHome()); }
+            finally { CultureInfo.CurrentCulture = culture; }
             Assert.Contains("LOADASTEROIDS", output);
             Assert.Contains("DONE", output);
             Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
             Assert.Equal(220, AsteroidManager.Instance.transform.childCount);
             Assert.Equal("Ceres", AsteroidManager.Instance.list[1].name);
             Assert.True(StarFieldCreator.Instance.progress >= 0.99f);
+            Assert.InRange(AsteroidManager.Instance.list[1].SemiMajor, 2.7, 2.8);
         }
 
         [Fact]
@@ -26,7 +34,31 @@ namespace Tests
             string output = PlayerRun.Run("wait 11\ntype Canvas/Menus/Login/UserField demo\ntype Canvas/Menus/Login/PassField nope\n"
                 + "click Canvas/Menus/Login/LoginButton\nwait 2\nshow Canvas/Message\n", PlayerRun.NewHome());
             Assert.Contains("Canvas/Message = Incorrect <color=red>Username & Password</color>", output);
+            Assert.DoesNotContain("no host", output);
             Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        }
+
+        [Fact]
+        public void RejectedStoredTokenGivesWayToTheTypedLoginAndAStarCatalogueEndingInANewlineLoads()
+        {
+            string home = PlayerRun.NewHome(), data = PlayerRun.DataCopy(home), dataPath = Application.dataPath;
+            File.AppendAllText(Path.Combine(data, "Resources/_DataFiles/Starfield.csv"), "\n");
+            File.WriteAllText(Path.Combine(home, "user.dat"), "{\"userName\":\"demo\",\"refreshToken\":\"stale\",\"rememberMe\":true}");
+            // A new program holds no token yet; the tests run in one process.
+            typeof(ApiHandler).GetProperty("RefreshToken", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Application.SetPaths(data, home);
+            string output;
+            try
+            {
+                output = PlayerRun.Run("wait 11\nclick Canvas/Menus/Quick/LoginButton\nwait 2\nshow Canvas/Message\n"
+                    + "type Canvas/Menus/Login/PassField spacedata\nclick Canvas/Menus/Login/LoginButton\nwait 9\n", home);
+            }
+            finally { Application.SetPaths(dataPath, null); }
+            Assert.Contains("Canvas/Message = Incorrect <color=red>Username & Password</color>", output);
+            Assert.DoesNotContain("no host", output);
+            Assert.Equal(1, output.Split("attempting login with token").Length - 1);
+            Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+            Assert.True(StarFieldCreator.Instance.progress >= 0.99f);
         }
 
         [Fact]

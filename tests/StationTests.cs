@@ -49,13 +49,19 @@ namespace Tests
         {
             string output = PlayerRun.Run(PlayerRun.Login + "click Satellites/ISS\nwait 3\nclick Canvas/Favourite\nclick Planets/Earth\nwait 3\n"
                 + "show Canvas/FavouriteList\nclick Canvas/FavouriteList/FavButton(Clone)\nwait 3\nshow Canvas/InfoBox/Name\nclick Canvas/Trash\nwait 3\n"
-                + "click Planets/Earth/Kiruna\nwait 3\nclick Canvas/Trash\nwait 3\n", HomeWithDefault());
+                + "click Planets/Earth/Kiruna\nwait 3\nclick Canvas/Trash\nwait 3\nclick Canvas/AsteroidsMenu\ntype Canvas/AsteroidSearch/SearchField h\n"
+                + "click Canvas/AsteroidSearch/SearchButton\nwait 1\nclick Canvas/AsteroidSearch/List/Content/AsteroidButton(Clone)\nwait 0.5\n"
+                + "click Asteroids/Hebe\nwait 3\nclick Canvas/Trash\nwait 0.5\n", HomeWithDefault());
             Assert.Contains("Canvas/FavouriteList/FavButton(Clone)/Name = ISS", output);
             Assert.Contains("Canvas/InfoBox/Name = ISS", output);
             Assert.Empty(One<SatelliteManager>().SatProp);
             Assert.Empty(One<GroundStationManager>().GSProp);
             Assert.Equal(0, F("Satellites").transform.childCount);
             Assert.Equal(0, F("Canvas/FavouriteList").transform.childCount);
+            // An asteroid's orbit goes, and the trash with it; the asteroid stays selected.
+            Assert.False(F("Asteroids/Hebe").GetComponent<AsteroidBillboard>().orbitAndTracked);
+            Assert.Null(F("Canvas/Trash"));
+            Assert.Equal(F("Asteroids/Hebe").transform, Camera.main.GetComponent<CameraControl>().target);
         }
 
         [Fact]
@@ -68,7 +74,8 @@ namespace Tests
                 + "type Canvas/AddSatTLE/TLE1 " + iss[0] + "\ntype Canvas/AddSatTLE/TLE2 " + iss[1] + "\nclick Canvas/AddSatTLE/Add\nwait 0.5\nclick Canvas/AddStation\n"
                 + AddStation("67.86") + "click Satellites/ISS\nwait 3\nclick Canvas/Favourite\n" + panel + "Save\nwait 0.3\n" + panel + "Clear\nwait 3\n"
                 + "tree /Satellites\ntree /Planets/Earth\n" + panel + "Load\nwait 1\nclick Canvas/Scenes\nclick Canvas/ScenePanel/Files/FileButton(Clone)\n"
-                + "click Canvas/ScenePanel/Delete\nwait 0.2\nkey Escape\nwait 0.1\nclick Canvas/QuitPanel/QuitButton\n", home);
+                + "click Canvas/ScenePanel/Delete\nwait 0.2\ntype Canvas/ScenePanel/SceneName nothere\nclick Canvas/ScenePanel/Load\nwait 0.2\n"
+                + "key Escape\nwait 0.1\nclick Canvas/QuitPanel/QuitButton\n", home);
             Assert.Contains("Satellites [SatelliteManager]\nEarth [", output);
             Assert.DoesNotContain("Kiruna [", output);
             SatellitePropagator sat = F("Satellites/ISS").GetComponent<SatellitePropagator>();
@@ -78,7 +85,7 @@ namespace Tests
             Assert.Equal(new[] { 67.86, 20.96, 90 }, new[] { station.Lat, station.Long, station.FOV });
             Assert.Equal("ISS", F("Canvas/FavouriteList").GetComponentsInChildren<Text>().Single().text);
             Assert.False(File.Exists(Path.Combine(home, "SaveData/one.json")));
-            // Quit writes Default.json.
+            // Loading a name with no file (nothere) kept the scene; quit writes Default.json.
             Assert.Contains("\"name\":\"Kiruna\",\"latitude\":67.86", File.ReadAllText(Path.Combine(home, "SaveData/Default.json")));
         }
 
@@ -105,7 +112,14 @@ namespace Tests
         public void DisplayKeysSetQualityAndHelperTogglesWork()
         {
             QualitySettings.antiAliasing = 0;
-            PlayerRun.Run(PlayerRun.Login + "key K\nwait 0.1\nkey I\nwait 0.1\nclick Canvas/Helpers/Plane\nclick Canvas/Helpers/Labels\nwait 0.2\n", PlayerRun.NewHome());
+            string[] iss = PlayerRun.Iss();
+            PlayerRun.Run(PlayerRun.Login + "click Canvas/AddSatellite\nclick Canvas/AddSatelliteMenu/FromTLE\ntype Canvas/AddSatTLE/Name ISS\n"
+                + "type Canvas/AddSatTLE/FovInput 60\ntype Canvas/AddSatTLE/TLE1 " + iss[0] + "\ntype Canvas/AddSatTLE/TLE2 " + iss[1] + "\nclick Canvas/AddSatTLE/Add\n"
+                + "wait 0.5\nclick Satellites/ISS\nwait 3\nclick Planets/Earth\nwait 3\n"
+                + "key K\nwait 0.1\nkey I\nwait 0.1\nclick Canvas/Helpers/Plane\nclick Canvas/Helpers/Labels\nwait 0.2\n", PlayerRun.NewHome());
+            // The footprint of the 60-degree sensor: a 30-degree half-angle against the Earth's angular radius.
+            double angularRadius = Math.Asin(6378 / (6378 + F("Satellites/ISS").GetComponent<SatellitePropagator>().Altitude));
+            Assert.Equal(1 - (Math.Cos(Math.Sin(Math.PI / 6) / Math.Sin(angularRadius)) + 1) / 2, F("FovDecal").transform.localScale.x, 3);
             Assert.Equal(4, QualitySettings.antiAliasing);
             Assert.Equal(1, QualitySettings.masterTextureLimit);
             Transform plane = F("EquatorialPlane").transform, earth = F("Planets/Earth").transform;

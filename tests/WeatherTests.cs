@@ -129,6 +129,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AlphaGapBeforeTheLastSampleIsFilledInStepWithEveryChannel()
+        {
+            string home = PlayerRun.NewHome(), data = PlayerRun.DataCopy(home), dataPath = Application.dataPath;
+            string file = Path.Combine(data, "Resources/_DataFiles/SpaceWeatherCSVs/goes15_alphas_5m-pt2.csv");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("2018-03-08 11:55:00", "2018-03-08 12:15:00"));
+            Application.SetPaths(data, home);
+            try { PlayerRun.Run(PlayerRun.Login + $"click {Panel}Toggles/Alphas/A1\nwait 3\n", home); }
+            finally { Application.SetPaths(dataPath, null); }
+
+            // 11:50 to 12:15: zeros at 11:55, 12:00, 12:05 and 12:10, then the late sample in every channel.
+            AlphaGraph alpha = UnityEngine.Object.FindObjectOfType<AlphaGraph>();
+            int n = alpha.alphaUTCFull.Count;
+            Assert.All(alpha.alphaFullLists.Take(8), channel => Assert.Equal(n, channel.Count));
+            Assert.Equal(new[] { 50, 55, 0, 5, 10, 15 }, alpha.alphaUTCFull.Skip(n - 6).Select(t => t.Minute));
+            Assert.Equal(new[] { 0.0, 0.0, 0.0, 0.0, 0.05248 }, alpha.alphaFullLists[0].Skip(n - 5));
+            Assert.Equal(Column("goes15_high_energy_alphas_5m-pt2.csv", 1).Last().Value, alpha.alphaFullLists[6].Last());
+        }
+
+        [Fact]
         public void AlertBadgeAndBarsShowTheLastThreeDaysOfPlanetaryK()
         {
             string output = PlayerRun.Run(PlayerRun.Login + $"show {Panel}AlertLevels\n", PlayerRun.NewHome());

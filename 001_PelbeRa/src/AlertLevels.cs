@@ -182,8 +182,8 @@ public class AlertLevels : MonoBehaviour
             gridPointsList.Add(gridPoint);           
         }
         
-        // Every call returns the same list, so all callers see each refill.
-        return gridPointsList;
+        // A copy is returned, so a later refill does not empty the lists the gridlines hold.
+        return new List<Vector2>(gridPointsList);
     }
 
     public void GetValue()

@@ -901,6 +901,7 @@ public class AlphaGraph : MonoBehaviour
     public void OnRangeChanged()
     {
         bool valid = true;
+        DateTime previousDate = startDateTime; // kept again when the new date is refused
 
         try
         {
@@ -940,6 +941,10 @@ public class AlphaGraph : MonoBehaviour
             StopCoroutine("DrawGraphLine");
             StartCoroutine("DrawGraphLine");
             rangeOptionsWindow.SetActive(false);
+        }
+        else
+        {
+            startDateTime = previousDate;
         }
     }
 

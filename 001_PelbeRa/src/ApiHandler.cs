@@ -81,7 +81,7 @@ public class ApiHandler : MonoBehaviour
 
             CurrentWeather = apiResponse.status;
         }
-        else if (string.Compare(apiWww.error, "401 UNAUTHORIZED") == 1)
+        else if (string.Compare(apiWww.error, "401 UNAUTHORIZED") == 0)
         {
             RefreshNeeded = true;
         }
@@ -146,7 +146,7 @@ public class ApiHandler : MonoBehaviour
             }
 
         }
-        else if (string.Compare(apiWww.error, "401 UNAUTHORIZED") == 1)
+        else if (string.Compare(apiWww.error, "401 UNAUTHORIZED") == 0)
         {
             RefreshNeeded = true;
             result.Invoke(-999);
@@ -185,11 +185,11 @@ public class ApiHandler : MonoBehaviour
         {
             Debug.Log("This is what went wrong: " + loginWww.error);
             returnedErrorMessage = loginWww.error;
-            if (string.Compare(loginWww.error, "401 UNAUTHORIZED") == 1)
+            if (string.Compare(loginWww.error, "401 UNAUTHORIZED") == 0)
             {
                 LoginResult = ErrorCodes.LOGIN_401_BAD_PW;
             }
-            else if (string.Compare(loginWww.error, "401 UNAUTHORIZED") != 1)
+            else if (string.Compare(loginWww.error, "401 UNAUTHORIZED") != 0)
             {
                 LoginResult = ErrorCodes.LOGIN_NO_HOST;
                 Debug.Log("no host");
@@ -274,7 +274,7 @@ public class ApiHandler : MonoBehaviour
             LoggedIn = false;
             Debug.Log("2This is what went wrong: " + refreshWww.error);
             returnedErrorMessage = refreshWww.error;
-            if (string.Compare(refreshWww.error, "401 UNAUTHORIZED") == 1)
+            if (string.Compare(refreshWww.error, "401 UNAUTHORIZED") == 0)
             {
                 LoginResult = ErrorCodes.LOGIN_401_BAD_PW;
             }

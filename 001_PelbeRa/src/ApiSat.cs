@@ -68,10 +68,14 @@ public class ApiSat : ApiHandler
 
         }
         // The last page's response object is reused as the wrapper, so the file carries that
-        // page's metadata with every page's results.
-        TleClass.tle_results = TleList;
-        string Json = JsonConvert.SerializeObject(TleClass);
-        File.WriteAllText(Application.persistentDataPath + "/SaveData/Catalog/Payload.json", Json);
+        // page's metadata with every page's results. With no page received, no file is written.
+        string Json;
+        if (TleClass != null)
+        {
+            TleClass.tle_results = TleList;
+            Json = JsonConvert.SerializeObject(TleClass);
+            File.WriteAllText(Application.persistentDataPath + "/SaveData/Catalog/Payload.json", Json);
+        }
         // Cleared so the next category starts empty; the same list object is now referenced by the
         // response just saved.
         TleList.Clear();
@@ -105,9 +109,12 @@ public class ApiSat : ApiHandler
             }
 
         }
-        TleClass.tle_results = TleList;
-         Json = JsonConvert.SerializeObject(TleClass);
-        File.WriteAllText(Application.persistentDataPath + "/SaveData/Catalog/RocketBody.json", Json);
+        if (TleClass != null)
+        {
+            TleClass.tle_results = TleList;
+            Json = JsonConvert.SerializeObject(TleClass);
+            File.WriteAllText(Application.persistentDataPath + "/SaveData/Catalog/RocketBody.json", Json);
+        }
         TleList.Clear();
         //repeat
         for (int i = 1; i < 23; i++)
@@ -138,9 +145,12 @@ public class ApiSat : ApiHandler
             }
 
         }
-        TleClass.tle_results = TleList;
-         Json = JsonConvert.SerializeObject(TleClass);
-        File.WriteAllText(Application.persistentDataPath + "/SaveData/Catalog/Debris.json", Json);
+        if (TleClass != null)
+        {
+            TleClass.tle_results = TleList;
+            Json = JsonConvert.SerializeObject(TleClass);
+            File.WriteAllText(Application.persistentDataPath + "/SaveData/Catalog/Debris.json", Json);
+        }
    
 
         print("done");

@@ -139,10 +139,12 @@ public class ApiSplashScreen : ApiHandler
                 case LoadState.LOGIN_BAD:
                     timer = 10;
                     // A 401 in the error text is treated as wrong credentials; any other error is
-                    // shown as it came back.
+                    // shown as it came back. A rejected stored token is not tried again, so the
+                    // next login sends the typed username and password.
                     if (returnedErrorMessage.Contains("401"))
                     {
                         LoginOutputMessage.text = "Incorrect <color=red>Username & Password</color>";
+                        tokenGood = false;
                     }
                     else
                     {

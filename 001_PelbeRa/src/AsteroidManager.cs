@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 public class AsteroidManager : MonoBehaviour {
@@ -62,7 +63,7 @@ public class AsteroidManager : MonoBehaviour {
     }
     /// <summary>
     /// lineData must hold the fields for row iter. Its ten comma-separated columns are read in
-    /// fixed order.
+    /// fixed order, with a dot as the decimal separator whatever the system's locale.
     /// </summary>
     void LoadOneAsteroid(int iter)
     {
@@ -70,15 +71,15 @@ public class AsteroidManager : MonoBehaviour {
         list[iter] = satellite.GetComponent<AsteroidBillboard>();
         list[iter].myNumber = iter; 
         list[iter].name = lineData[0];
-        list[iter].SemiMajor = double.Parse(lineData[1]);
-        list[iter].Inc = double.Parse(lineData[2]);
-        list[iter].Ecc = double.Parse(lineData[3]);
-        list[iter].ArgPeri = double.Parse(lineData[4]);
-        list[iter].LongNode = double.Parse(lineData[5]);
-        list[iter].DailyMotion = double.Parse(lineData[6]);
-        list[iter].MeanAnamoly = double.Parse(lineData[7]);
-        list[iter].EpochMJulDate = double.Parse(lineData[8]);
-        list[iter].PeriodYear = double.Parse(lineData[9]);
+        list[iter].SemiMajor = double.Parse(lineData[1], CultureInfo.InvariantCulture);
+        list[iter].Inc = double.Parse(lineData[2], CultureInfo.InvariantCulture);
+        list[iter].Ecc = double.Parse(lineData[3], CultureInfo.InvariantCulture);
+        list[iter].ArgPeri = double.Parse(lineData[4], CultureInfo.InvariantCulture);
+        list[iter].LongNode = double.Parse(lineData[5], CultureInfo.InvariantCulture);
+        list[iter].DailyMotion = double.Parse(lineData[6], CultureInfo.InvariantCulture);
+        list[iter].MeanAnamoly = double.Parse(lineData[7], CultureInfo.InvariantCulture);
+        list[iter].EpochMJulDate = double.Parse(lineData[8], CultureInfo.InvariantCulture);
+        list[iter].PeriodYear = double.Parse(lineData[9], CultureInfo.InvariantCulture);
     }
 
     /// <summary>

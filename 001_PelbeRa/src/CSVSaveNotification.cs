@@ -12,6 +12,8 @@ public class CSVSaveNotification : MonoBehaviour
     {
         GetComponent<Text>().text = "Saved to " + dir;
         GetComponent<Text>().color = Color.white;
+        // A fade still running for an earlier message is stopped, so it cannot hide this one.
+        StopAllCoroutines();
         StartCoroutine(Fadeout());
     }
 

@@ -233,6 +233,7 @@ public class CameraControl : MonoBehaviour
         if (Input.GetMouseButtonDown(1))
         {
 			clickdragCursorStartPosition = Input.mousePosition;
+			quickClickTime = Time.timeSinceLevelLoad;
         }
 		
 		if (Input.GetKey(KeyCode.LeftShift))
@@ -247,7 +248,7 @@ public class CameraControl : MonoBehaviour
 
     void Track()
     {
-        if (!ExplodedView && target.gameObject.layer == 9) {
+        if (target != null && !ExplodedView && target.gameObject.layer == 9) {
             hudm.UpdateInfo(SatTarget.Elements());
 			SatTarget.Groundtrace();
         }
@@ -262,7 +263,7 @@ public class CameraControl : MonoBehaviour
         switch (state)
         {
             case State.Track:
-                if (Lock) { return; }
+                if (Lock || target == null) { return; }
                 x = Input.GetAxis("Horizontal") * xSpeed * speedBase;
                 y = Input.GetAxis("Vertical") * ySpeed * speedBase;
                 z = Input.GetAxis("Roll") * ySpeed * speedBase;
@@ -273,6 +274,8 @@ public class CameraControl : MonoBehaviour
                 transform.RotateAround(target.position, transform.right, y);
                 transform.RotateAround(target.position, transform.forward, z);
                 position = transform.rotation * negDistance + target.position;
+                // The keys have turned the camera; below, only a right-button drag turns it again.
+                x = 0; y = 0; z = 0;
 
 				
 				
@@ -430,8 +433,9 @@ public class CameraControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Deletes the selected satellite or ground station, then selects its planet. Favourites are
-    /// removed first. Destroy is deferred to the end of the frame, so target is still readable.
+    /// Deletes the selected satellite or ground station, then selects its planet, or the selected
+    /// asteroid's orbit. Favourites are removed first. Destroy is deferred to the end of the frame,
+    /// so target is still readable.
     /// </summary>
     public void TrashClicked()
     {
@@ -455,6 +459,9 @@ public class CameraControl : MonoBehaviour
             case 12:
                 newTarget = target;
                 AsteroidManager.Instance.Delete(target.GetComponent<AsteroidBillboard>());
+                // The asteroid stays selected, so SetTarget changes nothing; with its orbit gone
+                // there is nothing left to delete.
+                TrashCan.gameObject.SetActive(false);
                 break;
             default:
                 Debug.Log("trying to delete something WRONG!");

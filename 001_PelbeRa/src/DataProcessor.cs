@@ -178,23 +178,23 @@ public class DataProcessor : MonoBehaviour
 						ag.alphaFullLists[i].Add(double.Parse(values[i-5]));
 					}
 				}
-				// The gap check runs against times loaded from the first file, once per line of
-				// this one, and fills all 8 channels with zero rather than repeating values.
-				if (ag.alphaUTCFull.Count() > 3)
+				// The gap check runs against times loaded from the first file, once this file has
+				// given a row for each of them, and fills all 8 channels with zero rather than
+				// repeating values; fillers go in before the late sample.
+				if (ag.alphaUTCFull.Count() > 3 && ag.alphaFullLists[6].Count == ag.alphaUTCFull.Count)
 				{
 					var lastTime = ag.alphaUTCFull[ag.alphaUTCFull.Count() - 1];
 					var secondLastTime = ag.alphaUTCFull[ag.alphaUTCFull.Count() - 2];
 					var timeDifference = lastTime.Subtract(secondLastTime);
 					if (timeDifference > fiveMinutes)
 					{
-						ag.alphaUTCFull.Remove(lastTime);
 						int numToAdd = (int)(timeDifference.Ticks / fiveMinutes.Ticks);
 						for (int j = 1; j < numToAdd; j++)
 						{
-							ag.alphaUTCFull.Add(secondLastTime.AddSeconds(fiveMinutes.TotalSeconds * j));
+							ag.alphaUTCFull.Insert(ag.alphaUTCFull.Count - 1, secondLastTime.AddSeconds(fiveMinutes.TotalSeconds * j));
 							for (int k = 0; k < 8; k++)
 							{
-								ag.alphaFullLists[k].Add(0);
+								ag.alphaFullLists[k].Insert(ag.alphaFullLists[k].Count - 1, 0);
 							}
 
 						}

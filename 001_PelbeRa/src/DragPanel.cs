@@ -45,8 +45,9 @@ public class DragPanel : MonoBehaviour, IPointerDownHandler, IDragHandler {
     void Update() {
         if (Input.GetMouseButtonDown(0)) {
             data.position = Input.mousePosition;
-            // Raycast adds to results without clearing it, so hits from earlier presses remain in
-            // the list.
+            // Raycast adds to results without clearing it, so the hits of earlier presses are
+            // cleared first.
+            results.Clear();
             canvasRectTransform.GetComponent<GraphicRaycaster>().Raycast(data, results);
 
             // Assume the press missed until a raycast hit on this object proves otherwise.

@@ -60,11 +60,18 @@ public class EditGroundStation : MonoBehaviour
         }
 
         GSP.name = nameField.text;
-        // double.Parse throws on text that TryParse rejected in Validate. An empty latitude or
-        // longitude passes validation as 0, but fails here.
-        GSP.Lat = double.Parse(latitudeField.text); 
-        GSP.Long = double.Parse(longitudeField.text);
-        GSP.FOV = double.Parse(FOVField.text);
+        // The values are read as Validate read them: an empty or non-numeric latitude or longitude
+        // is 0, and an empty FOV is 90.
+        Double.TryParse(latitudeField.text, out GSP.Lat);
+        Double.TryParse(longitudeField.text, out GSP.Long);
+        if (FOVField.text.Length == 0)
+        {
+            GSP.FOV = 90;
+        }
+        else
+        {
+            Double.TryParse(FOVField.text, out GSP.FOV);
+        }
         // Position is recomputed from the new lat and long before Modify runs.
         GSP.SetPos();
         GSP.Modify();

@@ -30,7 +30,9 @@ public class EditSatElements : MonoBehaviour {
     void Awake() {
         JD = JulianDate.Instance;
 
-        // The semi-major axis field has no listener, so editing it alone does not revalidate.
+        SemiMajor.onValueChanged.AddListener(delegate {
+            Validate();
+        });
         Ecc.onValueChanged.AddListener(delegate {
             Validate();
         });

@@ -44,7 +44,7 @@ public class FOV : MonoBehaviour
             // Half-angle the planet subtends from the satellite, using 6378 as the planet radius
             // in the same units as Altitude.
             double Ael = System.Math.Asin(6378 / (6378 + Satellite.Altitude));
-            double d = System.Math.Cos(System.Math.Sin(Fov * Mathf.Deg2Rad / 2) / System.Math.Sin(Ael));
+            double d = System.Math.Cos(System.Math.Sin(Fov * Mathf.Deg2Rad) / System.Math.Sin(Ael));
             // Maps d from [-1, 1] to a scale in [0, 1]; for example d = 0.5 gives size 0.25.
             double size = 1 - ((d + 1) / 2);
 

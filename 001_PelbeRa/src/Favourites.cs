@@ -82,7 +82,8 @@ public class Favourites : MonoBehaviour
         RemoveButtonObj.onClick.AddListener(delegate
         {
             RemoveFavourite(ButtonObj.transform);
-            SetImage(true);
+            // The star changes only when the focused target is the one removed.
+            if (obj == cam.GetTarget()) { SetImage(true); }
         });
     }
 

@@ -589,6 +589,7 @@ public class Graph : MonoBehaviour {
 
 	public void OnRangeChanged() {
 		bool RangeValidity = true;
+		DateTime previousDate = startDateTime; // kept again when the new date is refused
 		try {
 			startDateTime = new DateTime((Convert.ToInt32(inputArray[2].text)), (Convert.ToInt32(inputArray[1].text)), (Convert.ToInt32(inputArray[0].text)));
 		} catch (System.ArgumentOutOfRangeException) {
@@ -609,6 +610,8 @@ public class Graph : MonoBehaviour {
 		if (RangeValidity) {
 			ReadFileCaller(startDateTime);
 			rangeOptionsWindow.SetActive(false);
+		} else {
+			startDateTime = previousDate;
 		}
 	}
 

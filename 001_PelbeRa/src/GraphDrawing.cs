@@ -190,17 +190,17 @@ public class GraphDrawing : MonoBehaviour {
                 // crossing.
                 if(i - 1 - entryStart >= 0) { 
                     if (myMetrArr[i - entryStart] < myLowB && myMetrArr[i - 1 - entryStart] > myLowB && myLowBAss) { 
-                        float prex = drawingArea.rect.xMax - (spacing * i) + 1;
+                        float prex = drawingArea.rect.xMax - (spacing * i) + spacing;
                         float posx = drawingArea.rect.xMax - (spacing * i);
-                        // Linear interpolation across a 1-unit x span between the previous and
-                        // current positions, giving where the value equals the limit.
+                        // Linear interpolation between the previous and current positions, one
+                        // spacing apart, giving where the value equals the limit.
                         float pointX = prex + (posx - prex) / (myMetrArr[i - entryStart] - myMetrArr[i - 1 - entryStart]) * (myLowB - myMetrArr[i - 1 - entryStart]);
                         Vector2 pointBound = new Vector2(pointX, Mathf.Abs(lowVal - myLowB) * szingFact + 20);
                         pGraph.Add(pointBound);
                         outBound.Add(pGraph.Count - 1);
                     }
                     if (myMetrArr[i- entryStart] > myUppB && myMetrArr[i - entryStart - 1] < myUppB && myUppBAss) {
-                        float prex = drawingArea.rect.xMax - (spacing * i) + 1;
+                        float prex = drawingArea.rect.xMax - (spacing * i) + spacing;
                         float posx = drawingArea.rect.xMax - (spacing * i);
                         float pointX = prex + (posx - prex) / (myMetrArr[i - entryStart] - myMetrArr[i - 1 - entryStart]) * (myUppB - myMetrArr[i - 1 - entryStart]);
                         Vector2 pointBound = new Vector2(pointX, Mathf.Abs(lowVal - myUppB) * szingFact + 20);
@@ -209,16 +209,17 @@ public class GraphDrawing : MonoBehaviour {
                     }
                 }
                 pGraph.Add(point);
-                // This check ignores the Ass flags, but the indices are only painted red when the
-                // matching flag is set later.
-                if (myMetrArr[i - entryStart] < myLowB || myMetrArr[i - entryStart] > myUppB) { outBound.Add(pGraph.Count - 1); }
+                // These checks ignore the Ass flags, but each list is only painted red when its
+                // flag is set later.
+                if (myMetrArr[i - entryStart] < myLowB) { outBound.Add(pGraph.Count - 1); }
+                if (myMetrArr[i - entryStart] > myUppB) { outUppBound.Add(pGraph.Count - 1); }
                 // Mirror case: crossing back out of a limit toward the next sample adds a point on
                 // the limit line after this one, ending the red stretch there.
                 if (i >= 0 && ((i - entryStart)) >= 0 && ((i - entryStart)) + 1 < myMetrArr.Length) {
                     if (myMetrArr[i - entryStart] < myLowB && myMetrArr[i - entryStart + 1] > myLowB && myLowBAss) {
                         outBound.Add(pGraph.Count - 1);
                         float psx = drawingArea.rect.xMax - (spacing * i);
-                        float nox = drawingArea.rect.xMax - (spacing * i) - 1;
+                        float nox = drawingArea.rect.xMax - (spacing * i) - spacing;
                         float pointX = psx + (nox - psx) / (myMetrArr[i - entryStart + 1] - myMetrArr[i - entryStart]) * (myLowB - myMetrArr[i - entryStart]);
                         Vector2 pointBound = new Vector2(pointX, Mathf.Abs(lowVal - myLowB) * szingFact + 20);
                         pGraph.Add(pointBound);
@@ -227,7 +228,7 @@ public class GraphDrawing : MonoBehaviour {
                     if (myMetrArr[i - entryStart] > myUppB && myMetrArr[i - entryStart + 1] < myUppB && myUppBAss) {
                         outUppBound.Add(pGraph.Count - 1);
                         float psx = drawingArea.rect.xMax - (spacing * i);
-                        float nox = drawingArea.rect.xMax - (spacing * i) - 1;
+                        float nox = drawingArea.rect.xMax - (spacing * i) - spacing;
                         float pointX = psx + (nox - psx) / (myMetrArr[i - entryStart + 1] - myMetrArr[i - entryStart]) * (myUppB - myMetrArr[i - entryStart]);
                         Vector2 pointBound = new Vector2(pointX, Mathf.Abs(lowVal - myUppB) * szingFact + 20);
                         pGraph.Add(pointBound);
@@ -343,7 +344,8 @@ public class GraphDrawing : MonoBehaviour {
         lineHorMarker.Draw();
         lineVerMarker.points2 = pVerMarker;
         lineVerMarker.Draw();
-        curValsDispY.text = "( 0.0, 0.0)";
+        curValsDispY.text = " 0.0)";
+        curValsDispT.text = "( 0.0,";
         curValField.color = curValBlue;
         maxVal.text = string.Empty;
         minVal.text = string.Empty;

@@ -34,11 +34,10 @@ public class GroundstationPropagator : MonoBehaviour {
         R = Planet.lossyScale.x / 2;
         Label = LabelManager.Instance.Create();
         Label.GetComponent<TextLabel>().SetTarget(gameObject.transform);
-        Label.GetComponent<TextLabel>().SetName(name);
+        Label.GetComponent<TextLabel>().SetName(name.Trim());
         Label.GetComponent<TextLabel>().SetColor(Color.yellow);
         Label.GetComponent<TextLabel>().SetDistance(8f);
-        // The trimmed result is discarded, so the name keeps its surrounding spaces.
-        name.Trim();
+        name = name.Trim();
         MinEli = FOV * Mathf.Deg2Rad;
         Jsondata.name = name;
         Jsondata.latitude = Lat;

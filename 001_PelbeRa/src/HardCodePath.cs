@@ -64,7 +64,7 @@ public class HardCodePath : MonoBehaviour {
         // dep and arr.
         var time = JulianDate.Instance.TimeNow().ToOADate() + 2415018.5;
 
-        if (time < dep)
+        if (time <= dep)
         {
             transform.position = CP.transform.position;
         }
@@ -81,7 +81,7 @@ public class HardCodePath : MonoBehaviour {
         }
         else
         {
-            // Also reached when time equals dep or arr exactly, since both tests above are strict.
+            // Also reached when time equals arr exactly.
             transform.position = FP.transform.position;
         }
 	}

@@ -254,6 +254,8 @@ public class Hohmann : MonoBehaviour
 
         deltaVa1 = A;
         t2Regime = null;
+        // The arrival that goes with the best departure so far, t0.
+        var t2Best = t2;
 
         t0Regime.CompleteSetup(deltaVa1);
         // The outer search moves the departure date. For each trial departure the arrival date is
@@ -282,11 +284,14 @@ public class Hohmann : MonoBehaviour
 
             deltaVa = A;
             t2Bounds = null;
+            // UpdateXAndFx takes t1 as the new t0 when it is cheaper.
+            if (deltaVa < deltaVa1) t2Best = t2;
             t0Regime.UpdateXAndFx(TOL, t1, ref t0, deltaVa, ref deltaVa1);
             t0Regime.CheckCriterion(out loopX, t0);
         } while (loopX != true);
 
         t0Regime = null;
+        t2 = t2Best;
 
         //final calculations
         var a0 = currentPlanetStart.a * 1.495978707e+08;

@@ -191,20 +191,20 @@ public class HudManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the text width by adding each glyph's advance at the font's own size. Glyphs are
+    /// Returns the text width by adding each glyph's advance at the text's font size. Glyphs are
     /// requested first so the character info can be read.
     /// </summary>
     int CalculateLengthOfTooltip(string message)
     {
         var totalLength = 0;
         var arial = tooltipTextField.font;
-        arial.RequestCharactersInTexture(message, arial.fontSize, FontStyle.Normal);
+        arial.RequestCharactersInTexture(message, tooltipTextField.fontSize, FontStyle.Normal);
 
         var characters = message.ToCharArray();
 
         for (var i = 0; i < characters.Length; i++)
         {
-            arial.GetCharacterInfo(characters[i], out characterInfo, arial.fontSize);
+            arial.GetCharacterInfo(characters[i], out characterInfo, tooltipTextField.fontSize);
             totalLength += characterInfo.advance;
         }
 

@@ -15,9 +15,9 @@ public class InputNavigator : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Tab moves focus to the right, or downward if nothing lies to the right. This needs a
-        // selected object with a Selectable on it.
-        if (Input.GetKeyDown(KeyCode.Tab))
+        // Tab moves focus to the right, or downward if nothing lies to the right, from a selected
+        // object with a Selectable on it; otherwise it does nothing.
+        if (Input.GetKeyDown(KeyCode.Tab) && system.currentSelectedGameObject != null && system.currentSelectedGameObject.GetComponent<Selectable>() != null)
         {
             Selectable next = system.currentSelectedGameObject.GetComponent<Selectable>().FindSelectableOnRight();
 

@@ -43,5 +43,6 @@ public class InternetDetector : MonoBehaviour
 		{
 			action(true);
 		}
+		www.Dispose();
 	}
 }

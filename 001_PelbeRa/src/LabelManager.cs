@@ -10,7 +10,7 @@ public class LabelManager : MonoBehaviour {
 
     public GameObject TextLabel;
     /// <summary>
-    /// Static so the static toggles can reach it; it holds the most recent Awake's canvas.
+    /// Static so the static toggles can reach it; it holds the canvas of the instance that is kept.
     /// </summary>
     static Canvas canvas;
 
@@ -26,6 +26,7 @@ public class LabelManager : MonoBehaviour {
         if (_instance != null && _instance != this)
         {
             Destroy(this.gameObject);
+            return;
         }
         else
         {

@@ -57,9 +57,10 @@ public class LineManager : MonoBehaviour {
     {
 
 
-        // Only the first LOD's first renderer is replaced, using the default LOD layout.
+        // Only the first LOD gets a renderer, using the default LOD layout; a new group's LODs
+        // have empty renderer arrays.
         LOD[] orbitLods = obj.AddComponent<LODGroup>().GetLODs();
-        orbitLods[0].renderers[0] = obj.GetComponent<MeshRenderer>();
+        orbitLods[0].renderers = new Renderer[] { obj.GetComponent<MeshRenderer>() };
         //Sets them back
         obj.GetComponent<LODGroup>().SetLODs(orbitLods);
         obj.GetComponent<LODGroup>().RecalculateBounds();

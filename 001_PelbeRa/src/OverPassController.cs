@@ -47,9 +47,8 @@ public class OverPassController : MonoBehaviour
     Vector3d SurfacePos;
     Vector3d NormalPos;
     /// <summary>
-    /// Carried from one tick to the next so CalculatePasses can spot a change. It is never reset
-    /// between satellite or station sweeps, so the first tick of a sweep compares against the last
-    /// tick of the previous one.
+    /// Carried from one tick to the next so CalculatePasses can spot a change. It is reset at the
+    /// start of each satellite and station sweep.
     /// </summary>
     bool isVisible = false;
     bool visibilityFlipped = false;
@@ -210,6 +209,10 @@ public class OverPassController : MonoBehaviour
                 if (!(CurrentSat.OverPassObj.isOn)) continue;
 
                 if (CurrentSat.Crashed) continue;
+
+                // Each pair's sweep starts out of pass, so no edge of another pair carries over.
+                isVisible = false;
+                CurrentSat.IsInPass = false;
 
                 for (int i = 0; i < iterations; i++)
                 {
@@ -491,7 +494,9 @@ public class OverPassController : MonoBehaviour
                 continue;
 
             // Only the new satellite is swept, against every station on the same planet, across
-            // the full ±24h window.
+            // the full ±24h window; each sweep starts out of pass.
+            isVisible = false;
+            CurrentSat.IsInPass = false;
             for(int i = 0;i < 2880; i++)
             {
                 CalculatePasses(PropergatedTime.AddMinutes(-1440 + i), i);
@@ -526,8 +531,10 @@ public class OverPassController : MonoBehaviour
             if (CurrentSat.Jsondata.planet != CurrentGS.Jsondata.planet)
                 continue;
 
-            // Only the new station is swept against the existing satellites. This path does not
-            // check the OverPassObj toggle or the Crashed flag.
+            // Only the new station is swept against the existing satellites; each sweep starts out
+            // of pass. This path does not check the OverPassObj toggle or the Crashed flag.
+            isVisible = false;
+            CurrentSat.IsInPass = false;
             for (int i = 0; i < 2880; i++)
             {
                 CalculatePasses(PropergatedTime.AddMinutes(-1440d + i), i);

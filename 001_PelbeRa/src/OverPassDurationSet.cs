@@ -135,32 +135,41 @@ public class OverPassDurationSet : MonoBehaviour
 
     /// <summary>
     /// Each field steps FromDate as a whole, so rolling over updates the other parts of the date.
-    /// Only this field's label is refreshed, so the others can show stale values.
+    /// Every label is refreshed, so all of them show the date that Confirm sends.
     /// </summary>
     void AddFromYear(int value)
     {
         FromDate = FromDate.AddYears(value);
-        FromYearText.text = FromDate.Year.ToString();
+        ShowFromDate();
     }
 
     void AddFromMonth(int value)
     {
         FromDate = FromDate.AddMonths(value);
-        FromMonthText.text = FromDate.Month.ToString();
+        ShowFromDate();
     }
     void AddFromDay(int value)
     {
         FromDate = FromDate.AddDays(value);
-        FromDayText.text = FromDate.Day.ToString();
+        ShowFromDate();
     }
     void AddFromHour(int value)
     {
         FromDate = FromDate.AddHours(value);
-        FromHourText.text = FromDate.Hour.ToString();
+        ShowFromDate();
     }
     void AddFromMinute(int value)
     {
         FromDate = FromDate.AddMinutes(value);
+        ShowFromDate();
+    }
+
+    void ShowFromDate()
+    {
+        FromYearText.text = FromDate.Year.ToString();
+        FromMonthText.text = FromDate.Month.ToString();
+        FromDayText.text = FromDate.Day.ToString();
+        FromHourText.text = FromDate.Hour.ToString();
         FromMinuteText.text = FromDate.Minute.ToString();
     }
 

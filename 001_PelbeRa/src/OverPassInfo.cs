@@ -83,7 +83,8 @@ public class OverPassInfo : MonoBehaviour
         ToTimeText.text = ToTime.ToString("dd-MMM-yyyy HH:mm:ss");
 
         CSV.onClick.AddListener(() => { CsvExport(); });
-        CalculateButton.onClick.AddListener(() => { StartCoroutine(Calculate()); });
+        // A calculation still running is stopped first, so only one fills the table.
+        CalculateButton.onClick.AddListener(() => { StopAllCoroutines(); StartCoroutine(Calculate()); });
 
         // Puts the header labels in RowData and disables export until a calculation yields rows.
         CsvReset();
@@ -173,6 +174,7 @@ public class OverPassInfo : MonoBehaviour
     {
         if (Data.Count > 0)
         {
+            StopAllCoroutines();
             StartCoroutine(Calculate());
         }
     }
@@ -245,8 +247,9 @@ public class OverPassInfo : MonoBehaviour
                         if (julianDateMode.isOn)
                         {
                             // Julian Date Method
-                            RowData[1] = (CurrentSat.AOS.ToOADate() + 2415018.5).ToString();
-                            RowData[2] = (CurrentSat.LOS.ToOADate() + 2415018.5).ToString();
+                            // A dot as the decimal separator whatever the locale, as the CSV's commas need.
+                            RowData[1] = (CurrentSat.AOS.ToOADate() + 2415018.5).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                            RowData[2] = (CurrentSat.LOS.ToOADate() + 2415018.5).ToString(System.Globalization.CultureInfo.InvariantCulture);
                         }
                         else
                         {

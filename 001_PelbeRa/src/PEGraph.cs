@@ -696,6 +696,7 @@ public class PEGraph : MonoBehaviour
     public void OnRangeChanged()
     {
         bool validDate = true;
+        DateTime previousDate = startDateTime; // kept again when the new date is refused
         try
         {
             // The input fields are read in day, month, year order.
@@ -730,6 +731,10 @@ public class PEGraph : MonoBehaviour
             StopCoroutine("DrawGraphLine");
             StartCoroutine("DrawGraphLine");
             rangeOptionsWindow.SetActive(false);
+        }
+        else
+        {
+            startDateTime = previousDate;
         }
     }
 

@@ -52,6 +52,7 @@ public class SaberConnectionTest : MonoBehaviour {
                 IconImage.transform.GetChild(i).gameObject.SetActive(false);
             }
         }
+        www.Dispose();
         yield return checkdelay;
 
         // Each run starts the next, so polling continues until this object is disabled or

@@ -188,6 +188,9 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
         Line1 = data.line1;                           // Line 1 of TLE
         Line2 = data.line2;                           // Line 2 of TLE
         FOV = data.fov;
+        // The old elements' crash is forgotten; UpdatePos then propagates the new ones and, if
+        // they have not re-entered, shows the satellite as flying again.
+        CrashTime = new DateTime(3000, 1, 1);
         Label.GetComponent<TextLabel>().SetName(Name);
         OverPassObj.transform.GetChild(2).GetComponent<Text>().text = Name;
         sat.Orbit.Tle.TleUpdate(Name, Line1, Line2);
@@ -265,6 +268,8 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
             var mainModule = Icon.main;
             mainModule.startColor = Color.red;     
             OverPassObj.interactable = false;
+            orbitLine.SetActive(false);
+            GroundTrace.Instance.UpdateGroundTrace(new Vector3[0], new DateTime[0], Position);
             
         }
         if (Crashed)

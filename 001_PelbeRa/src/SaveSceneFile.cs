@@ -75,6 +75,11 @@ public class SaveSceneFile : MonoBehaviour {
     }
 
     void SaveScene() {
+        // A scene needs a name, as Load and Delete ask for one.
+        if (input.text == string.Empty) {
+            return;
+        }
+
         SavedFile.Groundstation = GS.Save();
         SavedFile.Satellite = Sat.Save();
 
@@ -92,6 +97,11 @@ public class SaveSceneFile : MonoBehaviour {
 
     void LoadScene()
     {
+        // A name with no save file leaves the scene as it is.
+        if (input.text != string.Empty && !File.Exists(SavePath + input.text + ".json")) {
+            return;
+        }
+
         // The scene is cleared before the empty-name check, so Load with no name selected still
         // empties the scene.
         ClearScene();
@@ -102,7 +112,6 @@ public class SaveSceneFile : MonoBehaviour {
 
         LoadedFile = input.text;
 
-        // File.ReadAllText throws if no file with this name exists.
         SavedFile = JsonConvert.DeserializeObject<SavedScene>(File.ReadAllText(SavePath + LoadedFile + ".json"));
 
         for (int i = 0; i < SavedFile.Satellite.Count; i++) {

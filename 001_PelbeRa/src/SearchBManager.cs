@@ -51,6 +51,7 @@ public class SearchBManager : MonoBehaviour
         ClearSearchField();
 
         ForceExit = true; //assert exit of the coroutine for showing all asteroid names in case it is still active
+        StopAllCoroutines(); // a spool still waiting to start would otherwise run beside this one
         StartCoroutine(MakeButtonsSteadily()); //abruptly exits the pre-existing show-all ienumerator
 
     }
@@ -83,6 +84,7 @@ public class SearchBManager : MonoBehaviour
     {
         ClearSearchField(); //call in the play - deletes all of the current member objects in the content panel (crucial in clearing up allocated memory after click panel loads and in swithcing between the two modes (by search, or by click))
         ForceExit = true; //its own spool of buttons buildup, aupports interability again by forcing the ending of the previous spool coroutine
+        StopAllCoroutines(); // a spool still waiting to start would otherwise run beside this one
         StartCoroutine(ShowAll()); //so two coroutines cannot happen at once, only one accesses the content panel in terms of spooling at once for showing all
     }
 

@@ -79,6 +79,10 @@ public class SelectFolderDialogue : MonoBehaviour
             }
         }
         
+        // A folder that cannot be listed (no rights, a drive with no media) is not entered, so the
+        // listing and the export folder stay as they were.
+        try { Directory.GetFileSystemEntries(newPath); }
+        catch (System.Exception e) when (e is IOException || e is System.UnauthorizedAccessException) { return; }
         
         directory = newPath;
         // Backslashes become forward slashes so that the length check and the labels work the same

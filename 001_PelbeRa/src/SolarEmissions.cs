@@ -111,11 +111,11 @@ public class SolarEmissions : MonoBehaviour
         Vector3 toTransform = SunSpotPosOnSun + sunPos;
 
         // Calculate latitude in degrees:
-        SunSpotLatDeg = Mathf.Atan(earthPos.x / earthPos.z) * Mathf.Rad2Deg;
+        SunSpotLatDeg = Mathf.Atan(vectorDifference.x / vectorDifference.z) * Mathf.Rad2Deg;
 
-        // Atan only covers -90 to 90 degrees, so behind the origin (z below zero) half a turn is
+        // Atan only covers -90 to 90 degrees, so behind the sun (z below zero) half a turn is
         // added; for example, x = 1 and z = -1 gives -45 + 180 = 135.
-        if (earthPos.z < 0.0f)
+        if (vectorDifference.z < 0.0f)
         {
             SunSpotLatDeg = SunSpotLatDeg + 180.0f;
         }

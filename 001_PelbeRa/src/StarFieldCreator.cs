@@ -78,10 +78,10 @@ public class StarFieldCreator : MonoBehaviour
 
         // Read in csv file line by line
         TextAsset csvStuff = Resources.Load<TextAsset>("_DataFiles/Starfield");
-        string[] records = csvStuff.text.Split("\n"[0]);
+        string[] records = csvStuff.text.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 
-        // Starts at record 2, so the first two lines are skipped as headers. A blank trailing line
-        // would fail to parse.
+        // Starts at record 2, so the first two lines are skipped as headers. Empty records, as
+        // after a trailing newline, are dropped by the split.
         for (int y = 2; y < records.Length; ++y)
         {
             string[] fields = records[y].Trim().Split(",".ToCharArray());

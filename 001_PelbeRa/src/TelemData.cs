@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 using UnityEngine.Events;
 
 /// <summary>
@@ -62,7 +63,8 @@ public class TelemData : MonoBehaviour
             {
                 float dataPoint = 0;
                 // Unparsable entries become 0 rather than being skipped, keeping sample positions.
-                float.TryParse(contentSplit[j], out dataPoint);
+                // The files use a dot as the decimal separator whatever the system's locale.
+                float.TryParse(contentSplit[j], NumberStyles.Float, CultureInfo.InvariantCulture, out dataPoint);
                 dataPoints2.Add(dataPoint);
             }
             data.Add(dataPoints2.ToArray());
@@ -163,7 +165,7 @@ public class TelemData : MonoBehaviour
                     unitName1 = unitName1.Replace("\"", string.Empty);
                     unitName1 = unitName1.Trim();
                     float minValue = 0;
-                    float.TryParse(unitName1, out minValue);
+                    float.TryParse(unitName1, NumberStyles.Float, CultureInfo.InvariantCulture, out minValue);
                     tempMinArr[tempMinArr.Count - 1] = minValue;
                     // The flag records that a minimum was given, so a real 0 differs from a
                     // missing limit.
@@ -180,7 +182,7 @@ public class TelemData : MonoBehaviour
                     maxVal = maxVal.Replace("\"", string.Empty);
                     maxVal = maxVal.Trim();
                     float maxValue = 0;
-                    float.TryParse(maxVal, out maxValue);
+                    float.TryParse(maxVal, NumberStyles.Float, CultureInfo.InvariantCulture, out maxValue);
                     tempMAXArr[tempMAXArr.Count - 1] = maxValue;
                     tempMAXBArr[tempMAXBArr.Count - 1] = true;
                 }
@@ -227,11 +229,12 @@ public class TelemData : MonoBehaviour
     /// </summary>
     public void CreateTelB(bool moreThanThree, int i, string[] telemWords)
     {
-        // Declared outside the loop, so a metric with no data keeps the previous metric's value
-        // for its limit check.
         float value = 0;
         for (int j = 0; j < telemWords.Length; j++)
         {
+            // NaN until a data array matches, so a metric with no data raises no alert, as in
+            // CreateAlert.
+            value = float.NaN;
             Transform telemButton = Instantiate(telemEntry).GetComponent<Transform>();
             string name = telemWords[j];
             telemButton.GetChild(0).GetComponent<Text>().text = name;

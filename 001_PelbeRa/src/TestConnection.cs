@@ -77,7 +77,7 @@ public class TestConnection : MonoBehaviour
         {
             Debug.Log("ERROR: " + www.error);
         }
-        
+        www.Dispose();
     }
 
     private void OnGUI()

@@ -69,8 +69,8 @@ public class TextLabel : MonoBehaviour
         target = obj;
         offset.y = (obj.lossyScale.y / 1.7f);
         canvas.localPosition = Vector3.zero;
-        // Each call adds another listener, so calling this again leaves the earlier listeners in
-        // place.
+        // Earlier listeners go, so a click retargets the camera once.
+        button.onClick.RemoveAllListeners();
         button.onClick.AddListener(() =>
         {
 

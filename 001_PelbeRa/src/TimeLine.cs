@@ -41,6 +41,7 @@ public class TimeLine : MonoBehaviour
             
         }
         texture.SetPixels(Colors);
+        texture.Apply();
 
         image = GetComponent<UnityEngine.UI.RawImage>();
         image.texture = texture;

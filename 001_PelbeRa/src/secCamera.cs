@@ -303,9 +303,10 @@ public class secCamera : MonoBehaviour {
     public void ResetZoom() { myCam.fieldOfView = 60; }
 
     void SetExplodedTarget(Transform targetIN) {
-        // Start the exploded view transition
+        // Start the exploded view transition; one still running is replaced, keeping the camera's
+        // offset from the last target it reached.
         StopAllCoroutines();
-        if (isExplodedTransitioning) StartCoroutine(ExplodedViewTransition(this.transform, targetIN));
+        if (isExplodedTransitioning) StartCoroutine(ExplodedViewTransition(CurrentTarget, targetIN));
         else StartCoroutine(ExplodedViewTransition(CurrentTarget, targetIN));
     }
 

@@ -22,6 +22,8 @@ public static partial class SceneSetup
         ExplodedView ev = exploded.AddComponent<ExplodedView>();
 
         Camera camera = NewCamera("DiagnosticsCamera", null, "Untagged");
+        // Ten units in front of the parts model, which opens where the exploded view stands.
+        camera.transform.position = new Vector3(0f, 0f, -10f);
         camera.cullingMask = 1 << 15;
         camera.gameObject.SetActive(false);
         secCamera sc = camera.gameObject.AddComponent<secCamera>();
@@ -134,6 +136,8 @@ public static partial class SceneSetup
         Wire(graph, (n, p) => NewText("Value", UiNode(n, p).transform).transform.parent.gameObject, "lowBLine", "uppBLine");
         Wire(graph, (n, p) => UiNode(n, p), "mark", "pleaseSelect", "grid1", "grid2", "grid3");
         Wire(graph, (n, p) => Ui<VectorObject2D>(n, p), "GraphDrScr", "horMarkDrScr", "verMarkDrScr");
+        // The plot is one polyline, coloured segment by segment.
+        graph.GraphDrScr.vectorLine.lineType = LineType.Continuous;
         graph.curValField = Ui<Image>("curValField", window.transform);
         graph.header.text = "Select Telemetry";
         graph.curValBlue = Color.cyan;

@@ -21,5 +21,7 @@ namespace UnityEngine
         public byte[] bytes => isDone ? transfer.body : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
         public Dictionary<string, string> responseHeaders => isDone ? transfer.headers : new Dictionary<string, string>();
+        // The transfer holds no native resources here, so there is nothing to release.
+        public void Dispose() { }
     }
 }

@@ -22,6 +22,7 @@ namespace UnityEngine.UI
     {
         public virtual string text { get; set; } = "";
         public Font font { get; set; }
+        public int fontSize { get; set; } = 14;
         public TextAnchor alignment { get; set; }
     }
 
