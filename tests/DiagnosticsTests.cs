@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -107,11 +106,8 @@ namespace Tests
             TelemData telemetry = UnityEngine.Object.FindObjectOfType<TelemData>();
             telemetry.CreateAlert(out string[] expected);
             Assert.Contains("SolarPanelLeft", expected);
-            string[] alerts;
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try { telemetry.GetData(); telemetry.CreateAlert(out alerts); }
-            finally { CultureInfo.CurrentCulture = culture; }
+            string[] alerts = null;
+            PlayerRun.WithCommaDecimals(() => { telemetry.GetData(); telemetry.CreateAlert(out alerts); });
             Assert.Equal(expected, alerts);
         }
     }

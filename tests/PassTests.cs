@@ -162,14 +162,11 @@ namespace Tests
             Assert.Equal(DateTime.UtcNow.AddDays(1).Date, from.Date);
 
             // Julian dates keep a dot as their decimal separator where the locale writes a comma.
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            try
+            PlayerRun.WithCommaDecimals(() =>
             {
                 GameObject.Find("Canvas/PassTable/JulianDates").GetComponent<Toggle>().Press();
                 for (int i = 0; i < 40; i++) EngineLoop.Frame(0.05f);
-            }
-            finally { CultureInfo.CurrentCulture = culture; }
+            });
             string[] julian = GameObject.Find("Canvas/PassTable/AOStext").GetComponent<Text>().text.Split('\n', StringSplitOptions.RemoveEmptyEntries);
             Assert.NotEmpty(julian);
             Assert.All(julian, j => Assert.InRange(double.Parse(j, CultureInfo.InvariantCulture), 2.46e6, 2.47e6));

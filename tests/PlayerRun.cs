@@ -30,6 +30,15 @@ namespace Tests
             return data;
         }
 
+        /// <summary>Runs the action in a locale whose decimal separator is a comma (de-DE).</summary>
+        public static void WithCommaDecimals(Action action)
+        {
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { action(); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        }
+
         public static string Run(string commands, string home)
         {
             StringWriter text = new StringWriter();

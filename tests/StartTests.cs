@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -14,11 +13,8 @@ namespace Tests
         public void SplashThenLoginLoadsAsteroidsAndStarsAndOpensMainScene()
         {
             // In a locale whose decimal separator is a comma.
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-            string output;
-            try { output = PlayerRun.Run(PlayerRun.Login, PlayerRun.NewHome()); }
-            finally { CultureInfo.CurrentCulture = culture; }
+            string output = null;
+            PlayerRun.WithCommaDecimals(() => output = PlayerRun.Run(PlayerRun.Login, PlayerRun.NewHome()));
             Assert.Contains("LOADASTEROIDS", output);
             Assert.Contains("DONE", output);
             Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
