@@ -7,7 +7,7 @@ using UnityEngine.Video;
 public static partial class SceneSetup
 {
     /// <summary>
-    /// J25: the asteroid search window and the star/asteroid toggles. J30: the remaining
+    /// The asteroid search window and the star/asteroid toggles; then the remaining
     /// behaviours where a scene would hold them (launch demo window, video cross-fade, UI helpers).
     /// </summary>
     static partial void BuildMainAsteroids()

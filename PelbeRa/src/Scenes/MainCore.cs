@@ -5,7 +5,7 @@ using PelbeRa.Decals;
 using Vectrosity;
 
 /// <summary>
-/// Main scene, core part (jobs J6-J9, J11, J12): clock, planets with their orbit lines and labels,
+/// Main scene, core part: clock, planets with their orbit lines and labels,
 /// satellites from TLEs or elements, the camera with its HUD, the pass lists a satellite registers
 /// in, and the edit windows. The fields below are the objects later parts wire themselves to.
 /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Vectrosity;
 
 /// <summary>
-/// Main scene, diagnostics part (job J19): the Diagnostics button opens the selected satellite's
+/// Main scene, diagnostics part: the Diagnostics button opens the selected satellite's
 /// exploded parts view on the second camera, with the parts list, the part's telemetry and its graph.
 /// </summary>
 public static partial class SceneSetup

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Main scene, passes part (J15): the pass strip over the station bars, the period spinners of the
+/// Main scene, passes part: the pass strip over the station bars, the period spinners of the
 /// pass table, and the folder dialog with its save notice for the CSV export. The core built the
 /// controller, the table and their row prefabs; the table's file-name field moves into the dialog,
 /// which reads the same field.

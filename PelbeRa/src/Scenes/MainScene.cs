@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Build index 2, the main scene. Each group of jobs builds its part in its own file, in the
+/// Build index 2, the main scene. Each part is built in its own file, in the
 /// order below; later parts may wire themselves to what earlier parts built.
 /// </summary>
 public static partial class SceneSetup

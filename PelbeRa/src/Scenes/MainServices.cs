@@ -3,14 +3,14 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Main scene, service jobs: the satellite catalogue panel and the catalogue download key (J10),
-/// the space-weather scales (J20), the connectivity checks (J28) and the patcher key (J29).
+/// Main scene, services: the satellite catalogue panel and the catalogue download key,
+/// the space-weather scales, the connectivity checks and the patcher key.
 /// </summary>
 public static partial class SceneSetup
 {
     static partial void BuildMainServices()
     {
-        // J10: one button per catalogue entry (a Button with its name Text as child 0).
+        // One button per catalogue entry (a Button with its name Text as child 0).
         Button entry = Ui<Button>("CatalogEntry", mainPrefabs);
         NewText("Text", entry.transform);
 
@@ -39,10 +39,10 @@ public static partial class SceneSetup
         hud.AddEntityCanvas = hud.AddEntityCanvas.Append(panel.gameObject).ToArray();
         panel.gameObject.SetActive(false);
 
-        // J10: key B downloads the payload, rocket body and debris catalogues.
+        // Key B downloads the payload, rocket body and debris catalogues.
         new GameObject("CatalogDownload").AddComponent<ApiSat>();
 
-        // J20: the R, S and G scales, coloured by hazard index 0 (none) to 6 (extreme).
+        // The R, S and G scales, coloured by hazard index 0 (none) to 6 (extreme).
         ApiWeatherScales scales = UiNode("WeatherScales", mainCanvas).AddComponent<ApiWeatherScales>();
         Transform scalesPanel = scales.transform;
         scales.RCurrent = NewText("R", scalesPanel, "R");
@@ -53,7 +53,7 @@ public static partial class SceneSetup
         scales.GMax = NewText("GMax", scalesPanel, "G");
         scales.HazardScaleColors = new[] { Color.grey, Color.green, Color.yellow, new Color(1f, 0.65f, 0f), Color.red, new Color(0.6f, 0f, 0f), Color.magenta };
 
-        // J28: the status icon polling the service, the keypad-minus check, the local login test.
+        // The status icon polling the service, the keypad-minus check, the local login test.
         SaberConnectionTest status = NewText("ServerStatus", mainCanvas).gameObject.AddComponent<SaberConnectionTest>();
         status.Connection = "https://connectivity-check.example/";
         status.saberGood = "Server online";
@@ -66,7 +66,7 @@ public static partial class SceneSetup
         TestConnection loginTest = UiNode("LoginTest", mainCanvas).AddComponent<TestConnection>();
         NewButton("TestButton", loginTest.transform, loginTest.Engage);
 
-        // J29: key R starts the patcher beside the program's folder and ends the program.
+        // Key R starts the patcher beside the program's folder and ends the program.
         new GameObject("Patcher").AddComponent<LaunchPatcher>();
     }
 

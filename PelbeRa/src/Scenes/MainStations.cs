@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Main scene, stations part (jobs J13, J14, J16, J17, J26, J27): ground stations, trash and
+/// Main scene, stations part: ground stations, trash and
 /// favourites, the minimap's day/night shade, named scene files, the target helpers and the display
 /// settings keys.
 /// </summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Main scene, transfer part (job J18): the transfer window, opened from the selected satellite's
+/// Main scene, transfer part: the transfer window, opened from the selected satellite's
 /// info box, searches Earth to Mars departure windows, lists them as rows and hands the chosen one
 /// to the satellite.
 /// </summary>

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Vectrosity;
 
 /// <summary>
-/// Main scene, space weather (J21-J24): the channel toggles, the X-ray, particle and alpha graph
+/// Main scene, space weather: the channel toggles, the X-ray, particle and alpha graph
 /// windows, the alert-level badges and bars, DataProcessor and the solar emission particles.
 /// Positions are screen pixels, as on the overlay canvas the graphs assume.
 /// </summary>
