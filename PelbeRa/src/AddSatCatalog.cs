@@ -137,7 +137,7 @@ public class AddSatCatalog : ApiHandler {
 
         // The two-digit year is always taken as 20xx. Subtracting 2415018.5 turns the Julian date
         // into an OLE Automation date, whose day zero is 30 Dec 1899.
-        TLEepoch = DateTime.FromOADate(Initialize(2000 + epochyear, epochDay) - 2415018.5);
+        TLEepoch = DateTime.FromOADate(YearDayToJulian(2000 + epochyear, epochDay) - 2415018.5);
 
         double timeSinceUpdated = (DateTime.Now - DateTime.Parse(tledata.last_updated)).TotalDays;
 
@@ -166,7 +166,7 @@ public class AddSatCatalog : ApiHandler {
     /// Returns the Julian date for a year and fractional day of year. Years outside 1900..2100 or
     /// days outside [1, 367) throw.
     /// </summary>
-    double Initialize(int year, double doy)
+    double YearDayToJulian(int year, double doy)
     {
         if (year < 1900 || year > 2100)
         {
@@ -274,12 +274,12 @@ public class AddSatCatalog : ApiHandler {
                 // before the increment.
                 progress++;
 
-                TleRequest thing = JsonConvert.DeserializeObject<TleRequest>(refreshWww.text);
+                TleRequest tlePage = JsonConvert.DeserializeObject<TleRequest>(refreshWww.text);
 
-                for (int c = 0; c < thing.tle_results.Count; c++)
+                for (int c = 0; c < tlePage.tle_results.Count; c++)
                 {
-                    thing.tle_results[c].tle_line_0 = thing.tle_results[c].tle_line_0.Substring(2);
-                    TleList.Add(thing.tle_results[c]);
+                    tlePage.tle_results[c].tle_line_0 = tlePage.tle_results[c].tle_line_0.Substring(2);
+                    TleList.Add(tlePage.tle_results[c]);
 
                     if (SatCat.tle_results != null)
                     {
@@ -288,9 +288,9 @@ public class AddSatCatalog : ApiHandler {
                             // Updates matching entries in place while the new list is still being
                             // gathered; stored catalogue entries are then replaced by TleList
                             // anyway.
-                            if (thing.tle_results[c].norad_cat_id == SatCat.tle_results[a].norad_cat_id)
+                            if (tlePage.tle_results[c].norad_cat_id == SatCat.tle_results[a].norad_cat_id)
                             {
-                                SatCat.tle_results[a] = thing.tle_results[c];
+                                SatCat.tle_results[a] = tlePage.tle_results[c];
                                 break;
                             }
                         }
