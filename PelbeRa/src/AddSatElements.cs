@@ -64,8 +64,7 @@ public class AddSatElements : MonoBehaviour
         // Turns revolutions per day into the value squared under the Kepler relation; 398600.5 is
         // the gravitational parameter in km^3/s^2.
         double nsquared = Math.Pow((meanMotion * (720.0 / Math.PI)) / 86400.0, 2);
-        double output = Math.Pow(398600.5 / nsquared / (2 * Math.PI * 2 * Math.PI), (1.0 / 3.0));
-        return output;
+        return Math.Pow(398600.5 / nsquared / (2 * Math.PI * 2 * Math.PI), (1.0 / 3.0));
     }
 
     string SmaToMeanMotion(string value)
@@ -74,11 +73,9 @@ public class AddSatElements : MonoBehaviour
 
         // Mean motion in revolutions per day from a in km: sqrt(mu / a^3) / 2π × 86400. For 7000
         // km this is about 14.8.
-        double meanVelocity = Math.Sqrt(398601.2 / (Math.Pow(sma, 3) * (2 * Math.PI * 2 * Math.PI))) * 86400f;
+        double meanMotion = Math.Sqrt(398601.2 / (Math.Pow(sma, 3) * (2 * Math.PI * 2 * Math.PI))) * 86400f;
 
-        string output = meanVelocity.ToString("00.00000000");
-
-        return output;
+        return meanMotion.ToString("00.00000000");
     }
     double getMeanAnomaly(double circulationTime, double time)
     {
@@ -89,10 +86,10 @@ public class AddSatElements : MonoBehaviour
     {
         double ratio = 1 + ecc * Math.Cos(nu);
         double rootStuff = Math.Sqrt(1 - ecc * ecc) * Math.Sin(nu);
-        double secondRatio = rootStuff / ratio;
-        double atanStuff = Math.Atan2(rootStuff, ecc + Math.Cos(nu));
+        double sinEccentricAnomaly = rootStuff / ratio;
+        double eccentricAnomaly = Math.Atan2(rootStuff, ecc + Math.Cos(nu));
         // Converts true anomaly nu to mean anomaly in radians through the eccentric anomaly.
-        return (atanStuff - ecc * secondRatio) % (2 * Math.PI);
+        return (eccentricAnomaly - ecc * sinEccentricAnomaly) % (2 * Math.PI);
     }
 
 
