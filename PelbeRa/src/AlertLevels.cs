@@ -276,9 +276,9 @@ public class AlertLevels : MonoBehaviour
 
         Texture2D tex = new Texture2D(GAwidth, GAheight);
         // Skips a 2 px margin at the left and bottom and reads 2 rows less than the full height.
-        Rect rex = new Rect(GAstartX + 2, GAstartY + 2, GAwidth, GAheight - 2);
+        Rect captureRect = new Rect(GAstartX + 2, GAstartY + 2, GAwidth, GAheight - 2);
 
-        tex.ReadPixels(rex, 0, 0);
+        tex.ReadPixels(captureRect, 0, 0);
         tex.Apply();
 
         byte[] bytes = tex.EncodeToPNG();
