@@ -404,8 +404,8 @@ public class AlphaGraph : MonoBehaviour
     {
         //UTC
 
-        double utc = alphaUTCArray.Last().Subtract(alphaUTCArray.First()).TotalMinutes;
-        utcScale = (LAw2 / utc);
+        double utcSpanMinutes = alphaUTCArray.Last().Subtract(alphaUTCArray.First()).TotalMinutes;
+        utcScale = (LAw2 / utcSpanMinutes);
         utcScaled = new int[alphaUTCArray.Count()];
 
         for (int i = 0; i < alphaUTCArray.Count(); i++)
@@ -415,7 +415,7 @@ public class AlphaGraph : MonoBehaviour
 
         //A
 
-        Vector2 alphaErrorPoints;
+        Vector2 linePoint;
 
         for (int j = 0; j < 8; j++)
         {
@@ -428,10 +428,10 @@ public class AlphaGraph : MonoBehaviour
                 {
                     aScaled[i] = (int)(LAheight / (LimitValues[1] - LimitValues[0]) * (alphaPlotLists[j][i] - LimitValues[0]));
 
-                    alphaErrorPoints.x = utcScaled[i];
-                    alphaErrorPoints.y = aScaled[i];
+                    linePoint.x = utcScaled[i];
+                    linePoint.y = aScaled[i];
 
-                    lines[j].points2.Add(alphaErrorPoints);
+                    lines[j].points2.Add(linePoint);
                 }
             }
         }
@@ -474,7 +474,7 @@ public class AlphaGraph : MonoBehaviour
         DrawDataLine();
     }
 
-    void ExtractData(int i1, int i2)
+    void ExtractData(int startIndex, int endIndex)
     {
         alphaUTCArray.Clear();
 
@@ -485,8 +485,8 @@ public class AlphaGraph : MonoBehaviour
 
         int start, end;
 
-        if (i2 == 0) {start = 1; end = alphaUTCFull.Count() - 1;}
-        else {start = i1; end = i2;}
+        if (endIndex == 0) {start = 1; end = alphaUTCFull.Count() - 1;}
+        else {start = startIndex; end = endIndex;}
 
         for (int i = start; i < end; i++)
         {
@@ -529,8 +529,7 @@ public class AlphaGraph : MonoBehaviour
 
     public int FindIndex(DateTime tme)
     {
-        int index = (int)((tme.Ticks - alphaUTCFull.Min().Ticks) / (alphaUTCFull[1].Ticks - alphaUTCFull[0].Ticks));
-        return index;
+        return (int)((tme.Ticks - alphaUTCFull.Min().Ticks) / (alphaUTCFull[1].Ticks - alphaUTCFull[0].Ticks));
     }
 
     /*
@@ -558,27 +557,21 @@ public class AlphaGraph : MonoBehaviour
     {
         FindGraphLimits();
 
-        DateTime x_val = new DateTime((long)((((xMaxValue - xMinValue) / (xMaxPixel - xMinPixel)) * (position - xMinPixel)) + xMinValue));
-        
-        return x_val;
+        return new DateTime((long)((((xMaxValue - xMinValue) / (xMaxPixel - xMinPixel)) * (position - xMinPixel)) + xMinValue));
     }
 
     public double FindYCoordinate(double position)
     {
         FindGraphLimits();
 
-        double y_val = ((yMaxValue - yMinValue) / (yMaxPixel - yMinPixel)) * (position - yMinPixel) + yMinValue;
-        
-        return y_val;
+        return ((yMaxValue - yMinValue) / (yMaxPixel - yMinPixel)) * (position - yMinPixel) + yMinValue;
     }
 
     public double FindYPixelNumber(double value)
     {
         FindGraphLimits();
 
-        double y_pos = ((yMaxPixel - yMinPixel) / (yMaxValue - yMinValue)) * (value - yMinValue) + yMinPixel;
-        
-        return y_pos;
+        return ((yMaxPixel - yMinPixel) / (yMaxValue - yMinValue)) * (value - yMinValue) + yMinPixel;
     }
 
     /*
@@ -850,9 +843,9 @@ public class AlphaGraph : MonoBehaviour
         yield return waitBeforeSave;
 
         Texture2D tex = new Texture2D(GAwidth, GAheight);
-        Rect rex = new Rect(GAstartX + 2, GAstartY + 2, GAwidth - 2, GAheight - 2);
+        Rect captureRect = new Rect(GAstartX + 2, GAstartY + 2, GAwidth - 2, GAheight - 2);
 
-        tex.ReadPixels(rex, 0, 0);
+        tex.ReadPixels(captureRect, 0, 0);
         tex.Apply();
 
         byte[] bytes = tex.EncodeToPNG();
@@ -992,8 +985,8 @@ public class AlphaGraph : MonoBehaviour
 
         LAstartx2 = linesArea2.transform.position.x;
 
-        float updateScale = LAw2Initial / zoomSlider.value;
-        LArt2.sizeDelta =  new Vector2(updateScale, LArt2.sizeDelta.y);
+        float zoomedWidth = LAw2Initial / zoomSlider.value;
+        LArt2.sizeDelta =  new Vector2(zoomedWidth, LArt2.sizeDelta.y);
 
         LAw2 = LArt2.sizeDelta.x;
 
