@@ -76,8 +76,7 @@ public class ApiHandler : MonoBehaviour
 
         if (apiWww.error == null)
         {
-            ApiSpaceWeatherScales apiResponse = new ApiSpaceWeatherScales();
-            apiResponse = JsonConvert.DeserializeObject<ApiSpaceWeatherScales>(apiWww.text);
+            ApiSpaceWeatherScales apiResponse = JsonConvert.DeserializeObject<ApiSpaceWeatherScales>(apiWww.text);
 
             CurrentWeather = apiResponse.status;
         }
@@ -253,9 +252,9 @@ public class ApiHandler : MonoBehaviour
 
         yield return refreshWww;
 
-        foreach (string w in refreshWww.responseHeaders.Keys)
+        foreach (string headerName in refreshWww.responseHeaders.Keys)
         {
-            Debug.Log("Response header: " + w + " " + refreshWww.responseHeaders[w]);
+            Debug.Log("Response header: " + headerName + " " + refreshWww.responseHeaders[headerName]);
         }
 
         if (refreshWww.error == null)
@@ -299,8 +298,6 @@ public class ApiHandler : MonoBehaviour
 
         string destination = BaseUrl + destination_path;
 
-        WWW apiWww = new WWW(destination, null, headers);
-
-        return apiWww;
+        return new WWW(destination, null, headers);
     }
 }
