@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 public class ApiSat : ApiHandler
 {
-    TleRequest TleClass;
+    TleRequest TlePage;
     PIGISettings settings;
     WaitForSeconds WaitTime = new WaitForSeconds(1);
     List<SatTleResult> TleList = new List<SatTleResult>();
@@ -20,7 +20,7 @@ public class ApiSat : ApiHandler
     {
         if (Input.GetKeyDown(KeyCode.B))
         {
-            StartCoroutine(this.GetSatelliteId());
+            StartCoroutine(this.DownloadCatalogues());
         }
 
     }
@@ -29,7 +29,7 @@ public class ApiSat : ApiHandler
     /// Downloads the payload, rocket body and debris catalogues page by page, merges each category
     /// and writes it to its own file under SaveData/Catalog.
     /// </summary>
-    private IEnumerator GetSatelliteId()
+    private IEnumerator DownloadCatalogues()
     {
         Dictionary<string, string> headers = new Dictionary<string, string>();
         var auth_string = "Bearer " + AccessToken;
@@ -49,16 +49,16 @@ public class ApiSat : ApiHandler
 
             if (refreshWww.error == null)
             {
-                TleClass = JsonConvert.DeserializeObject<TleRequest>(refreshWww.text);
+                TlePage = JsonConvert.DeserializeObject<TleRequest>(refreshWww.text);
 
 
 
-                for (int x = 0; x < TleClass.tle_results.Count; x++)
+                for (int x = 0; x < TlePage.tle_results.Count; x++)
                 {
                     // Drops the first two characters of the name line before it is stored.
-                    TleClass.tle_results[x].tle_line_0 = TleClass.tle_results[x].tle_line_0.Substring(2);
-                    TleList.Add(TleClass.tle_results[x]);
-                    print(TleClass.tle_results[x].tle_line_0);
+                    TlePage.tle_results[x].tle_line_0 = TlePage.tle_results[x].tle_line_0.Substring(2);
+                    TleList.Add(TlePage.tle_results[x]);
+                    print(TlePage.tle_results[x].tle_line_0);
                 }
             }
             else
@@ -70,10 +70,10 @@ public class ApiSat : ApiHandler
         // The last page's response object is reused as the wrapper, so the file carries that
         // page's metadata with every page's results. With no page received, no file is written.
         string Json;
-        if (TleClass != null)
+        if (TlePage != null)
         {
-            TleClass.tle_results = TleList;
-            Json = JsonConvert.SerializeObject(TleClass);
+            TlePage.tle_results = TleList;
+            Json = JsonConvert.SerializeObject(TlePage);
             File.WriteAllText(Application.persistentDataPath + "/SaveData/Catalog/Payload.json", Json);
         }
         // Cleared so the next category starts empty; the same list object is now referenced by the
@@ -92,15 +92,15 @@ public class ApiSat : ApiHandler
 
             if (refreshWww.error == null)
             {
-                TleClass = JsonConvert.DeserializeObject<TleRequest>(refreshWww.text);
+                TlePage = JsonConvert.DeserializeObject<TleRequest>(refreshWww.text);
 
 
 
-                for (int x = 0; x < TleClass.tle_results.Count; x++)
+                for (int x = 0; x < TlePage.tle_results.Count; x++)
                 {
-                    TleClass.tle_results[x].tle_line_0 = TleClass.tle_results[x].tle_line_0.Substring(2);
-                    TleList.Add(TleClass.tle_results[x]);
-                    print(TleClass.tle_results[x].tle_line_0);
+                    TlePage.tle_results[x].tle_line_0 = TlePage.tle_results[x].tle_line_0.Substring(2);
+                    TleList.Add(TlePage.tle_results[x]);
+                    print(TlePage.tle_results[x].tle_line_0);
                 }
             }
             else
@@ -109,10 +109,10 @@ public class ApiSat : ApiHandler
             }
 
         }
-        if (TleClass != null)
+        if (TlePage != null)
         {
-            TleClass.tle_results = TleList;
-            Json = JsonConvert.SerializeObject(TleClass);
+            TlePage.tle_results = TleList;
+            Json = JsonConvert.SerializeObject(TlePage);
             File.WriteAllText(Application.persistentDataPath + "/SaveData/Catalog/RocketBody.json", Json);
         }
         TleList.Clear();
@@ -128,15 +128,15 @@ public class ApiSat : ApiHandler
 
             if (refreshWww.error == null)
             {
-                TleClass = JsonConvert.DeserializeObject<TleRequest>(refreshWww.text);
+                TlePage = JsonConvert.DeserializeObject<TleRequest>(refreshWww.text);
 
 
 
-                for (int x = 0; x < TleClass.tle_results.Count; x++)
+                for (int x = 0; x < TlePage.tle_results.Count; x++)
                 {
-                    TleClass.tle_results[x].tle_line_0 = TleClass.tle_results[x].tle_line_0.Substring(2);
-                    TleList.Add(TleClass.tle_results[x]);
-                    print(TleClass.tle_results[x].tle_line_0);
+                    TlePage.tle_results[x].tle_line_0 = TlePage.tle_results[x].tle_line_0.Substring(2);
+                    TleList.Add(TlePage.tle_results[x]);
+                    print(TlePage.tle_results[x].tle_line_0);
                 }
             }
             else
@@ -145,10 +145,10 @@ public class ApiSat : ApiHandler
             }
 
         }
-        if (TleClass != null)
+        if (TlePage != null)
         {
-            TleClass.tle_results = TleList;
-            Json = JsonConvert.SerializeObject(TleClass);
+            TlePage.tle_results = TleList;
+            Json = JsonConvert.SerializeObject(TlePage);
             File.WriteAllText(Application.persistentDataPath + "/SaveData/Catalog/Debris.json", Json);
         }
    
