@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class ApiSplashScreen : ApiHandler
 {
-    AsyncOperation async;
+    AsyncOperation sceneLoad;
     public AsteroidManager myAsteroids;
     public StarFieldCreator myStars;
     TextAsset fileData;
@@ -198,7 +198,7 @@ public class ApiSplashScreen : ApiHandler
                     LoginOutputMessage.text = "Launching...";
                     // Activation was held back in LoadALevel; the new scene switches in only once
                     // stars and asteroids are done.
-                    async.allowSceneActivation = true;
+                    sceneLoad.allowSceneActivation = true;
 
                     break;
 
@@ -248,15 +248,15 @@ public class ApiSplashScreen : ApiHandler
         SaveSettings();
 
         bool sceneLoadComplete = false;
-        async = SceneManager.LoadSceneAsync(levelIndex);
-        async.allowSceneActivation = false;
+        sceneLoad = SceneManager.LoadSceneAsync(levelIndex);
+        sceneLoad.allowSceneActivation = false;
         loadingwheel.gameObject.SetActive(true);
         while (!sceneLoadComplete)
         {
 
             // Unity's async load stops at 0.9 until activation is allowed, so dividing by 0.9 maps
             // loaded to 1; for example 0.45 shows as 0.5.
-            progress = Mathf.Clamp01(async.progress / .9f);
+            progress = Mathf.Clamp01(sceneLoad.progress / .9f);
 
             loadingwheel.fillAmount = progress;
 
