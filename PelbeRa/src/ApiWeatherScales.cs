@@ -18,7 +18,7 @@ public class ApiWeatherScales : ApiHandler
     /// needs at least 7 entries.
     /// </summary>
     public Color[] HazardScaleColors = new Color[7];
-    WaitForSeconds Delay2 = new WaitForSeconds(60);
+    WaitForSeconds Delay60 = new WaitForSeconds(60);
     WaitForSeconds Delay10 = new WaitForSeconds(10);
     protected override void Start()
     {
@@ -50,7 +50,7 @@ public class ApiWeatherScales : ApiHandler
 
             if (RefreshNeeded || !LoggedIn)
             {
-                yield return Delay2;
+                yield return Delay60;
             }
             else
             {
