@@ -40,8 +40,8 @@ public class AsteroidBillboard : MonoBehaviour
     private double sinDegLongAscNod;
     double cosDegInc;
     double sinDegInc;
-    double x_streak;
-    double y_streak;
+    double x_orbital;
+    double y_orbital;
     double x_elip;
     double y_elip;
     double z_elip;
@@ -174,9 +174,9 @@ public class AsteroidBillboard : MonoBehaviour
         //solve kepler
         E = keplerEqnSolver(E, Ecc);
         // calculate 2D ellipse
-        x_streak = SemiMajor * (cos_deg(E) - Ecc);
+        x_orbital = SemiMajor * (cos_deg(E) - Ecc);
         // Semi-minor scaling: for eccentricity 0.6 the y extent is 0.8 of the semi-major axis.
-        y_streak = SemiMajor * (Math.Sqrt(1 - Ecc * Ecc)) * sin_deg(E);
+        y_orbital = SemiMajor * (Math.Sqrt(1 - Ecc * Ecc)) * sin_deg(E);
         //
         cosDeg_ArgPeri = cos_deg(ArgPeri);
         sinDeg_ArgPeri = sin_deg(ArgPeri);
@@ -185,9 +185,9 @@ public class AsteroidBillboard : MonoBehaviour
         cosDegInc = cos_deg(Inc);
         sinDegInc = sin_deg(Inc);
         //
-        x_elip = ((cosDeg_ArgPeri * cosDegLongAscNod) - (sinDeg_ArgPeri * sinDegLongAscNod * cosDegInc)) * x_streak + ((-sinDeg_ArgPeri * cosDegLongAscNod - cosDeg_ArgPeri * sinDegLongAscNod * cosDegInc) * y_streak);
-        y_elip = (cosDeg_ArgPeri * sinDegLongAscNod + sinDeg_ArgPeri * cosDegLongAscNod * cosDegInc) * x_streak + (-sinDeg_ArgPeri * sinDegLongAscNod + cosDeg_ArgPeri * cosDegLongAscNod * cosDegInc) * y_streak;
-        z_elip = (sinDeg_ArgPeri * sinDegInc) * x_streak + (cosDeg_ArgPeri * sinDegInc) * y_streak;
+        x_elip = ((cosDeg_ArgPeri * cosDegLongAscNod) - (sinDeg_ArgPeri * sinDegLongAscNod * cosDegInc)) * x_orbital + ((-sinDeg_ArgPeri * cosDegLongAscNod - cosDeg_ArgPeri * sinDegLongAscNod * cosDegInc) * y_orbital);
+        y_elip = (cosDeg_ArgPeri * sinDegLongAscNod + sinDeg_ArgPeri * cosDegLongAscNod * cosDegInc) * x_orbital + (-sinDeg_ArgPeri * sinDegLongAscNod + cosDeg_ArgPeri * cosDegLongAscNod * cosDegInc) * y_orbital;
+        z_elip = (sinDeg_ArgPeri * sinDegInc) * x_orbital + (cosDeg_ArgPeri * sinDegInc) * y_orbital;
         CurrentPos.x = (float)x_elip;
         // Ecliptic z becomes Unity's y so the ecliptic lies flat in the scene; then everything is
         // scaled by 100.
