@@ -51,7 +51,7 @@ public class AsteroidManager : MonoBehaviour {
                     {
             lineData = dataText[i].Trim().Split(","[0]);
             LoadOneAsteroid(i);
-            progress = (float)i / (float)dataText.Length;
+            progress = (float)i / dataText.Length;
             // The loader yields every 500 asteroids so loading is spread across frames and
             // progress can be shown.
             if (i % 500 == 0) {
@@ -67,8 +67,8 @@ public class AsteroidManager : MonoBehaviour {
     /// </summary>
     void LoadOneAsteroid(int iter)
     {
-        GameObject satellite = Instantiate(newAsteroid, transform);
-        list[iter] = satellite.GetComponent<AsteroidBillboard>();
+        GameObject asteroid = Instantiate(newAsteroid, transform);
+        list[iter] = asteroid.GetComponent<AsteroidBillboard>();
         list[iter].myNumber = iter; 
         list[iter].name = lineData[0];
         list[iter].SemiMajor = double.Parse(lineData[1], CultureInfo.InvariantCulture);
