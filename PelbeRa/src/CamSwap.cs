@@ -71,16 +71,16 @@ public class CamSwap : MonoBehaviour
     void SimulationCanvas (float alpha)
     {
         // Starting from white keeps the image untinted; only alpha changes.
-        Color Alphatize = Color.white;
-        Alphatize.a = alpha;
-        SimCanvas.color = Alphatize;
+        Color fadeColor = Color.white;
+        fadeColor.a = alpha;
+        SimCanvas.color = fadeColor;
     }
 
     void VideoCanvas(float alpha)
     {
-        Color Alphatize = Color.white;
-        Alphatize.a = alpha;
-        MovieCanvas.color = Alphatize;
+        Color fadeColor = Color.white;
+        fadeColor.a = alpha;
+        MovieCanvas.color = fadeColor;
     }
 
     void VideoAlpha (float alpha)
