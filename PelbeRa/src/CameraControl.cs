@@ -215,7 +215,7 @@ public class CameraControl : MonoBehaviour
         // before the UI check.
         if (Input.GetMouseButtonDown(0) && Cursor.visible)
         {
-            IsUIElementActive();
+            UpdateInputLock();
             if (eventSys.IsPointerOverGameObject())
             {
                 // Returning here also skips the speed modifiers below for this frame.
@@ -519,7 +519,7 @@ public class CameraControl : MonoBehaviour
     /// <summary>
     /// Keyboard camera input is locked while an InputField has focus.
     /// </summary>
-    private void IsUIElementActive()
+    private void UpdateInputLock()
     {
         if (eventSys.currentSelectedGameObject != null)
         {
