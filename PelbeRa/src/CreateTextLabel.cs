@@ -7,12 +7,12 @@ public class CreateTextLabel : MonoBehaviour {
 
 	
 	void Start () {
-		GameObject sun = LabelManager.Instance.Create();
-        sun.GetComponent<TextLabel>().SetTarget(transform);
-        sun.GetComponent<TextLabel>().SetName("Sun");
-        sun.GetComponent<TextLabel>().SetColor(Color.green);
-        sun.GetComponent<TextLabel>().SetOffset(1.7f);
-        sun.GetComponent<TextLabel>().SetDistance(0f);
+		GameObject label = LabelManager.Instance.Create();
+        label.GetComponent<TextLabel>().SetTarget(transform);
+        label.GetComponent<TextLabel>().SetName("Sun");
+        label.GetComponent<TextLabel>().SetColor(Color.green);
+        label.GetComponent<TextLabel>().SetOffset(1.7f);
+        label.GetComponent<TextLabel>().SetDistance(0f);
 	}
 
 }
