@@ -19,7 +19,7 @@ public class Data : MonoBehaviour
     public GameObject Engine;
     public GameObject Craft;
 
-    DateTime TimeLeft;
+    DateTime LaunchTime;
     TimeSpan mTimeSpan;
     Vector3 rotate;
 
@@ -39,7 +39,7 @@ public class Data : MonoBehaviour
     {
         // Countdown ends five seconds after start; Ascend measures elapsed time from the same
         // instant.
-        TimeLeft = System.DateTime.UtcNow.AddSeconds(5);
+        LaunchTime = System.DateTime.UtcNow.AddSeconds(5);
         TVelocity.text = Velocity + "\nKM/H";
         TAltitude.text = Altitude + "\nKM";
     }
@@ -50,14 +50,14 @@ public class Data : MonoBehaviour
         switch (Phase)
         {
             case State.CountDown:
-                if(TimeLeft < System.DateTime.UtcNow)
+                if(LaunchTime < System.DateTime.UtcNow)
                 {
                     Phase = State.Launch;
 
                 }
                 else
                 {
-                    mTimeSpan = (TimeLeft - System.DateTime.UtcNow);
+                    mTimeSpan = (LaunchTime - System.DateTime.UtcNow);
                     // Ticks as a DateTime allow clock formatting, e.g. 4.5 s shows 0:00:04.50.
                     DateTime T = new DateTime(mTimeSpan.Ticks);
                     Tminus.text = "T -" + T.ToString("H:mm:ss.ff");
@@ -91,7 +91,7 @@ public class Data : MonoBehaviour
 
     void Ascend ()
     {
-        mTimeSpan = (System.DateTime.UtcNow - TimeLeft);
+        mTimeSpan = (System.DateTime.UtcNow - LaunchTime);
         DateTime T = new DateTime(mTimeSpan.Ticks);
         Tminus.text = "T +" + T.ToString("H:mm:ss.ff");
 
