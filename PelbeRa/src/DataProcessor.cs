@@ -124,13 +124,13 @@ public class DataProcessor : MonoBehaviour
 		{
 			ag.alphaFullLists[i].Clear();
 		}
-		using (StreamReader reader2 = new StreamReader(Application.dataPath + "/Resources/_DataFiles/SpaceWeatherCSVs/goes15_alphas_5m-pt2.csv"))
+		using (StreamReader alphaReader = new StreamReader(Application.dataPath + "/Resources/_DataFiles/SpaceWeatherCSVs/goes15_alphas_5m-pt2.csv"))
 		{
 			int lineNum = 0;
-			while (!reader2.EndOfStream)
+			while (!alphaReader.EndOfStream)
 			{
 				yield return Wait;
-				string line = reader2.ReadLine();
+				string line = alphaReader.ReadLine();
 				string[] values = line.Split(',');
 				if (lineNum != 0 && lineNum != 3)
 				{
@@ -151,16 +151,16 @@ public class DataProcessor : MonoBehaviour
 
 			}
 		}
-		using (StreamReader reader3 = new StreamReader(Application.dataPath + "/Resources/_DataFiles/SpaceWeatherCSVs/goes15_high_energy_alphas_5m-pt2.csv"))
+		using (StreamReader highEnergyReader = new StreamReader(Application.dataPath + "/Resources/_DataFiles/SpaceWeatherCSVs/goes15_high_energy_alphas_5m-pt2.csv"))
 		{
 			for(int i=6; i < 8; i++)
 			{
 				ag.alphaFullLists[i].Clear();
 			}
 			int lineNum = 0;
-			while (!reader3.EndOfStream)
+			while (!highEnergyReader.EndOfStream)
 			{
-				string line = reader3.ReadLine();
+				string line = highEnergyReader.ReadLine();
 				string[] values = line.Split(',');
 				// Only the first line is skipped here, unlike the first alpha file, and no
 				// timestamp is read, so rows pair with the first file's times by position.
@@ -275,9 +275,7 @@ public class DataProcessor : MonoBehaviour
 		int hour = int.Parse(dateTimeString.Substring(11, 2));
 		int minute = int.Parse(dateTimeString.Substring(14, 2));
 		int second = int.Parse(dateTimeString.Substring(17, 2));
-		var dateValue = new DateTime(year, month, day, hour, minute, second);
-
-		return dateValue;
+		return new DateTime(year, month, day, hour, minute, second);
 	}
 
 	/// <summary>
