@@ -20,10 +20,10 @@ public class DayNightMiniMap : MonoBehaviour {
 
     Color32[] Col;
 
-    double JD;
-    DateTime futureJD;
+    double daysSinceJ2000;
+    DateTime redrawAfter;
 
-    DateTime pastJD;
+    DateTime redrawBefore;
     float dot;
 
     double MA,  EL,  OE;
@@ -70,11 +70,11 @@ public class DayNightMiniMap : MonoBehaviour {
         _JD = JulianDate.Instance;
 
         // Days since J2000.0 (JD 2451545.0), the epoch the solar formulas in ShadowTexture expect.
-        JD = (_JD.JulianNumber() - 2451545d);
+        daysSinceJ2000 = (_JD.JulianNumber() - 2451545d);
         // Both bounds start at the current time, so the first Update sees neither condition and
         // the first shadow appears only after a minute has passed.
-        futureJD = _JD.TimeNow();
-        pastJD = _JD.TimeNow();
+        redrawAfter = _JD.TimeNow();
+        redrawBefore = _JD.TimeNow();
 
         Vector3[] corners = new Vector3[4];
         GetComponent<RawImage>().rectTransform.GetWorldCorners(corners);
@@ -90,13 +90,13 @@ public class DayNightMiniMap : MonoBehaviour {
 
     void Update() {
 
-        JD = (_JD.JulianNumber() - 2451545d);
+        daysSinceJ2000 = (_JD.JulianNumber() - 2451545d);
 
         // Redraws once the clock leaves a two-minute window around the last draw, so setting the
         // simulated time back also triggers a redraw.
-        if (_JD.TimeNow() > futureJD) {
+        if (_JD.TimeNow() > redrawAfter) {
             ShadowTexture();
-        } else if (_JD.TimeNow() < pastJD) {
+        } else if (_JD.TimeNow() < redrawBefore) {
             ShadowTexture();
         }
 
@@ -108,10 +108,10 @@ public class DayNightMiniMap : MonoBehaviour {
             TextPanel.SetActive(true);
             // Screen position maps linearly onto -180..180 longitude and -90..90 latitude; the
             // centre of the map reads 0, 0.
-            float b = (Input.mousePosition.x - MapX) / Width * 360 - 180;
-            float a = (Input.mousePosition.y - MapY) / Height * 180 - 90;
-            Lat.text = "Latitude: " + a;
-            Long.text = "Longitude: " + b;
+            float longitude = (Input.mousePosition.x - MapX) / Width * 360 - 180;
+            float latitude = (Input.mousePosition.y - MapY) / Height * 180 - 90;
+            Lat.text = "Latitude: " + latitude;
+            Long.text = "Longitude: " + longitude;
         } else {
             Lat.text = string.Empty;
             Long.text = string.Empty;
@@ -123,18 +123,18 @@ public class DayNightMiniMap : MonoBehaviour {
 
         // Opens a new window one minute either side of now; only leaving this window causes the
         // next redraw.
-        futureJD = _JD.TimeNow().AddMinutes(1d);
-        pastJD = _JD.TimeNow().AddMinutes(-1d);
+        redrawAfter = _JD.TimeNow().AddMinutes(1d);
+        redrawBefore = _JD.TimeNow().AddMinutes(-1d);
 
         // The % binds only to the product, so MeanLongitude can reach about 640; EL is reduced
         // again after the correction.
-        double MeanLongitude = 280.46 + 0.9856473803520203 * JD % 360d;
-        MA = 357.52543 + 0.98560029268264773 * JD% 360d;
+        double MeanLongitude = 280.46 + 0.9856473803520203 * daysSinceJ2000 % 360d;
+        MA = 357.52543 + 0.98560029268264773 * daysSinceJ2000% 360d;
         MA = (Math.PI/180 ) * MA;//radian
         EL = MeanLongitude + 1.915 * System.Math.Sin(MA) + 0.02 * System.Math.Sin(2d * MA);
         EL = EL % 360d;
         EL = (Math.PI/180 ) * EL;
-        OE = 23.439 - 0.0000004 * JD;
+        OE = 23.439 - 0.0000004 * daysSinceJ2000;
         OE = (Math.PI/180 ) * OE;
         Num = System.Math.Cos(OE) * System.Math.Sin(EL);
         Den = System.Math.Cos(EL);
