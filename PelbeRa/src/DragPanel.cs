@@ -80,9 +80,9 @@ public class DragPanel : MonoBehaviour, IPointerDownHandler, IDragHandler {
             return;
         }
 
-        Vector2 pointerPostion = ClampToWindow(data);
+        Vector2 pointerPosition = ClampToWindow(data);
         Vector2 localPointerPosition;
-        if (RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRectTransform, pointerPostion, data.pressEventCamera, out localPointerPosition)) {
+        if (RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasRectTransform, pointerPosition, data.pressEventCamera, out localPointerPosition)) {
             panelRectTransform.localPosition = localPointerPosition - pointerOffset;
         }
     }
