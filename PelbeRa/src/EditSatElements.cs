@@ -14,7 +14,7 @@ public class EditSatElements : MonoBehaviour {
     public Text BStar;
     SatData data = new SatData();
     JulianDate JD;
-    DateTime T;
+    DateTime editTime;
     public InputField FovInput;
 
     public Button AddSat;
@@ -102,9 +102,9 @@ public class EditSatElements : MonoBehaviour {
 
         double cos_nu = Math.Cos(nu);
         double den_cos = 1 + e * cos_nu;
-        double ee1 = Math.Sqrt(1 - e * e) * Math.Sin(nu);
-        double sinEa = ee1 / den_cos;
-        double EA = Math.Atan2(ee1, e + cos_nu);
+        double sinEaNumerator = Math.Sqrt(1 - e * e) * Math.Sin(nu);
+        double sinEa = sinEaNumerator / den_cos;
+        double EA = Math.Atan2(sinEaNumerator, e + cos_nu);
         double meanAnomaly = EA - e * sinEa;
         meanAnomaly %= (2 * Math.PI);
         if (meanAnomaly < 0) {
@@ -135,16 +135,16 @@ public class EditSatElements : MonoBehaviour {
             E += 2 * Math.PI;
         }
 
-        double E2 = Math.Cos(E / 2);
-        double E3 = Math.Sin(E / 2);
+        double cosHalfE = Math.Cos(E / 2);
+        double sinHalfE = Math.Sin(E / 2);
         // Half-angle form of true anomaly, returned in radians.
-        double trueAnomaly = 2 * Math.Atan2(Math.Sqrt(1 + e) * E3, Math.Sqrt(1 - e) * E2);
+        double trueAnomaly = 2 * Math.Atan2(Math.Sqrt(1 + e) * sinHalfE, Math.Sqrt(1 - e) * cosHalfE);
 
         return trueAnomaly;
     }
 
     public void ConvertTLEAndModify(SatellitePropagator satProp) {
-        T = JD.TimeNow();
+        editTime = JD.TimeNow();
 
         this.Name.text = this.Name.text.TrimEnd(null);
         if (Name.text.Length == 0) {
@@ -190,8 +190,7 @@ public class EditSatElements : MonoBehaviour {
         double sma = double.Parse(SmA);
         // n = sqrt(mu / a^3) / (2pi) * 86400 in revolutions per day; 39.478... is (2pi)^2.
         double MeanMotion = Math.Sqrt(398601.2 / (Math.Pow(sma, 3) * 39.47841760435743)) * 86400;
-        string mmString = MeanMotion.ToString("00.00000000");
-        return mmString;
+        return MeanMotion.ToString("00.00000000");
     }
 
     string GetSemiMajorAxis(double MeanMotion) {
