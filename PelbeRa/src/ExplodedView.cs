@@ -148,8 +148,8 @@ public class ExplodedView : MonoBehaviour {
                 theSecCamera.SelectPart(Item, true);
             });
 
-            for (int i1 = 0; i1 < AlertParts.Length; i1++) {
-                if (partTransf[i].name.Equals(AlertParts[i1], System.StringComparison.OrdinalIgnoreCase)) {
+            for (int alertIndex = 0; alertIndex < AlertParts.Length; alertIndex++) {
+                if (partTransf[i].name.Equals(AlertParts[alertIndex], System.StringComparison.OrdinalIgnoreCase)) {
                     // AlertsCount runs over all parts, so the badge shows the running total of
                     // matches.
                     AlertsCount++;
