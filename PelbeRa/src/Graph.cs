@@ -222,20 +222,20 @@ public class Graph : MonoBehaviour {
 			int i = FindIndex(mousePosTime);
 			if (i < 0) i = 0;
 			Vector3 mousePos;
-			double v = 0;
-			double x = 0;
+			double value = 0;
+			double yPixel = 0;
 			for (int j = 0; j < 2; j++) {
 				if(SolarEmissionsActivated[j]) {
 					if (i > xrayPlotLists[j].Count() - 1) i = xrayPlotLists[j].Count() - 1;
-					v = xrayPlotLists[j][i];
-					x = FindYPixelNumber(v);
+					value = xrayPlotLists[j][i];
+					yPixel = FindYPixelNumber(value);
 					mousePos.x = (float)mousePosX;
-					mousePos.y = (float)x;
+					mousePos.y = (float)yPixel;
 					mousePos.z = 0;
 					dataPointRedDots[j].transform.position = mousePos;
 					// this part is here because the coordinates update at the start
-					if(v != 0) {
-						dataPointTextboxes[j].text = v.ToString("0.00E00");
+					if(value != 0) {
+						dataPointTextboxes[j].text = value.ToString("0.00E00");
 					} else {
 						dataPointTextboxes[j].text = "NO DATA";
 					}
@@ -257,8 +257,8 @@ public class Graph : MonoBehaviour {
 
 	void ConvertDataToPixels() {
 		// determines overall UT scale factor
-		double utcUtcScale = UTC_xray.Last().Subtract(UTC_xray.First()).TotalMinutes;
-		utcXrayScale = LAw2 / utcUtcScale;
+		double utcRangeMinutes = UTC_xray.Last().Subtract(UTC_xray.First()).TotalMinutes;
+		utcXrayScale = LAw2 / utcRangeMinutes;
 		utcXrayScaled = new int[UTC_xray.Count()];
 		for (int i = 0; i < UTC_xray.Count(); i++) {
 			utcXrayScaled[i] = (int)(UTC_xray[i].Subtract(UTC_xray.First()).TotalMinutes * utcXrayScale);
@@ -269,12 +269,12 @@ public class Graph : MonoBehaviour {
 				lines[i].points2.Clear();
 				shortXrayScaled = new int[xrayPlotLists[i].Count()];
 				// fills array 0 to i - 2 because last data value is whacked for some reason
-				Vector2 vect;
+				Vector2 point;
 				for (int j = 0; j < xrayPlotLists[i].Count - 2; j++) {
 					shortXrayScaled[j] = (int)((LAh2 / (LimitValues[1] - LimitValues[0])) * (xrayPlotLists[i][j] - LimitValues[0]));
-					vect.x = utcXrayScaled[j];
-					vect.y = shortXrayScaled[j];
-					lines[i].points2.Add(vect);
+					point.x = utcXrayScaled[j];
+					point.y = shortXrayScaled[j];
+					lines[i].points2.Add(point);
 				}
 			}
 		}
@@ -300,26 +300,26 @@ public class Graph : MonoBehaviour {
 		DrawDataLine();
 	}
 
-	void ExtractData(int i1, int i2) { // extract data into lists UTC_xray and xray
+	void ExtractData(int startIndex, int endIndex) { // extract data into lists UTC_xray and xray
 		UTC_xray.Clear();
 		xrayPlotLists[iShortX].Clear();
 		xrayPlotLists[iLongX].Clear();
 		int start;
 		int end;
-		if(i2 == 0) {
+		if(endIndex == 0) {
 			start = 0;
 			end = xrayUTC.Length - 1;
 		} else {
-			start = i1;
-			end = i2;
+			start = startIndex;
+			end = endIndex;
 		}
 		for (int i = start; i < end; i++) {
 			if (Convert.ToSingle(xrayFullData[iShortX, i]) != xrayMissingValue) {
-				UTC_xray.Add(Convert.ToDateTime(xrayUTC[i]));
-				xrayPlotLists[iShortX].Add((float) Convert.ToSingle(xrayFullData[iShortX, i]));
-				xrayPlotLists[iLongX].Add((float) Convert.ToSingle(xrayFullData[iLongX, i]));
+				UTC_xray.Add(xrayUTC[i]);
+				xrayPlotLists[iShortX].Add(Convert.ToSingle(xrayFullData[iShortX, i]));
+				xrayPlotLists[iLongX].Add(Convert.ToSingle(xrayFullData[iLongX, i]));
 			} else {
-				UTC_xray.Add(Convert.ToDateTime(xrayUTC[i]));
+				UTC_xray.Add(xrayUTC[i]);
 				xrayPlotLists[iShortX].Add(0);
 				xrayPlotLists[iLongX].Add(0);
 			}
@@ -341,8 +341,7 @@ public class Graph : MonoBehaviour {
 	}
 
 	public int FindIndex(DateTime time) {
-		int index = (int)((time.Ticks - UTC_xray.Min().Ticks) / (UTC_xray[1].Ticks - UTC_xray[0].Ticks));
-		return index;
+		return (int)((time.Ticks - UTC_xray.Min().Ticks) / (UTC_xray[1].Ticks - UTC_xray[0].Ticks));
 	}
 
 	public void FindGraphLimits() { // maps the graph as finds the x and y coordinate values of the extremes of the window
@@ -359,20 +358,17 @@ public class Graph : MonoBehaviour {
 
 	public DateTime FindXCoordinate(double position) {
 		FindGraphLimits();
-		DateTime time = new DateTime((long)(((xMaxValue-xMinValue)/(xMaxPixel-xMinPixel))*(position-xMinPixel)+xMinValue));
-		return time;
+		return new DateTime((long)(((xMaxValue-xMinValue)/(xMaxPixel-xMinPixel))*(position-xMinPixel)+xMinValue));
 	}
 
 	public double FindYCoordinate(double position) {
 		FindGraphLimits();
-		double yValue = ((yMaxValue-yMinValue)/(yMaxPixel-yMinPixel))*(position-yMinPixel)+yMinValue;
-		return yValue;
+		return ((yMaxValue-yMinValue)/(yMaxPixel-yMinPixel))*(position-yMinPixel)+yMinValue;
 	}
 
 	public double FindYPixelNumber(double value) {
 		FindGraphLimits();
-		double pixel = ((yMaxPixel-yMinPixel)/(yMaxValue-yMinValue))*(value*Mathf.Pow(10,8)-yMinValue)+yMinPixel;
-		return pixel;
+		return ((yMaxPixel-yMinPixel)/(yMaxValue-yMinValue))*(value*Mathf.Pow(10,8)-yMinValue)+yMinPixel;
 	}
 
 	public void OpenGraphWindow() {
@@ -401,13 +397,13 @@ public class Graph : MonoBehaviour {
 		LAstartx2 = linesArea2.transform.position.x;
 		xMinValue = UTC_xray.Min().Ticks;
 		xMaxValue = UTC_xray.Max().Ticks;
-		long time1 = (long)(((xMaxValue-xMinValue)/(double)LAw2)*(xCoordsTransform[2].position.x-LAstartx2)+xMinValue);
-		long time2 = (long)(((xMaxValue-xMinValue)/(double)LAw2)*(xCoordsTransform.Last().position.x-LAstartx2)+xMinValue);
-		xCoordsText[0].text = new DateTime(time1).ToString("HH:mm");
-		xCoordsText[xCoordsText.Count() - 1].text = new DateTime(time2).ToString("HH:mm");
+		long firstLabelTime = (long)(((xMaxValue-xMinValue)/(double)LAw2)*(xCoordsTransform[2].position.x-LAstartx2)+xMinValue);
+		long lastLabelTime = (long)(((xMaxValue-xMinValue)/(double)LAw2)*(xCoordsTransform.Last().position.x-LAstartx2)+xMinValue);
+		xCoordsText[0].text = new DateTime(firstLabelTime).ToString("HH:mm");
+		xCoordsText[xCoordsText.Count() - 1].text = new DateTime(lastLabelTime).ToString("HH:mm");
 		for (int i = 1; i < xCoordsText.Length-1; i++) {
-			long time3 = (long)(((xMaxValue-xMinValue)/(double)LAw2)*(xCoordsTransform[i*2+1].position.x-LAstartx2)+xMinValue);
-			xCoordsText[i].text = new DateTime(time3).ToString("HH:mm");
+			long labelTime = (long)(((xMaxValue-xMinValue)/(double)LAw2)*(xCoordsTransform[i*2+1].position.x-LAstartx2)+xMinValue);
+			xCoordsText[i].text = new DateTime(labelTime).ToString("HH:mm");
 		}
 		yCoordsText[0].text = LimitValues[0].ToString("###0.00");
 		yCoordsText[yCoordsText.Length - 1].text = LimitValues[1].ToString("###0.00");
@@ -431,8 +427,8 @@ public class Graph : MonoBehaviour {
 		titleRangeText.text = startDateTime.ToString("dd/MM/yyyy");
 		// Reads file for xray and starts the Data Extractor to the correct day for the graph
 		if(SolarEmissionsActivated[iShortX] || SolarEmissionsActivated[iLongX]) {
-			String xraygraphaddress1 = "ftp://ftp.swpc.noaa.gov/pub/lists/xray/";
-			String xraygraphaddress = xraygraphaddress1 + GraphDay.ToString("yyyyMMdd") + "_Gs_xr_1m.txt";
+			String xrayListsAddress = "ftp://ftp.swpc.noaa.gov/pub/lists/xray/";
+			String xraygraphaddress = xrayListsAddress + GraphDay.ToString("yyyyMMdd") + "_Gs_xr_1m.txt";
 			Debug.Log("Downloading data from: " + xraygraphaddress);
 			DP.ReadFileOnline(xraygraphaddress);
 			StartCoroutine(WaitForDownload(iShortX));
@@ -565,8 +561,8 @@ public class Graph : MonoBehaviour {
 	IEnumerator SaveScreenShot() {
 		yield return waitBeforeSave;
 		Texture2D tex = new Texture2D(GAwidth, GAheight);
-		Rect rex = new Rect(GAstartX + 2, GAstartY + 2, GAwidth - 2, GAheight - 2);
-		tex.ReadPixels(rex, 0, 0);
+		Rect captureRect = new Rect(GAstartX + 2, GAstartY + 2, GAwidth - 2, GAheight - 2);
+		tex.ReadPixels(captureRect, 0, 0);
 		tex.Apply();
 		byte[] bytes = tex.EncodeToPNG();
 		Destroy(tex);
