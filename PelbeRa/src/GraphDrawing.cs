@@ -170,19 +170,19 @@ public class GraphDrawing : MonoBehaviour {
         // Number of sample slots the plot has scrolled since Drawing, one slot per this fraction
         // of a Julian day (about 1.04 s).
         entryStart = (int)System.Math.Floor(deltaT / 0.000012000000424450263666094748606092);
-        int ix;
+        int sampleCount;
 
         // Caps the points so none go past the left edge; for example a 600-wide area with spacing
         // 6.67 holds 90 slots, so with entryStart 10 at most 80 samples are drawn.
         if (myMetrArr.Length + entryStart <= (int)(drawingArea.rect.xMax / spacing)) {
-            ix = myMetrArr.Length;
+            sampleCount = myMetrArr.Length;
         } else {
-            ix = (int)(drawingArea.rect.xMax / spacing) - entryStart;
+            sampleCount = (int)(drawingArea.rect.xMax / spacing) - entryStart;
         }
 
         // Index i counts slots from the right edge; i - entryStart is the sample index, so sample
         // 0 is drawn entryStart slots in from the right.
-        for (int i = entryStart; i < ix + entryStart; i++) {
+        for (int i = entryStart; i < sampleCount + entryStart; i++) {
             if (i >= 0) {
                 Vector2 point = new Vector2(drawingArea.rect.xMax - (spacing * i), Mathf.Abs(lowVal - myMetrArr[i - entryStart]) * szingFact + 20);
                 // Crossing into a limit from the previous sample inserts an extra point on the
@@ -285,34 +285,34 @@ public class GraphDrawing : MonoBehaviour {
             Vector2 mousePos = new Vector2(Input.mousePosition.x - drawingArea.transform.position.x, Input.mousePosition.y - drawingArea.transform.position.y);
             if (mousePos.x <= drawingArea.rect.xMax ) {
                 if(mousePos.y <= drawingArea.rect.yMax && mousePos.y > 0 && mousePos.x > 0 && pGraph.Count != 0) {
-                    int ix = 0;
-                    float a = pGraph[0].x;
-                    float b = System.Math.Abs(a - mousePos.x);
+                    int nearestIndex = 0;
+                    float nearestX = pGraph[0].x;
+                    float nearestDistance = System.Math.Abs(nearestX - mousePos.x);
                     for(int i = 1; i < pGraph.Count; i++) {
-                        float bo = System.Math.Abs(pGraph[i].x - mousePos.x);
-                        if (bo < b) {
-                            b = bo;
-                            a = pGraph[i].x;
-                            ix = i;
+                        float distance = System.Math.Abs(pGraph[i].x - mousePos.x);
+                        if (distance < nearestDistance) {
+                            nearestDistance = distance;
+                            nearestX = pGraph[i].x;
+                            nearestIndex = i;
                         }
                     }
                     mark.SetActive(true);
-                    mark.GetComponent<RectTransform>().anchoredPosition = new Vector2(a - 0.5f, pGraph[ix].y);
-                    pHorMarker.Add(new Vector2(a, pGraph[ix].y));
-                    pHorMarker.Add(new Vector2(0, pGraph[ix].y));
-                    pVerMarker.Add(new Vector2(a, pGraph[ix].y));
-                    pVerMarker.Add(new Vector2(a, 0));
+                    mark.GetComponent<RectTransform>().anchoredPosition = new Vector2(nearestX - 0.5f, pGraph[nearestIndex].y);
+                    pHorMarker.Add(new Vector2(nearestX, pGraph[nearestIndex].y));
+                    pHorMarker.Add(new Vector2(0, pGraph[nearestIndex].y));
+                    pVerMarker.Add(new Vector2(nearestX, pGraph[nearestIndex].y));
+                    pVerMarker.Add(new Vector2(nearestX, 0));
                     lineHorMarker.points2 = pHorMarker;
                     lineHorMarker.Draw();
                     lineVerMarker.points2 = pVerMarker;
                     lineVerMarker.Draw();
                     // Converts the x distance from the right edge back to seconds before now; at
                     // spacing 6.67, 20 units left of the edge is 3 s ago.
-                    float pos = (drawingArea.rect.xMax - a) / spacing;
+                    float secondsAgo = (drawingArea.rect.xMax - nearestX) / spacing;
                     // Inverse of the y mapping in LineShaping, so the value reads back in
                     // telemetry units.
-                    float val = ((pGraph[ix].y - 20) / szingFact + lowVal);
-                    curValsDispT.text = "(" + JulianDate.Instance.TimeNow().AddSeconds(-pos).ToString(" HH:mm:ss");
+                    float val = ((pGraph[nearestIndex].y - 20) / szingFact + lowVal);
+                    curValsDispT.text = "(" + JulianDate.Instance.TimeNow().AddSeconds(-secondsAgo).ToString(" HH:mm:ss");
                     // Value text is cut to at most 7 characters.
                     curValsDispY.text = val.ToString().Substring(0, System.Math.Min(7, val.ToString().Length)) + ")";
                     if ((val < myLowB && myLowBAss) || (val > myUppB && myUppBAss)) { curValField.color = graphRed; } else { curValField.color = curValBlue; }
