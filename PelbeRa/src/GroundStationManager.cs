@@ -106,14 +106,14 @@ public class GroundStationManager : MonoBehaviour {
     public void Load(GSData data) {
         // data.planet is a child index under planet; an out-of-range index throws before anything
         // is registered.
-        GroundstationPropagator Gsbd = Instantiate(GSTemplate, planet.GetChild(data.planet)).GetComponent<GroundstationPropagator>();
-        Gsbd.gameObject.name = data.name;
-        Gsbd.Lat = data.latitude;
-        Gsbd.Long = data.longitude;
-        Gsbd.FOV = data.fov;
-        Gsbd.Planet = planet.GetChild(data.planet);
-        GSProp.Add(Gsbd);
-        Gsbd.Initialize();
+        GroundstationPropagator groundstation = Instantiate(GSTemplate, planet.GetChild(data.planet)).GetComponent<GroundstationPropagator>();
+        groundstation.gameObject.name = data.name;
+        groundstation.Lat = data.latitude;
+        groundstation.Long = data.longitude;
+        groundstation.FOV = data.fov;
+        groundstation.Planet = planet.GetChild(data.planet);
+        GSProp.Add(groundstation);
+        groundstation.Initialize();
     }
 	public void Add() {
         string name = GSName.text;
