@@ -80,8 +80,8 @@ public class GroundTrace : MonoBehaviour
 
                 // Wraps the difference back into minus pi to pi; one correction is enough because
                 // both angles lie within one turn.
-                if (newLong < -Math.PI) { newLong += 6.283185307179586; }
-                if (newLong > Math.PI) { newLong -= 6.283185307179586; }
+                if (newLong < -Math.PI) { newLong += OrbitTools.Globals.TwoPi; }
+                if (newLong > Math.PI) { newLong -= OrbitTools.Globals.TwoPi; }
                 newLong *= 57.2957795130823;
 
 
