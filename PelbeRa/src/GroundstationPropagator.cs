@@ -53,18 +53,18 @@ public class GroundstationPropagator : MonoBehaviour {
         R = Planet.lossyScale.x / 2;
         double lat = Lat * Mathf.Deg2Rad;
         double lon = Long * Mathf.Deg2Rad;
-        double cos = System.Math.Cos(lat);
-        double sin = System.Math.Sin(lat);
-        double cos2 = System.Math.Cos(lon);
+        double cosLat = System.Math.Cos(lat);
+        double sinLat = System.Math.Sin(lat);
+        double cosLon = System.Math.Cos(lon);
         // Ellipsoid surface factors: 0.99330562 is the squared ratio of polar to equatorial
         // radius, flattening the y axis; at latitude 0, C = 1 and S = 0.99330562.
-        C = 1 / System.Math.Sqrt((cos * cos) + (0.9933056200098587 * sin * sin));
+        C = 1 / System.Math.Sqrt((cosLat * cosLat) + (0.9933056200098587 * sinLat * sinLat));
         S = 0.9933056200098587 * C;
         // Height above the surface is always zero here.
         double H = 0;
-        Pos.x = (float)((R * C + H) * cos * cos2);
-        Pos.z = (float)((R * C + H) * cos * System.Math.Sin(lon));
-        Pos.y = (float)((R * S + H) * sin);
+        Pos.x = (float)((R * C + H) * cosLat * cosLon);
+        Pos.z = (float)((R * C + H) * cosLat * System.Math.Sin(lon));
+        Pos.y = (float)((R * S + H) * sinLat);
 
         transform.position = (Planet.rotation * Pos) + Planet.position;
         transform.LookAt(Planet.position);
