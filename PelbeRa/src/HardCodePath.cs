@@ -42,9 +42,9 @@ public class HardCodePath : MonoBehaviour {
         double r2 = 228 * Math.Pow(10, 6);
         double toM = 0.18;
         double toH = toM / 3.1E+6;
-        double a = 1.327124399355E+11;
+        double mu = 1.327124399355E+11;
 
-        double TOF = (1 / toH) * (Math.Sqrt(a / SMA) - Math.Sqrt(a / r2));
+        double TOF = (1 / toH) * (Math.Sqrt(mu / SMA) - Math.Sqrt(mu / r2));
         double TPF = toH * TOF;
         double days = TOF / 86400;
 
@@ -70,14 +70,14 @@ public class HardCodePath : MonoBehaviour {
         }
         else if (time > dep && time < arr)
         {
-            double num1 = 0;
-            double num2 = 0;
+            double elapsed = 0;
+            double duration = 0;
 
-            num1 = time - dep;
-            num2 = arr - dep;
+            elapsed = time - dep;
+            duration = arr - dep;
             // Progress runs from 0 at dep to 1 at arr; for example, halfway between the two dates
             // gives 0.5.
-            iTween.PutOnPath(gameObject, points.ToArray(), (float)(num1 / num2));
+            iTween.PutOnPath(gameObject, points.ToArray(), (float)(elapsed / duration));
         }
         else
         {
