@@ -440,16 +440,16 @@ public class GraphDrawing : MonoBehaviour {
     /// Axis labels are negative because time runs backward from the right edge.
     /// </summary>
     private void ZoomingAxis(float factor) {
-        float val_2f = 2 * factor * -1; val2.text = val_2f.ToString();
-        float val_4f = 4 * factor * -1; val4.text = val_4f.ToString();
-        float val_6f = 6 * factor * -1; val6.text = val_6f.ToString();
-        float val_8f = 8 * factor * -1; val8.text = val_8f.ToString();
-        float val_10f = 10 * factor * -1; val10.text = val_10f.ToString();
-        float val_12f = 12 * factor * -1; val12.text = val_12f.ToString();
-        float val_14f = 14 * factor * -1; val14.text = val_14f.ToString();
-        float val_16f = 16 * factor * -1; val16.text = val_16f.ToString();
-        float val_18f = 18 * factor * -1; val18.text = val_18f.ToString();
-        float val_20f = 20 * factor * -1; val20.text = val_20f.ToString();
+        val2.text = (2 * factor * -1).ToString();
+        val4.text = (4 * factor * -1).ToString();
+        val6.text = (6 * factor * -1).ToString();
+        val8.text = (8 * factor * -1).ToString();
+        val10.text = (10 * factor * -1).ToString();
+        val12.text = (12 * factor * -1).ToString();
+        val14.text = (14 * factor * -1).ToString();
+        val16.text = (16 * factor * -1).ToString();
+        val18.text = (18 * factor * -1).ToString();
+        val20.text = (20 * factor * -1).ToString();
     }
 
     /// <summary>
