@@ -40,23 +40,23 @@ public class Favourites : MonoBehaviour
     {
         Transform target = cam.GetTarget();
 
-        Transform ExisitingFavourite = null;
+        Transform existingFavourite = null;
         for (int i = 0; i < (Container.childCount); i++)
         {
             // Each favourite button's first child holds its label, and the label text is the key,
             // so two objects with the same name count as one favourite.
             if (Container.GetChild(i).GetChild(0).GetComponent<Text>().text == target.name)
             {
-                ExisitingFavourite = Container.GetChild(i);
+                existingFavourite = Container.GetChild(i);
             }
         }
-        if (ExisitingFavourite == null)
+        if (existingFavourite == null)
         {
             AddFavourite(target);
             SetImage(false);
         } else
         {
-            RemoveFavourite(ExisitingFavourite);
+            RemoveFavourite(existingFavourite);
             SetImage(true);
         }
 
