@@ -63,8 +63,7 @@ public class Hohmann : MonoBehaviour
         {
             // The satellite that receives the transfer is whatever the main camera is following
             // when the search starts.
-            var temp = Camera.main.GetComponent<CameraControl>().target.gameObject;
-            Sat = temp;
+            Sat = Camera.main.GetComponent<CameraControl>().target.gameObject;
             StartCoroutine(CalculateInterPlanataryTransfer());
         }
     }
@@ -213,7 +212,7 @@ public class Hohmann : MonoBehaviour
     /// <param name="latestArrival"></param>
     private void CalculateTransferToPlanet(double earliestDeparture, double latestDeparture, double earliestArrival , double latestArrival)
     {
-        double t0, t1, t2, tf, A, deltaVa1, deltaVa2, deltaVa;
+        double t0, t1, t2, tf, bestArrivalDeltaV, deltaVa1, deltaVa2, deltaVa;
         var loopU = false;
         var loopX = false;
         var firstIteration = true;
@@ -237,22 +236,22 @@ public class Hohmann : MonoBehaviour
 
         // The cost is the summed delta-v of the cheaper short-way or long-way Lambert solution.
         // Transfer time is converted from days to seconds.
-        A = LambertSolveC3(currentPlanetStart.P, targetPlanetEnd.P, currentPlanetStart.V, targetPlanetEnd.V,
+        bestArrivalDeltaV = LambertSolveC3(currentPlanetStart.P, targetPlanetEnd.P, currentPlanetStart.V, targetPlanetEnd.V,
             (t2 - t0) * 86400, mu, out firstIteration);
-        t2Regime.CompleteSetup(A);
+        t2Regime.CompleteSetup(bestArrivalDeltaV);
         // This inner search finds the cheapest arrival date for the starting departure date.
         do
         {
-            t2Regime.UpdateU(TOL, t2, A, out tf);
+            t2Regime.UpdateU(TOL, t2, bestArrivalDeltaV, out tf);
             targetPlanetEnd.Propagate(tf + 2415018.5);
             targetPlanetEnd.P *= 1.495978707e+08;
             deltaVa2 = LambertSolveC3(currentPlanetStart.P, targetPlanetEnd.P, currentPlanetStart.V,
                 targetPlanetEnd.V, (tf - t0) * 86400, mu, out firstIteration);
-            t2Regime.UpdateXAndFx(TOL, tf, ref t2, deltaVa2, ref A);
+            t2Regime.UpdateXAndFx(TOL, tf, ref t2, deltaVa2, ref bestArrivalDeltaV);
             t2Regime.CheckCriterion(out loopU, t2);
         } while (loopU != true);
 
-        deltaVa1 = A;
+        deltaVa1 = bestArrivalDeltaV;
         t2Regime = null;
         // The arrival that goes with the best departure so far, t0.
         var t2Best = t2;
@@ -268,21 +267,21 @@ public class Hohmann : MonoBehaviour
             currentPlanetStart.P *= 1.495978707e+08;
             targetPlanetEnd.Propagate(t2 + 2415018.5);
             targetPlanetEnd.P *= 1.495978707e+08;
-            A = LambertSolveC3(currentPlanetStart.P, targetPlanetEnd.P, currentPlanetStart.V,
+            bestArrivalDeltaV = LambertSolveC3(currentPlanetStart.P, targetPlanetEnd.P, currentPlanetStart.V,
                 targetPlanetEnd.V, (t2 - t1) * 86400, mu, out firstIteration);
-            t2Bounds.CompleteSetup(A);
+            t2Bounds.CompleteSetup(bestArrivalDeltaV);
             do
             {
-                t2Bounds.UpdateU(TOL, t2, A, out tf);
+                t2Bounds.UpdateU(TOL, t2, bestArrivalDeltaV, out tf);
                 targetPlanetEnd.Propagate(tf + 2415018.5);
                 targetPlanetEnd.P *= 1.495978707e+08;
                 deltaVa2 = LambertSolveC3(currentPlanetStart.P, targetPlanetEnd.P, currentPlanetStart.V,
                     targetPlanetEnd.V, (tf - t1) * 86400, mu, out firstIteration);
-                t2Bounds.UpdateXAndFx(TOL, tf, ref t2, deltaVa2, ref A);
+                t2Bounds.UpdateXAndFx(TOL, tf, ref t2, deltaVa2, ref bestArrivalDeltaV);
                 t2Bounds.CheckCriterion(out loopU, t2);
             } while (loopU != true);
 
-            deltaVa = A;
+            deltaVa = bestArrivalDeltaV;
             t2Bounds = null;
             // UpdateXAndFx takes t1 as the new t0 when it is cheaper.
             if (deltaVa < deltaVa1) t2Best = t2;
@@ -323,14 +322,14 @@ public class Hohmann : MonoBehaviour
         departure = DateTime.FromOADate(t0);
         arrival = DateTime.FromOADate(t2);
 
-        var c3 = (VoutLowC3 - currentPlanetStart.V).magnitude;
+        var vinfr1mag = (VoutLowC3 - currentPlanetStart.V).magnitude;
         var vinfr2mag = (VoutHighC3 - targetPlanetEnd.V).magnitude;
 
         Debug.Log(departure + " " + arrival);
         // The Lambert departure velocity is stored as the velocity that TransferSet will hand to
         // the satellite.
         SetVelocity = VoutLowC3;
-        Debug.Log(c3 + vinfr2mag);
+        Debug.Log(vinfr1mag + vinfr2mag);
         DrawOrbit(departure, arrival, currentPlanetStart.P, VoutLowC3);        
     }
 
