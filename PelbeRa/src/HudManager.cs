@@ -197,14 +197,14 @@ public class HudManager : MonoBehaviour
     int CalculateLengthOfTooltip(string message)
     {
         var totalLength = 0;
-        var arial = tooltipTextField.font;
-        arial.RequestCharactersInTexture(message, tooltipTextField.fontSize, FontStyle.Normal);
+        var font = tooltipTextField.font;
+        font.RequestCharactersInTexture(message, tooltipTextField.fontSize, FontStyle.Normal);
 
         var characters = message.ToCharArray();
 
         for (var i = 0; i < characters.Length; i++)
         {
-            arial.GetCharacterInfo(characters[i], out characterInfo, tooltipTextField.fontSize);
+            font.GetCharacterInfo(characters[i], out characterInfo, tooltipTextField.fontSize);
             totalLength += characterInfo.advance;
         }
 
