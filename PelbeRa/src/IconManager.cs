@@ -33,9 +33,7 @@ public class IconManager : MonoBehaviour {
     public GameObject Create()
     {
 
-        GameObject look =Instantiate(IconLabel, transform);
-
-        return look;
+        return Instantiate(IconLabel, transform);
 
 
     }
