@@ -59,11 +59,11 @@ public class LabelManager : MonoBehaviour {
     public GameObject Create()
     {
 
-        GameObject look =Instantiate(TextLabel);
-        look.transform.SetParent(transform);
-        FloatingText.Add(look.GetComponent<TextLabel>());
+        GameObject label =Instantiate(TextLabel);
+        label.transform.SetParent(transform);
+        FloatingText.Add(label.GetComponent<TextLabel>());
 
-        return look;
+        return label;
 
 
     }
@@ -81,8 +81,8 @@ public class LabelManager : MonoBehaviour {
         canvas.enabled = !canvas.enabled;
     }
 
-    public static void ToggleVisibility(bool x)
+    public static void ToggleVisibility(bool visible)
     {
-        canvas.enabled = x;
+        canvas.enabled = visible;
     }
 }
