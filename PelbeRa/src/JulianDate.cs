@@ -158,10 +158,10 @@ public class JulianDate : MonoBehaviour {
     /// </summary>
     public DateTime ToTime()
     {
-        DateTime jan1 = new DateTime(SimTime.Year, 1, 1);
-        jan1 = jan1.AddDays(SimTime.DayOfYear - 1);
+        DateTime midnight = new DateTime(SimTime.Year, 1, 1);
+        midnight = midnight.AddDays(SimTime.DayOfYear - 1);
 
-        return jan1;
+        return midnight;
 
 
     }
@@ -190,17 +190,17 @@ public class JulianDate : MonoBehaviour {
             gmst += 86400;
 
         // Turns sidereal seconds into radians, 0 to 2 pi.
-        return 6.283185307179586 * (gmst / 86400);
+        return OrbitTools.Globals.TwoPi * (gmst / 86400);
     }
 
     /// <summary>
     /// Same as LiveGmst but for a given Julian date, so samples at different times can each be
     /// converted.
     /// </summary>
-    public double ToGmst(double value)
+    public double ToGmst(double jd)
     {
-        double t = value + .5 - Math.Floor(value + .5);
-        double j2k = (value - t - 2451545.0) / 36525;
+        double t = jd + .5 - Math.Floor(jd + .5);
+        double j2k = (jd - t - 2451545.0) / 36525;
 
         double gmst = 24110.54841 + j2k * (8640184.812866 + j2k * (.093104 - j2k * 6.2e-6));
         gmst = (gmst + 86636.555366976 * t) % 86400;
@@ -208,7 +208,7 @@ public class JulianDate : MonoBehaviour {
         if (gmst < 0)
             gmst += 86400;
 
-        return 6.283185307179586 * (gmst / 86400);
+        return OrbitTools.Globals.TwoPi * (gmst / 86400);
     }
 
 
@@ -216,7 +216,7 @@ public class JulianDate : MonoBehaviour {
     {
         // Local sidereal angle for a longitude in radians; a negative sum stays negative because %
         // keeps the sign.
-        return (LiveGmst() + lon) % 6.283185307179586;
+        return (LiveGmst() + lon) % OrbitTools.Globals.TwoPi;
     }
 
     public void SimulatedTime()
