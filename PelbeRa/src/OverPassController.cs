@@ -22,7 +22,7 @@ public class OverPassController : MonoBehaviour
     public GameObject OverPassHolder;
     public GameObject OverPassBar;
     public GameObject OverPassPoint;
-    GameObject Pobj;
+    GameObject PassPointObj;
 
     public OverPassGraph TestGraph;
 
@@ -77,7 +77,7 @@ public class OverPassController : MonoBehaviour
 
     bool Refresh = false;
 
-    DateTime Duration;
+    DateTime RefinedTime;
 
     #region Singleton
     static OverPassController _instance;
@@ -234,7 +234,7 @@ public class OverPassController : MonoBehaviour
 
     /// <summary>
     /// Samples visibility at time and records the edge when it flips. The exact AOS or LOS comes
-    /// from RefinePass over the preceding minute, which stores its result in Duration.
+    /// from RefinePass over the preceding minute, which stores its result in RefinedTime.
     /// </summary>
     public void CalculatePasses(DateTime time, int index)
     {
@@ -257,7 +257,7 @@ public class OverPassController : MonoBehaviour
 
                 RefinePass(time.AddMinutes(-1), time);
                 CurrentSat.IsInPass = true;
-                CurrentSat.AOS = Duration;
+                CurrentSat.AOS = RefinedTime;
                 CurrentSat.LOS = DateTime.MinValue;
 
                 Col[index] = CurrentSat.ColLegend;
@@ -269,29 +269,29 @@ public class OverPassController : MonoBehaviour
                 RefinePass(time.AddMinutes(-1), time);
 
                 CurrentSat.IsInPass = false;
-                CurrentSat.LOS = Duration;
+                CurrentSat.LOS = RefinedTime;
             }
 
         }
     }
     private void AssignPassColor()
     {
-        Pobj = Instantiate(OverPassPoint, CurrentGS.OverPassBar.transform);
-        Pobj.GetComponent<OverPassPoint>().AOS = CurrentSat.AOS;
-        Pobj.GetComponent<OverPassPoint>().LOS = CurrentSat.LOS;
-        Pobj.GetComponent<Image>().color = CurrentSat.ColLegend;
+        PassPointObj = Instantiate(OverPassPoint, CurrentGS.OverPassBar.transform);
+        PassPointObj.GetComponent<OverPassPoint>().AOS = CurrentSat.AOS;
+        PassPointObj.GetComponent<OverPassPoint>().LOS = CurrentSat.LOS;
+        PassPointObj.GetComponent<Image>().color = CurrentSat.ColLegend;
 
         CurrentSat.AOS = DateTime.MinValue;
         CurrentSat.LOS = DateTime.MinValue;
     }
 
-    bool IsVisible(DateTime TempTime)
+    bool IsVisible(DateTime time)
     {
         // 2415018.5 converts an OLE Automation date, whose day 0 is 30 Dec 1899, into a Julian
         // date for ToGmst.
-        double gmst = Julian.ToGmst(TempTime.ToOADate() + 2415018.5);
+        double gmst = Julian.ToGmst(time.ToOADate() + 2415018.5);
 
-        Vector3d SatPos = CurrentSat.PosTime(TempTime);
+        Vector3d SatPos = CurrentSat.PosTime(time);
 
         Vector3d SatSub = SubPoint(SatPos, gmst);
 
@@ -315,20 +315,20 @@ public class OverPassController : MonoBehaviour
         // Checks whether the satellite lies within the station's cone: the dot product of the
         // local normal and the direction to the satellite is compared with cos(90° - (90 -
         // FOV/2)°). For example, FOV 180 gives cos(90°) = 0, so anything above the horizon passes.
-        bool Elevation = Vector3d.Dot(NormalPos, SatDirection) > Math.Cos(Math.PI / 2 - (90 - (CurrentGS.FOV / 2)) * (Math.PI / 180));
+        bool StationSeesSat = Vector3d.Dot(NormalPos, SatDirection) > Math.Cos(Math.PI / 2 - (90 - (CurrentGS.FOV / 2)) * (Math.PI / 180));
 
 
         // The station must also fall inside the satellite's cone: the angle between the direction
         // and the satellite's sub-point normal is compared with FOV/2.
-        bool Azimuth = Vector3d.Dot(SatDirection, SatNormalPos) > Math.Cos(CurrentSat.FOV * (Math.PI / 180) / 2);
+        bool SatSeesStation = Vector3d.Dot(SatDirection, SatNormalPos) > Math.Cos(CurrentSat.FOV * (Math.PI / 180) / 2);
 
 
 
-        return (Elevation && Azimuth);
+        return (StationSeesSat && SatSeesStation);
     }
     /// <summary>
     /// Bisection on a one-minute bracket until the interval is under 0.1 s, which takes about 10
-    /// halvings. It needs exactly one visibility change inside the bracket; otherwise Duration
+    /// halvings. It needs exactly one visibility change inside the bracket; otherwise RefinedTime
     /// becomes MinValue and that edge is lost.
     /// </summary>
     void RefinePass(DateTime begin, DateTime end)
@@ -338,7 +338,7 @@ public class OverPassController : MonoBehaviour
 
         if (Math.Abs(interval.TotalSeconds) < TimeSpan.FromSeconds(0.1).TotalSeconds)
         {
-            Duration = mid;
+            RefinedTime = mid;
         }
         else
         {
@@ -369,7 +369,7 @@ public class OverPassController : MonoBehaviour
             }
             else
             {
-                Duration = DateTime.MinValue;
+                RefinedTime = DateTime.MinValue;
                 print(IsBeginVis + " " + IsEndVis + " " + IsMidVis);
                 print(CurrentSat.name + " Bounds did not contain exactly one root");
             }
@@ -380,13 +380,13 @@ public class OverPassController : MonoBehaviour
     /// Adds longitude to GMST and wraps the result into [0, 2π); the C# % operator can return a
     /// negative value, which the next step corrects.
     /// </summary>
-    double ThetaCalc(double Long,double TempTime){
-        TempTime = (TempTime + Long) % (Math.PI * 2);
-        if (TempTime < 0.0)
+    double ThetaCalc(double Long,double gmst){
+        gmst = (gmst + Long) % (Math.PI * 2);
+        if (gmst < 0.0)
         {
-            TempTime += 2*Math.PI;
+            gmst += 2*Math.PI;
         }
-        return TempTime;
+        return gmst;
     }
     public Vector3d SurfacePosition(double Lat)
     {
@@ -414,31 +414,29 @@ public class OverPassController : MonoBehaviour
 
         return Vector3d.Normalize(vector);
     }
-    public Vector3d SubPoint(Vector3d Pos,double T)
+    public Vector3d SubPoint(Vector3d Pos,double gmst)
     {
-
-        double eSq  = 0.0066943799901413165;
 
         double x = Pos.x;
         double y = Pos.y;
         double z = Pos.z;
 
-        double PSq = Math.Sqrt((x*x) + (y*y));
-        double lat = Math.Atan2(z, PSq);
+        double axisDistance = Math.Sqrt((x*x) + (y*y));
+        double lat = Math.Atan2(z, axisDistance);
 
-        double _lat;
+        double previousLat;
         double sin;
         double c = 0;
         // Fixed-point iteration for geodetic latitude, starting from the geocentric guess. It
         // stops when a step changes latitude by less than 1e-7 rad, or after 100 passes.
         for (int i = 0; i < 100; i++)
         {
-            _lat = lat;
-            sin = Math.Sin(_lat);
-            c = 1 / Math.Sqrt(1 - eSq * (sin * sin));
-            lat = Math.Atan2(z + (radius * c * eSq * sin), PSq);
+            previousLat = lat;
+            sin = Math.Sin(previousLat);
+            c = 1 / Math.Sqrt(1 - eSquared * (sin * sin));
+            lat = Math.Atan2(z + (radius * c * eSquared * sin), axisDistance);
 
-            if (Math.Abs(lat - _lat) < 1e-7)
+            if (Math.Abs(lat - previousLat) < 1e-7)
             {
                 break;
             }
@@ -446,7 +444,7 @@ public class OverPassController : MonoBehaviour
 
         // Subtracting GMST turns the inertial right ascension into Earth-fixed longitude, which is
         // then wrapped into [-π, π].
-        double longi = (Math.Atan2(y, x) - T);
+        double longi = (Math.Atan2(y, x) - gmst);
 
         if (longi < -Math.PI)
         {
@@ -463,17 +461,17 @@ public class OverPassController : MonoBehaviour
         return  vector;
     }
 
-    public Toggle SatelliteAdd(SatellitePropagator obj)
+    public Toggle SatelliteAdd(SatellitePropagator satellite)
     {
-        CurrentSat = obj;
-        PassInfo.AddSat(obj.gameObject);
+        CurrentSat = satellite;
+        PassInfo.AddSat(satellite.gameObject);
 
         GameObject TempSatButtonObj = Instantiate(SatButton, SatHolder.transform);
 
-        TempSatButtonObj.transform.GetChild(2).GetComponent<Text>().text = obj.name;
+        TempSatButtonObj.transform.GetChild(2).GetComponent<Text>().text = satellite.name;
         TempSatButtonObj.GetComponent<Toggle>().onValueChanged.AddListener(delegate { Refresh = true; });
 
-        TempSatButtonObj.transform.GetChild(0).GetComponent<Button>().onClick.AddListener(() => cam.SetTarget(obj.transform));
+        TempSatButtonObj.transform.GetChild(0).GetComponent<Button>().onClick.AddListener(() => cam.SetTarget(satellite.transform));
 
         ColorBlock cb = TempSatButtonObj.GetComponent<Toggle>().colors;
 
@@ -511,18 +509,18 @@ public class OverPassController : MonoBehaviour
         return TempSatButtonObj.GetComponent<Toggle>();
     }
 
-    public GameObject GroundStationAdd(GroundstationPropagator obj)
+    public GameObject GroundStationAdd(GroundstationPropagator station)
     {
-        CurrentGS = obj;
-        PassInfo.AddGs(obj.gameObject);
-        GSComponent.Add(obj);
+        CurrentGS = station;
+        PassInfo.AddGs(station.gameObject);
+        GSComponent.Add(station);
 
 
         GameObject TempOverPassBarObj = Instantiate(OverPassBar, OverPassHolder.transform);
         CurrentGS.OverPassBar = TempOverPassBarObj;
 
         GameObject TempGsButtonObj = Instantiate(GsButton, GSHolder.transform);
-        TempGsButtonObj.GetComponent<Button>().onClick.AddListener(() => cam.SetTarget(obj.transform));
+        TempGsButtonObj.GetComponent<Button>().onClick.AddListener(() => cam.SetTarget(station.transform));
 
         for (int SatCurrentIndex = 0; SatCurrentIndex < SatComponent.Count; SatCurrentIndex++)
         {
@@ -549,19 +547,19 @@ public class OverPassController : MonoBehaviour
         return TempGsButtonObj;
     }
 
-    public void SatelliteRemove(SatellitePropagator obj)
+    public void SatelliteRemove(SatellitePropagator satellite)
     {
         // Only flags a refresh. The removed satellite's points are cleared by the next rebuild in
         // Update.
-        SatComponent.Remove(obj);
-        PassInfo.RemoveSat(obj.gameObject);
+        SatComponent.Remove(satellite);
+        PassInfo.RemoveSat(satellite.gameObject);
         Refresh = true;
         
     }
-    public void GroundStationRemove(GroundstationPropagator obj)
+    public void GroundStationRemove(GroundstationPropagator station)
     {
-        GSComponent.Remove(obj);
-        PassInfo.RemoveGS(obj.gameObject);
+        GSComponent.Remove(station);
+        PassInfo.RemoveGS(station.gameObject);
         Refresh = true;
     }
 
