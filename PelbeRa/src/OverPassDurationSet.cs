@@ -237,11 +237,11 @@ public class OverPassDurationSet : MonoBehaviour
         public int days;
         public int hours;
         public int minutes;
-        public Duration(int x, int y, int z)
+        public Duration(int days, int hours, int minutes)
         {
-            days = x;
-            hours = y;
-            minutes = z;
+            this.days = days;
+            this.hours = hours;
+            this.minutes = minutes;
         }
 
     }
