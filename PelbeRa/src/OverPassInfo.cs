@@ -118,21 +118,21 @@ public class OverPassInfo : MonoBehaviour
     /// </summary>
     public void RemoveGS(GameObject obj)
     {
-        int I = GSComponent.IndexOf(obj);
+        int index = GSComponent.IndexOf(obj);
 
-        Destroy(GSCheck[I]);
+        Destroy(GSCheck[index]);
 
-        GSCheck.RemoveAt(I);
+        GSCheck.RemoveAt(index);
         GSComponent.Remove(obj);
     }
 
     public void RemoveSat(GameObject obj)
     {
-        int I = SatComponent.IndexOf(obj);
+        int index = SatComponent.IndexOf(obj);
 
-        Destroy(SatCheck[I]);
+        Destroy(SatCheck[index]);
 
-        SatCheck.RemoveAt(I);
+        SatCheck.RemoveAt(index);
         SatComponent.Remove(obj);
     }
 
@@ -311,8 +311,7 @@ public class OverPassInfo : MonoBehaviour
     {
         StringBuilder CsvFile = new StringBuilder();
 
-        string caption = "Satellite,AOS,LOS,Ground Station, Duration";
-        CsvFile.AppendLine(caption);
+        CsvFile.AppendLine("Satellite,AOS,LOS,Ground Station, Duration");
 
         for (int i = 0; i < Data.Count; i++)
         {
