@@ -39,7 +39,7 @@ public class OverPassPoint : MonoBehaviour
     /// Offset in days added to the elapsed time, so the marker enters the window half a day before
     /// AOS.
     /// </summary>
-    const float tickerrorHour = 0.5f;
+    const float leadDays = 0.5f;
 
     // Colours
     Color col;
@@ -55,8 +55,8 @@ public class OverPassPoint : MonoBehaviour
         col = Icon.color;
 
         // Local variables
-        ATime = (_JD.TimeNow() - AOS).TotalDays + tickerrorHour;
-        LTime = (_JD.TimeNow() - LOS).TotalDays + tickerrorHour;
+        ATime = (_JD.TimeNow() - AOS).TotalDays + leadDays;
+        LTime = (_JD.TimeNow() - LOS).TotalDays + leadDays;
         Size.y = 27f;
         Size.x = ((float)(LOS - AOS).TotalMinutes + 0.00069444446f) * 1.09375f;
 
@@ -76,7 +76,7 @@ public class OverPassPoint : MonoBehaviour
     void Update()
     {
         // Calculating Time here
-        ATime = (_JD.TimeNow() - AOS).TotalDays + tickerrorHour;
+        ATime = (_JD.TimeNow() - AOS).TotalDays + leadDays;
 
         // Moves the marker only when time leaves a ±30 s band around the last move, in either
         // direction, so scrubbing backwards also refreshes.
@@ -116,7 +116,7 @@ public class OverPassPoint : MonoBehaviour
             Icon.color = col;
 
             // Destroyed once more than half a day before the window start.
-            if (ATime < -tickerrorHour)
+            if (ATime < -leadDays)
             {
                 Destroy(gameObject);
             }
