@@ -216,7 +216,7 @@ public class PEGraph : MonoBehaviour
         }
 
         // goes through each data list and finds the pixel value
-        Vector2 points;
+        Vector2 point;
         for (int j = 0; j < 10; j++)
         {
             if (peActivated[j])
@@ -231,10 +231,10 @@ public class PEGraph : MonoBehaviour
                     // Value to pixel height: with LAheight 200 and limits 10..60, a value of 35
                     // maps to 200 / 50 * 25 = 100.
                     pScaled[i] = (int)((((double)LAheight) / (LimitValues[1] - LimitValues[0]) * (pePlotLists[j][i] - LimitValues[0])));
-                    points.x = utcScaled[i];
-                    points.y = pScaled[i];
+                    point.x = utcScaled[i];
+                    point.y = pScaled[i];
 
-                    lines[j].points2.Add(points);
+                    lines[j].points2.Add(point);
                 }
             }
         }
@@ -285,7 +285,7 @@ public class PEGraph : MonoBehaviour
     /***************************************/
 
     // extracts information from PE data lists
-    void ExtractData(int i1, int i2)
+    void ExtractData(int startIndex, int endIndex)
     {
         peUTCPlot.Clear();
         for (int i = 0; i < 10; i++)
@@ -294,7 +294,7 @@ public class PEGraph : MonoBehaviour
         }
 
         // interprets the range index provided and decides how many data points of each list will be added to the render lists
-        if (i2 == 0)
+        if (endIndex == 0)
         {
             // An end index of 0 means "whole range". The copy starts at entry 1, and because
             // endCount is exclusive, the last full entry is left out.
@@ -303,8 +303,8 @@ public class PEGraph : MonoBehaviour
         }
         else
         {
-            startCount = i1;
-            endCount = i2;
+            startCount = startIndex;
+            endCount = endIndex;
         }
         // All ten lists are copied whether or not they are shown, so every plot list stays
         // index-aligned with peUTCPlot. Each full list must therefore hold at least endCount
@@ -349,9 +349,8 @@ public class PEGraph : MonoBehaviour
     // finds the timestamping for a date and returns the appropriate index
     public int FindIndex(DateTime time)
     {
-        // i1 is an estimated value based on the time step between the first two points
-        int i1 = (int)((time.Ticks - peUTCPlot.Min().Ticks) / (peUTCPlot[1].Ticks - peUTCPlot[0].Ticks));
-        int index = i1;
+        // the index is estimated from the time step between the first two points
+        int index = (int)((time.Ticks - peUTCPlot.Min().Ticks) / (peUTCPlot[1].Ticks - peUTCPlot[0].Ticks));
 
         return index;
     }
@@ -415,18 +414,18 @@ public class PEGraph : MonoBehaviour
     {
         try
         {
-            // This local shadows the peActivated field. It only records whether any toggle is on,
-            // and the field is left untouched.
-            bool peActivated = false;
+            // This local only records whether any toggle is on; the peActivated field is left
+            // untouched.
+            bool anyToggleOn = false;
             for (int i = 0; i < allToggles.Length; i++)
             {
-                if (peActivated){ break; }
+                if (anyToggleOn){ break; }
                 if (allToggles[i].isOn)
                 {
-                    peActivated = true;
+                    anyToggleOn = true;
                 }
             }
-            if (peActivated)
+            if (anyToggleOn)
             {
                 graphWindow.SetActive(true);
             }
@@ -448,14 +447,14 @@ public class PEGraph : MonoBehaviour
         long maxUTC = peUTCPlot[peUTCPlot.Count() - 1].Ticks;
         LAstartx2 = linesArea2.transform.position.x;
 
-        long xText;
+        long labelTicks;
         // update the x-axis UTC times according to the zoom settings
         for (int i = 0; i < xCoordsText.Length; i++)
         {
             // Label times are measured from linesArea2's current left edge, so they follow the
             // zoom and scroll. Ticks per pixel = (max - min) / LAw2.
-            xText = (long)((((maxUTC - minUTC) / (double)LAw2) * (xCoordsTransform[(i * 2) + 2].position.x - LAstartx2)) + minUTC);
-            xCoordsText[i].text = new DateTime(xText).ToString("HH:mm");
+            labelTicks = (long)((((maxUTC - minUTC) / (double)LAw2) * (xCoordsTransform[(i * 2) + 2].position.x - LAstartx2)) + minUTC);
+            xCoordsText[i].text = new DateTime(labelTicks).ToString("HH:mm");
         }
 
         // update the y-axis values accordingly
@@ -653,8 +652,8 @@ public class PEGraph : MonoBehaviour
         Texture2D tex = new Texture2D(GAwidth, GAheight);
         // The capture rectangle is inset by 2 px from the graph area's bottom-left corner and is 2
         // px shorter than the area.
-        Rect rex = new Rect(GAstartX + 2, GAstartY + 2, GAwidth, GAheight - 2);
-        tex.ReadPixels(rex, 0, 0);
+        Rect captureRect = new Rect(GAstartX + 2, GAstartY + 2, GAwidth, GAheight - 2);
+        tex.ReadPixels(captureRect, 0, 0);
         tex.Apply();
         byte[] bytes = tex.EncodeToPNG();
         Destroy(tex);
