@@ -97,7 +97,7 @@ public class PartLine : MonoBehaviour
         }
     }
 
-    IEnumerator UpdateLine(Transform selcPaTra)
+    IEnumerator UpdateLine(Transform selPartTransf)
     {
         while (true)
         {
@@ -111,8 +111,8 @@ public class PartLine : MonoBehaviour
                 points[0] = leftP;
                 points[1] = leftP2;
 
-                x1 = this.secCamera.WorldToScreenPoint(selcPaTra.gameObject.GetComponent<Renderer>().bounds.center).x;
-                y1 = this.secCamera.WorldToScreenPoint(selcPaTra.gameObject.GetComponent<Renderer>().bounds.center).y;
+                x1 = this.secCamera.WorldToScreenPoint(selPartTransf.gameObject.GetComponent<Renderer>().bounds.center).x;
+                y1 = this.secCamera.WorldToScreenPoint(selPartTransf.gameObject.GetComponent<Renderer>().bounds.center).y;
                 x2 = x1 - 0.5f * this.secCamera.pixelWidth;
                 y2 = y1 - 0.5f * this.secCamera.pixelHeight;
 
@@ -135,8 +135,8 @@ public class PartLine : MonoBehaviour
                 points[0] = rightP;
                 points[1] = rightP2;
 
-                x1 = this.secCamera.WorldToScreenPoint(selcPaTra.gameObject.GetComponent<Renderer>().bounds.center).x;
-                y1 = this.secCamera.WorldToScreenPoint(selcPaTra.gameObject.GetComponent<Renderer>().bounds.center).y;
+                x1 = this.secCamera.WorldToScreenPoint(selPartTransf.gameObject.GetComponent<Renderer>().bounds.center).x;
+                y1 = this.secCamera.WorldToScreenPoint(selPartTransf.gameObject.GetComponent<Renderer>().bounds.center).y;
                 x2 = x1 - 0.5f * this.secCamera.pixelWidth;
                 y2 = y1 - 0.5f * this.secCamera.pixelHeight;
 
