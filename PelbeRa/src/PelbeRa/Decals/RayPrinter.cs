@@ -16,9 +16,9 @@ namespace PelbeRa.Decals {
 			if( DecalUp == Vector3.zero) {
 				DecalUp = Vector3.up;
 			}
-			RaycastHit hitPoint;
-			if( Physics.Raycast (Ray, out hitPoint, RayLength, layers.value)) {
-				Print (hitPoint.point, Quaternion.LookRotation (-hitPoint.normal, DecalUp), hitPoint.transform, hitPoint.collider.gameObject.layer);
+			RaycastHit hit;
+			if( Physics.Raycast (Ray, out hit, RayLength, layers.value)) {
+				Print (hit.point, Quaternion.LookRotation (-hit.normal, DecalUp), hit.transform, hit.collider.gameObject.layer);
 			}
 		}
 
