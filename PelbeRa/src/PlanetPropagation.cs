@@ -98,25 +98,25 @@ public class PlanetPropagation : MonoBehaviour
     /// <summary>
     /// Solves M = E − e·sin E in degrees; the eccentricity is scaled to degrees as e·180/π.
     /// </summary>
-    double keplerEqnSolver(double MeanAnamoly, double ecc)
+    double keplerEqnSolver(double meanAnomaly, double ecc)
     {
         double angleFactor = (180 / Math.PI) * ecc;
-        double EccentricAnamoly = MeanAnamoly + angleFactor * sin_deg(MeanAnamoly); // Eccentric Anomaly   Initial Guess
+        double eccentricAnomaly = meanAnomaly + angleFactor * sin_deg(meanAnomaly); // Eccentric Anomaly   Initial Guess
 
         double deltaEccentric, remainder;
 
         //Newton's Method
         for (int i = 0; i < 1000; i++)
         {
-            remainder = MeanAnamoly - (EccentricAnamoly - angleFactor * sin_deg(EccentricAnamoly));
-            deltaEccentric = remainder / (1 - ecc * cos_deg(EccentricAnamoly));
-            EccentricAnamoly = EccentricAnamoly + deltaEccentric;
+            remainder = meanAnomaly - (eccentricAnomaly - angleFactor * sin_deg(eccentricAnomaly));
+            deltaEccentric = remainder / (1 - ecc * cos_deg(eccentricAnomaly));
+            eccentricAnomaly = eccentricAnomaly + deltaEccentric;
 
             // Stops once the step falls under 1e-5 degrees, after at most 1000 iterations.
             if (Math.Abs(deltaEccentric) < 1e-5) break;
         }
 
-        return EccentricAnamoly;
+        return eccentricAnomaly;
     }
 
     #region Trigonometry
@@ -230,10 +230,10 @@ public class PlanetPropagation : MonoBehaviour
     public double OrbitalPeriod()
     {
         // Orbital Periods of the Planets (s)
-        double _a = (a + a_dot * century(_JD.JulianNumber())) * 1.49597871e+8;
-        double T = 2 * Math.PI * Math.Sqrt((_a * _a * _a) / (1.32712440018e+11));
+        double a_km = (a + a_dot * century(_JD.JulianNumber())) * 1.49597871e+8;
+        double period = 2 * Math.PI * Math.Sqrt((a_km * a_km * a_km) / (1.32712440018e+11));
 
-        return T;
+        return period;
     }
 
     void Start()
@@ -250,11 +250,11 @@ public class PlanetPropagation : MonoBehaviour
 
         // 1.15741e-5 is 1/86400, turning the period into days; dividing by OrbitSteps days per
         // sample gives the point count.
-        int I = (int)(OrbitalPeriod() * (1.15741e-5 / OrbitSteps));
-        Vector3[] points = new Vector3[I + 1];
-        int[] index = new int[I + 1];
-        Color[] colors = new Color[I + 1];
-        for (int i = 0; i < I; i++)
+        int pointCount = (int)(OrbitalPeriod() * (1.15741e-5 / OrbitSteps));
+        Vector3[] points = new Vector3[pointCount + 1];
+        int[] index = new int[pointCount + 1];
+        Color[] colors = new Color[pointCount + 1];
+        for (int i = 0; i < pointCount; i++)
         {
             index[i] = i;
             colors[i] = Color.red;
@@ -263,7 +263,7 @@ public class PlanetPropagation : MonoBehaviour
             points[i] = Pfloat * 100;
         }
         // Last point copies the first to close the loop.
-        points[I] = points[0];
+        points[pointCount] = points[0];
 
         OrbitLine = LineManager.Instance.CreatePoints(points, index, colors);
 
