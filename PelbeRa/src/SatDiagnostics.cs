@@ -115,8 +115,7 @@ public class SatDiagnostics : MonoBehaviour
         newModel.position = explodedView.transform.position;
         newModel.rotation = explodedView.transform.rotation;
         // Turns the copy to face the main camera's view rather than the satellite's orientation.
-        var newRot = Quaternion.Inverse(Camera.main.transform.rotation);
-        newModel.rotation = newRot;
+        newModel.rotation = Quaternion.Inverse(Camera.main.transform.rotation);
         Transform[] trs = newModel.GetComponentsInChildren<Transform>();
         for (int i = 0; i < trs.Length; i++)
         {
