@@ -47,12 +47,12 @@ public class SatelliteButtonPanel : MonoBehaviour
 
             // The element is copied to a local so that each button's closure holds its own
             // satellite rather than the loop variable.
-            GameObject SatName = existingSat[i];
-            Obj.GetChild(0).GetComponent<Text>().text = SatName.name;
+            GameObject satellite = existingSat[i];
+            Obj.GetChild(0).GetComponent<Text>().text = satellite.name;
             
             Obj.GetComponent<Button>().onClick.AddListener(() =>
             {
-                SetSelected(SatName);
+                SetSelected(satellite);
                 // SetSelected first resets every button to the default colours, then this one is
                 // coloured as highlighted.
                 Obj.GetComponent<Button>().colors = HighlightedCol;
@@ -120,10 +120,9 @@ public class SatelliteButtonPanel : MonoBehaviour
             if (acceptableExtention == file.Extension.ToLower())
             {
                 GameObject Obj = Instantiate(blankButtonPrefab, transform).gameObject;
-                string bloop = Path.GetFileNameWithoutExtension(file.Name);
+                string fileName = Path.GetFileNameWithoutExtension(file.Name);
                 
-                var txt = Obj.transform.GetChild(0).GetComponent<Text>();
-                txt.text = bloop;
+                Obj.transform.GetChild(0).GetComponent<Text>().text = fileName;
                 
                 Obj.GetComponent<Button>().onClick.AddListener(() => { SetSelected(Obj); });
             }
