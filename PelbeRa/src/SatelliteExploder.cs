@@ -93,9 +93,9 @@ public class SatelliteExploder : MonoBehaviour
 
             // This can fall outside 0 to 1, but Vector3.Lerp clamps it. So a level stays put until
             // its share begins and then stops at full spread.
-            float bounds = (value - min) / (max - min);
+            float progress = (value - min) / (max - min);
 
-            child.localPosition = Vector3.Lerp(originalPosition, originalPosition * maximumExplosionDistanceMultiplier, bounds);
+            child.localPosition = Vector3.Lerp(originalPosition, originalPosition * maximumExplosionDistanceMultiplier, progress);
 
 
 
@@ -120,7 +120,7 @@ public class SatelliteExploder : MonoBehaviour
     /// </summary>
     private int GetNumberOfLowerGenerations(Transform root)
     {
-        int number = 0;
+        int deepest = 0;
         int current = 0;
 
         // GetComponentsInChildren also returns the root itself, which contributes a depth of 0.
@@ -132,11 +132,11 @@ public class SatelliteExploder : MonoBehaviour
                 current++;
             }
 
-            if (number < current)
-                number = current;
+            if (deepest < current)
+                deepest = current;
         }
 
-        return number;
+        return deepest;
     }
 
     /// <summary>
