@@ -382,14 +382,13 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
     // Format orbital elements as a string
     public string Elements()
     {
-        string returnString = (SemiMajor.ToString("f2") + "\n \n"
+        return (SemiMajor.ToString("f2") + "\n \n"
                 + Inc.ToString("f4")+ "\n \n"
                 + Ecc.ToString("f8") + "\n \n"
                 + ArgPer.ToString("f4") + "\n \n"
                 + RAAN.ToString("f2") + "\n \n"
                 + TrueAnm.ToString("f2") + "\n \n"
                 + SatPeriod.TotalMinutes.ToString("f2") + " mins");
-        return returnString;
     }
 
     public void Groundtrace()
@@ -448,10 +447,10 @@ public class SatellitePropagator : MonoBehaviour       // Equivelant to the pref
     // Update orbital parameters based on current position and velocity
     private void SatUpdate()
     {     
-        double eMin;
-        // The outputs not needed are all sent to eMin; angles come back in radians and are
+        double unused;
+        // The outputs not needed are all sent to unused; angles come back in radians and are
         // converted below.
-        orbUpdate.rv2coe(EciPosition, Velocity, MU, out eMin, out SemiMajor, out Ecc, out Inc, out RAAN, out ArgPer, out TrueAnm, out MeanAnm, out eMin, out eMin, out eMin);
+        orbUpdate.rv2coe(EciPosition, Velocity, MU, out unused, out SemiMajor, out Ecc, out Inc, out RAAN, out ArgPer, out TrueAnm, out MeanAnm, out unused, out unused, out unused);
         Inc *= 180.0 / Math.PI;
         ArgPer *= 180.0 / Math.PI;
         RAAN *= 180.0 / Math.PI;
