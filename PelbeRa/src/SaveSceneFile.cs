@@ -46,10 +46,10 @@ public class SaveSceneFile : MonoBehaviour {
             Destroy(Content.GetChild(i).gameObject);
         }
 
-        string[] test = Directory.GetFiles(SavePath, "*.json"); //get full path to all .json files
+        string[] sceneFiles = Directory.GetFiles(SavePath, "*.json"); //get full path to all .json files
 
-        for (int j = 0; j < test.Length; j++) {
-            string Name = Path.GetFileNameWithoutExtension(test[j]); //get file name without .json appendix or any path
+        for (int j = 0; j < sceneFiles.Length; j++) {
+            string Name = Path.GetFileNameWithoutExtension(sceneFiles[j]); //get file name without .json appendix or any path
             GameObject child = Instantiate(NamedFile, Content); //make it a child of scroll
             child.transform.GetChild(0).GetComponent<Text>().text = Name;
             Button childSelect = child.GetComponent<Button>();
