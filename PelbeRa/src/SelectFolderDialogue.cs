@@ -139,9 +139,9 @@ public class SelectFolderDialogue : MonoBehaviour
 
         string[] files = Directory.GetFiles(directory);
 
-        foreach (string tle in files)
+        foreach (string filePath in files)
         {
-            FileInfo file = new FileInfo(tle);
+            FileInfo file = new FileInfo(filePath);
             if (file.Extension.ToLower() == ".csv")
             {
                 existingButtons.Add(Instantiate(fileButtonPrefab, content));
