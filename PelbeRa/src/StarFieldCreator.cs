@@ -77,8 +77,8 @@ public class StarFieldCreator : MonoBehaviour
         CreateConstellations();
 
         // Read in csv file line by line
-        TextAsset csvStuff = Resources.Load<TextAsset>("_DataFiles/Starfield");
-        string[] records = csvStuff.text.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+        TextAsset catalogue = Resources.Load<TextAsset>("_DataFiles/Starfield");
+        string[] records = catalogue.text.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         // Starts at record 2, so the first two lines are skipped as headers. Empty records, as
         // after a trailing newline, are dropped by the split.
