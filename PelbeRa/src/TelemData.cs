@@ -24,7 +24,7 @@ public class TelemData : MonoBehaviour
 
     private List<float[]> data = new List<float[]>();
     private List<string> arrNames = new List<string>();
-    private List<float> dataPoints2 = new List<float>();
+    private List<float> dataPoints = new List<float>();
     private List<string> part3DNames = new List<string>();
     private List<string[]> allTelNames = new List<string[]>();
     private List<string[]> allTelUnits = new List<string[]>();
@@ -58,16 +58,16 @@ public class TelemData : MonoBehaviour
         for (int i = 1; i < words.Length; i += 2)
         {
             string[] contentSplit = words[i].Split(',');
-            dataPoints2.Clear();
+            dataPoints.Clear();
             for (int j = 0; j < contentSplit.Length; j++)
             {
                 float dataPoint = 0;
                 // Unparsable entries become 0 rather than being skipped, keeping sample positions.
                 // The files use a dot as the decimal separator whatever the system's locale.
                 float.TryParse(contentSplit[j], NumberStyles.Float, CultureInfo.InvariantCulture, out dataPoint);
-                dataPoints2.Add(dataPoint);
+                dataPoints.Add(dataPoint);
             }
-            data.Add(dataPoints2.ToArray());
+            data.Add(dataPoints.ToArray());
         }
 
         for (int i = 0; i < words.Length; i += 2)
@@ -85,19 +85,19 @@ public class TelemData : MonoBehaviour
             }
         }
 
-        TextAsset jsonText2 = Resources.Load<TextAsset>("_DataFiles/satSearchStyleClassif");
+        TextAsset partsText = Resources.Load<TextAsset>("_DataFiles/satSearchStyleClassif");
         // All spaces are removed before splitting, so names containing spaces lose them.
-        string jsonTextContent = jsonText2.text.Replace(" ", string.Empty);
+        string jsonTextContent = partsText.text.Replace(" ", string.Empty);
         string[] splitChars2 = { "]}," };
         // Each chunk ending in "]}," is one part record.
-        string[] words3 = jsonTextContent.Split(splitChars2, StringSplitOptions.RemoveEmptyEntries);
+        string[] partRecords = jsonTextContent.Split(splitChars2, StringSplitOptions.RemoveEmptyEntries);
 
-        for (int i2 = 0; i2 < words3.Length; i2++)
+        for (int i = 0; i < partRecords.Length; i++)
         {
             string[] splitChars3 = { "\"attributes\"" };
-            string[] words4 = words3[i2].Split(splitChars3, StringSplitOptions.RemoveEmptyEntries);
+            string[] sections = partRecords[i].Split(splitChars3, StringSplitOptions.RemoveEmptyEntries);
             string[] splitChars4 = { "\"name\"" };
-            string[] words5 = words4[0].Split(splitChars4, StringSplitOptions.RemoveEmptyEntries);
+            string[] words5 = sections[0].Split(splitChars4, StringSplitOptions.RemoveEmptyEntries);
             // Part name is the text after the first "name" key, up to the next comma.
             string partName = words5[1];
             string[] splitChars5 = { ",", };
@@ -109,17 +109,17 @@ public class TelemData : MonoBehaviour
             part3DNames.Add(part);
             string[] splitChars7 = { "\"uuid\"" };
             // Each piece after a "uuid" key is treated as one metric of this part.
-            string[] words8 = words4[1].Split(splitChars7, StringSplitOptions.RemoveEmptyEntries);
+            string[] metricPieces = sections[1].Split(splitChars7, StringSplitOptions.RemoveEmptyEntries);
             List<string> tempNameArray = new List<string>();
             List<string> tempUnitArr = new List<string>();
             List<float> tempMinArr = new List<float>();
             List<bool> tempMinBArr = new List<bool>();
             List<float> tempMAXArr = new List<float>();
             List<bool> tempMAXBArr = new List<bool>();
-            for (int i3 = 0; i3 < words8.Length; i3++)
+            for (int j = 0; j < metricPieces.Length; j++)
             {
-                string jsonTextContent2 = words8[i3];
-                string[] words9 = jsonTextContent2.Split(splitChars4, StringSplitOptions.RemoveEmptyEntries);
+                string metricText = metricPieces[j];
+                string[] words9 = metricText.Split(splitChars4, StringSplitOptions.RemoveEmptyEntries);
                 // A metric entry is added only when a name exists; its unit, min and max start as
                 // "-", 0 and unset.
                 if (words9.Length > 1)
@@ -141,7 +141,7 @@ public class TelemData : MonoBehaviour
                     tempUnitArr.Add(unitText);
                 }
                string[] splitChars6 = { "\"measurement_unit\"" };
-                string[] words7 = jsonTextContent2.Split(splitChars6, StringSplitOptions.RemoveEmptyEntries);
+                string[] words7 = metricText.Split(splitChars6, StringSplitOptions.RemoveEmptyEntries);
                 if (words7.Length > 1)
                 {
                     string unitWord = words7[1];
@@ -155,28 +155,28 @@ public class TelemData : MonoBehaviour
                     tempUnitArr[tempUnitArr.Count - 1] = unitName1;
                 }
                 string[] splitChars8 = { "\"minimum_value\"" };
-                string[] words11 = jsonTextContent2.Split(splitChars8, StringSplitOptions.RemoveEmptyEntries);
+                string[] words11 = metricText.Split(splitChars8, StringSplitOptions.RemoveEmptyEntries);
                 if (words11.Length > 1)
                 {
-                    string unitWord = words11[1];
-                    string[] words10 = unitWord.Split(splitChars5[0][0]);
-                    string unitName1 = words10[0];
-                    unitName1 = unitName1.Replace(":", string.Empty);
-                    unitName1 = unitName1.Replace("\"", string.Empty);
-                    unitName1 = unitName1.Trim();
+                    string minWord = words11[1];
+                    string[] words10 = minWord.Split(splitChars5[0][0]);
+                    string minText = words10[0];
+                    minText = minText.Replace(":", string.Empty);
+                    minText = minText.Replace("\"", string.Empty);
+                    minText = minText.Trim();
                     float minValue = 0;
-                    float.TryParse(unitName1, NumberStyles.Float, CultureInfo.InvariantCulture, out minValue);
+                    float.TryParse(minText, NumberStyles.Float, CultureInfo.InvariantCulture, out minValue);
                     tempMinArr[tempMinArr.Count - 1] = minValue;
                     // The flag records that a minimum was given, so a real 0 differs from a
                     // missing limit.
                     tempMinBArr[tempMinBArr.Count - 1] = true;
                 }
                 string[] splitChars9 = { "\"maximum_value\"" };
-                string[] words12 = jsonTextContent2.Split(splitChars9, StringSplitOptions.RemoveEmptyEntries);
+                string[] words12 = metricText.Split(splitChars9, StringSplitOptions.RemoveEmptyEntries);
                 if (words12.Length > 1)
                 {
-                    string unitWord = words12[1];
-                    string[] words10 = unitWord.Split(splitChars5[0][0]);
+                    string maxWord = words12[1];
+                    string[] words10 = maxWord.Split(splitChars5[0][0]);
                     string maxVal = words10[0];
                     maxVal = maxVal.Replace(":", string.Empty);
                     maxVal = maxVal.Replace("\"", string.Empty);
@@ -274,8 +274,8 @@ public class TelemData : MonoBehaviour
 
     public void ShowGraph(string metricName)
     {
-        int intI = 0;
-        int intJ = 0;
+        int partIndex = 0;
+        int metricIndex = 0;
         bool doMinMAX = false;
         graphPanel.SetActive(true);
         graphPanel.GetComponent<Animator>().enabled = true;
@@ -290,8 +290,8 @@ public class TelemData : MonoBehaviour
             {
                 if (metricName.Equals(allTelNames[i][j], StringComparison.OrdinalIgnoreCase))
                 {
-                    intI = i;
-                    intJ = j;
+                    partIndex = i;
+                    metricIndex = j;
                     doMinMAX = true;
                 }
             }
@@ -303,12 +303,12 @@ public class TelemData : MonoBehaviour
                 {
                 if (doMinMAX)
                 {
-                    string[] units = allTelUnits[intI];
-                    float[] min = allMinVals[intI];
-                    bool[] minB = assMinVals[intI];
-                    float[] max = allMAXVals[intI];
-                    bool[] maxB = assMAXVals[intI];
-                    telemGraph.Drawing(metricName, data[p], units[intJ], min[intJ], minB[intJ], max[intJ], maxB[intJ]);
+                    string[] units = allTelUnits[partIndex];
+                    float[] min = allMinVals[partIndex];
+                    bool[] minB = assMinVals[partIndex];
+                    float[] max = allMAXVals[partIndex];
+                    bool[] maxB = assMAXVals[partIndex];
+                    telemGraph.Drawing(metricName, data[p], units[metricIndex], min[metricIndex], minB[metricIndex], max[metricIndex], maxB[metricIndex]);
                 }
                 else
                 {
