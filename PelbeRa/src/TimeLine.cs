@@ -16,7 +16,7 @@ public class TimeLine : MonoBehaviour
     private double range;
 
     private Vector3 Pos = Vector3.down*130;
-    private double Time;
+    private double JulianDay;
     private JulianDate _JD;
 
 
@@ -60,10 +60,10 @@ public class TimeLine : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-	    Time = _JD.JulianNumber();
+	    JulianDay = _JD.JulianNumber();
         Ticks();
 	    // One texture pixel is one minute of a day, and the fraction of the Julian day scrolls it.
-	    UV.x = Mathf.Lerp(0, 1, (float)(Time % 1));
+	    UV.x = Mathf.Lerp(0, 1, (float)(JulianDay % 1));
 
         image.uvRect = UV;
 
@@ -76,7 +76,7 @@ public class TimeLine : MonoBehaviour
         {
             // Modulo 1 keeps each tick within one day of the window; tick i moves right to left as
             // time goes by.
-            Pos.x = Mathf.Lerp(RangeWindow.rect.xMax,RangeWindow.rect.xMin,(float)((Time - (((double)i) / 24))%1));
+            Pos.x = Mathf.Lerp(RangeWindow.rect.xMax,RangeWindow.rect.xMin,(float)((JulianDay - (((double)i) / 24))%1));
             TickLine[i].localPosition = Pos;   
         }
     }
