@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public class TextLabel : MonoBehaviour
 {
-    private RectTransform canvas;
+    private RectTransform labelRect;
     public Transform target;
     /// <summary>
     /// Out puts the label below the screen and is used to hide it.
@@ -20,7 +20,7 @@ public class TextLabel : MonoBehaviour
 
 	private void Awake () 
     {
-        canvas = GetComponent<RectTransform>();
+        labelRect = GetComponent<RectTransform>();
         Label = GetComponent<Text>();
         button = GetComponent<Button>();
         cam = Camera.main;
@@ -49,8 +49,8 @@ public class TextLabel : MonoBehaviour
     {
         Label.text = name;
         // Width allows 10 pixels per character plus one spare; for example, "Mars" gives 50 by 30.
-        canvas.sizeDelta = new Vector2((Label.text.Length+1)*10,30);
-        canvas.localScale = Vector3.one*1f;
+        labelRect.sizeDelta = new Vector2((Label.text.Length+1)*10,30);
+        labelRect.localScale = Vector3.one*1f;
     }
 
     public void SetOffset(float set)
@@ -68,7 +68,7 @@ public class TextLabel : MonoBehaviour
 
         target = obj;
         offset.y = (obj.lossyScale.y / 1.7f);
-        canvas.localPosition = Vector3.zero;
+        labelRect.localPosition = Vector3.zero;
         // Earlier listeners go, so a click retargets the camera once.
         button.onClick.RemoveAllListeners();
         button.onClick.AddListener(() =>
@@ -100,19 +100,19 @@ public class TextLabel : MonoBehaviour
 		// A distance of zero or less turns off this distance cutoff.
 		if (distance > 0 && Vector3.Distance (camT.position,target.position) > distance)
         {
-            canvas.position = Out;
+            labelRect.position = Out;
             return;
         }
 
 		// A negative z means the point is behind the camera, so its screen position would be
 		// mirrored.
 		if (pos.z < 0){
-            canvas.position=Out;
+            labelRect.position=Out;
         }
         else
         {
             pos.z = 0;
-            canvas.position=pos;
+            labelRect.position=pos;
         }
 	}
 }
