@@ -132,8 +132,7 @@ public class secCamera : MonoBehaviour {
             partInfoHeader.text = subject.name;
             telemData.DisplayTelem(subject.name);
             partLineDraw.SetActive(true);
-            PartLine pLineScript = partLineDraw.GetComponent<PartLine>();
-            pLineScript.ConstantDrawing(subject);
+            partLineDraw.GetComponent<PartLine>().ConstantDrawing(subject);
         }
 
         // Access this component so we can access the parts material
