@@ -53,9 +53,9 @@ public class TextLabel : MonoBehaviour
         labelRect.localScale = Vector3.one*1f;
     }
 
-    public void SetOffset(float set)
+    public void SetOffset(float divisor)
     {
-        offset.y = (target.lossyScale.y/set);
+        offset.y = (target.lossyScale.y/divisor);
     }
 
     public void SetDistance(float value)
