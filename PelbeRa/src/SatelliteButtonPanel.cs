@@ -129,7 +129,7 @@ public class SatelliteButtonPanel : MonoBehaviour
         }
     }
 
-    public GameObject EvtenoGetSelected()
+    public GameObject LoadSelectedPrefab()
     {
         // Loads by the selected object's name from Resources/SatellitePrefabs. When nothing is
         // selected, the path is just the folder prefix.
