@@ -28,8 +28,8 @@ public class OverPassPoint : MonoBehaviour
     Vector3 Pos = Vector3.zero;
 
     // Refresh rate control
-    DateTime futureJD;
-    DateTime pastJD;
+    DateTime redrawAfter;
+    DateTime redrawBefore;
 
     // JD AOS or LOS Time
     double ATime;
@@ -69,8 +69,8 @@ public class OverPassPoint : MonoBehaviour
         canvas.sizeDelta = Size;
 
         // Calculating Time here
-        futureJD = _JD.TimeNow();
-        pastJD = _JD.TimeNow();
+        redrawAfter = _JD.TimeNow();
+        redrawBefore = _JD.TimeNow();
     }
 
     void Update()
@@ -80,11 +80,11 @@ public class OverPassPoint : MonoBehaviour
 
         // Moves the marker only when time leaves a ±30 s band around the last move, in either
         // direction, so scrubbing backwards also refreshes.
-        if (_JD.TimeNow() > futureJD)
+        if (_JD.TimeNow() > redrawAfter)
         {
             MovePoint();
         }
-        else if (_JD.TimeNow() < pastJD)
+        else if (_JD.TimeNow() < redrawBefore)
         {
             MovePoint();
         }
@@ -94,8 +94,8 @@ public class OverPassPoint : MonoBehaviour
     void MovePoint()
     {
         // Recalculation Time
-        futureJD = _JD.TimeNow().AddSeconds(30);
-        pastJD = _JD.TimeNow().AddSeconds(-30);
+        redrawAfter = _JD.TimeNow().AddSeconds(30);
+        redrawBefore = _JD.TimeNow().AddSeconds(-30);
 
         // Is Expired?
         if(ATime > 1)
